@@ -1,0 +1,8 @@
+using System.Data.SqlClient;
+
+namespace VelriRia.ObjectStore
+{
+    class CALRIRIAGetLog : PersistentObjects.PersistentCALRIRIAGetLog
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace VelriRia.ObjectStore
+{
+    public class CBEGetLog : PersistentObjects.PersistentCBEGetLog
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace VelriRia.ObjectStore
+{
+    public class EdgePoSGetConfig : PersistentObjects.PersistentEdgePoSGetConfig
+    {
+    }
+}

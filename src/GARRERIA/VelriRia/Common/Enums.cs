@@ -1,0 +1,24 @@
+namespace VelriRia
+{
+    // VELRIRIA_SETTINGS
+    public enum CSVMapDocTypeEnum
+    {
+        InvoiceCredit = 0,
+        EuroDataTransaction = 10,
+    }
+
+    public enum TransferDirectionEnum
+    {
+        None,
+        HOToShop,
+        ShopToHO,
+        BothWays
+    }
+
+    // VELRIRIA_TRANSACTIONS
+    public enum TraderAccountLedgerEnum
+    {
+        Sales,
+        Purchase,
+    }
+}

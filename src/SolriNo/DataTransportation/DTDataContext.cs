@@ -1,0 +1,17 @@
+namespace VelriRia
+{
+	#region DataContext
+	
+	class DTDataContext
+	{
+		#region Constructor
+		
+		public DTDataContext()
+		{			
+		}
+		
+		#endregion
+	}
+	
+	#endregion
+}

@@ -1,0 +1,922 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using Advent.CodeBase;
+using Advent.Data.Core;
+
+
+namespace VelriRia.ObjectStore.PersistentObjects
+{
+    public class PersistentPurchaseInvoiceCreditLine : Advent.Data.Core.BaseDataObject
+    {
+
+        #region Constructor
+        public PersistentPurchaseInvoiceCreditLine() : base()
+        {
+            InitializeDataFieldCollection();    
+            SetDefaults();
+        }
+        #endregion
+        
+        
+        #region Properties
+        public Int64 PurchaseInvoiceCreditLineID
+        {
+            get
+            {
+                return Convert.ToInt64(_purchaseInvoiceCreditLineID.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToInt64(_purchaseInvoiceCreditLineID.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_PURCHASEINVOICECREDITLINEID);
+                }
+                _purchaseInvoiceCreditLineID.CurrentValue = Convert.ToInt64(value);
+                _purchaseInvoiceCreditLineID.IsDirty = true;
+            }
+        }
+
+        public Int64 PurchaseInvoiceCreditID
+        {
+            get
+            {
+                return Convert.ToInt64(_purchaseInvoiceCreditID.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToInt64(_purchaseInvoiceCreditID.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_PURCHASEINVOICECREDITID);
+                }
+                _purchaseInvoiceCreditID.CurrentValue = Convert.ToInt64(value);
+                _purchaseInvoiceCreditID.IsDirty = true;
+            }
+        }
+
+        public Int32 LineNumber
+        {
+            get
+            {
+                return Convert.ToInt32(_lineNumber.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToInt32(_lineNumber.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_LINENUMBER);
+                }
+                _lineNumber.CurrentValue = Convert.ToInt32(value);
+                _lineNumber.IsDirty = true;
+            }
+        }
+
+        public string ItemCode
+        {
+            get
+            {
+                return Convert.ToString(_itemCode.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToString(_itemCode.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_ITEMCODE);
+                }
+                _itemCode.CurrentValue = Convert.ToString(value);
+                _itemCode.IsDirty = true;
+            }
+        }
+
+        public string ItemDescription
+        {
+            get
+            {
+                return Convert.ToString(_itemDescription.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToString(_itemDescription.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_ITEMDESCRIPTION);
+                }
+                _itemDescription.CurrentValue = Convert.ToString(value);
+                _itemDescription.IsDirty = true;
+            }
+        }
+
+        public string ItemBarcode
+        {
+            get
+            {
+                return Convert.ToString(_itemBarcode.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToString(_itemBarcode.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_ITEMBARCODE);
+                }
+                _itemBarcode.CurrentValue = Convert.ToString(value);
+                _itemBarcode.IsDirty = true;
+            }
+        }
+
+        public double CaseQuantity
+        {
+            get
+            {
+                return Convert.ToDouble(_caseQuantity.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_caseQuantity.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_CASEQUANTITY);
+                }
+                _caseQuantity.CurrentValue = Convert.ToDouble(value);
+                _caseQuantity.IsDirty = true;
+            }
+        }
+
+        public double LineQuantity
+        {
+            get
+            {
+                return Convert.ToDouble(_lineQuantity.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_lineQuantity.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_LINEQUANTITY);
+                }
+                _lineQuantity.CurrentValue = Convert.ToDouble(value);
+                _lineQuantity.IsDirty = true;
+            }
+        }
+
+        public double UnitPrice
+        {
+            get
+            {
+                return Convert.ToDouble(_unitPrice.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_unitPrice.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_UNITPRICE);
+                }
+                _unitPrice.CurrentValue = Convert.ToDouble(value);
+                _unitPrice.IsDirty = true;
+            }
+        }
+
+        public double LineNetValue
+        {
+            get
+            {
+                return Convert.ToDouble(_lineNetValue.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_lineNetValue.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_LINENETVALUE);
+                }
+                _lineNetValue.CurrentValue = Convert.ToDouble(value);
+                _lineNetValue.IsDirty = true;
+            }
+        }
+
+        public double LineTaxValue
+        {
+            get
+            {
+                return Convert.ToDouble(_lineTaxValue.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_lineTaxValue.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_LINETAXVALUE);
+                }
+                _lineTaxValue.CurrentValue = Convert.ToDouble(value);
+                _lineTaxValue.IsDirty = true;
+            }
+        }
+
+        public double LineGrossValue
+        {
+            get
+            {
+                return Convert.ToDouble(_lineGrossValue.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_lineGrossValue.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_LINEGROSSVALUE);
+                }
+                _lineGrossValue.CurrentValue = Convert.ToDouble(value);
+                _lineGrossValue.IsDirty = true;
+            }
+        }
+
+        public double LineDiscountValue
+        {
+            get
+            {
+                return Convert.ToDouble(_lineDiscountValue.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_lineDiscountValue.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_LINEDISCOUNTVALUE);
+                }
+                _lineDiscountValue.CurrentValue = Convert.ToDouble(value);
+                _lineDiscountValue.IsDirty = true;
+            }
+        }
+
+        public double TaxRate
+        {
+            get
+            {
+                return Convert.ToDouble(_taxRate.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDouble(_taxRate.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_TAXRATE);
+                }
+                _taxRate.CurrentValue = Convert.ToDouble(value);
+                _taxRate.IsDirty = true;
+            }
+        }
+
+        public Int64 ConnectionID
+        {
+            get
+            {
+                return Convert.ToInt64(_connectionID.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToInt64(_connectionID.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_CONNECTIONID);
+                }
+                _connectionID.CurrentValue = Convert.ToInt64(value);
+                _connectionID.IsDirty = true;
+            }
+        }
+
+        public string IntegrationID
+        {
+            get
+            {
+                return Convert.ToString(_integrationID.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToString(_integrationID.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_INTEGRATIONID);
+                }
+                _integrationID.CurrentValue = Convert.ToString(value);
+                _integrationID.IsDirty = true;
+            }
+        }
+
+        public Int32 LineEditTypeID
+        {
+            get
+            {
+                return Convert.ToInt32(_lineEditTypeID.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToInt32(_lineEditTypeID.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_LINEEDITTYPEID);
+                }
+                _lineEditTypeID.CurrentValue = Convert.ToInt32(value);
+                _lineEditTypeID.IsDirty = true;
+            }
+        }
+
+        public string SysNotes
+        {
+            get
+            {
+                return Convert.ToString(_sysNotes.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToString(_sysNotes.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_SYSNOTES);
+                }
+                _sysNotes.CurrentValue = Convert.ToString(value);
+                _sysNotes.IsDirty = true;
+            }
+        }
+
+        public DateTime RecordTimeStamp
+        {
+            get
+            {
+                return Convert.ToDateTime(_recordTimeStamp.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToDateTime(_recordTimeStamp.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_RECORDTIMESTAMP);
+                }
+                _recordTimeStamp.CurrentValue = Convert.ToDateTime(value);
+                _recordTimeStamp.IsDirty = true;
+            }
+        }
+
+        public Int32 UnitIdentifier
+        {
+            get
+            {
+                return Convert.ToInt32(_unitIdentifier.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToInt32(_unitIdentifier.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_UNITIDENTIFIER);
+                }
+                _unitIdentifier.CurrentValue = Convert.ToInt32(value);
+                _unitIdentifier.IsDirty = true;
+            }
+        }
+
+        public string Department
+        {
+            get
+            {
+                return Convert.ToString(_department.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToString(_department.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_DEPARTMENT);
+                }
+                _department.CurrentValue = Convert.ToString(value);
+                _department.IsDirty = true;
+            }
+        }
+
+        public string SubDepartment
+        {
+            get
+            {
+                return Convert.ToString(_subDepartment.CurrentValue);
+            }
+            set
+            { 
+                if (Convert.ToString(_subDepartment.CurrentValue) != value)
+                {
+                    DataStateChanged(DataRowState.Modified, FIELD_SUBDEPARTMENT);
+                }
+                _subDepartment.CurrentValue = Convert.ToString(value);
+                _subDepartment.IsDirty = true;
+            }
+        }
+
+        #endregion
+
+
+        #region Methods
+        protected override void Populate(SqlDataReader reader)
+        {
+            if(reader[FIELD_PURCHASEINVOICECREDITLINEID]!=System.DBNull.Value)
+            {
+                _purchaseInvoiceCreditLineID.CurrentValue = reader[FIELD_PURCHASEINVOICECREDITLINEID];
+                _purchaseInvoiceCreditLineID.OriginalValue = reader[FIELD_PURCHASEINVOICECREDITLINEID];
+            }
+            if(reader[FIELD_PURCHASEINVOICECREDITID]!=System.DBNull.Value)
+            {
+                _purchaseInvoiceCreditID.CurrentValue = reader[FIELD_PURCHASEINVOICECREDITID];
+                _purchaseInvoiceCreditID.OriginalValue = reader[FIELD_PURCHASEINVOICECREDITID];
+            }
+            if(reader[FIELD_LINENUMBER]!=System.DBNull.Value)
+            {
+                _lineNumber.CurrentValue = reader[FIELD_LINENUMBER];
+                _lineNumber.OriginalValue = reader[FIELD_LINENUMBER];
+            }
+            if(reader[FIELD_ITEMCODE]!=System.DBNull.Value)
+            {
+                _itemCode.CurrentValue = reader[FIELD_ITEMCODE];
+                _itemCode.OriginalValue = reader[FIELD_ITEMCODE];
+            }
+            if(reader[FIELD_ITEMDESCRIPTION]!=System.DBNull.Value)
+            {
+                _itemDescription.CurrentValue = reader[FIELD_ITEMDESCRIPTION];
+                _itemDescription.OriginalValue = reader[FIELD_ITEMDESCRIPTION];
+            }
+            if(reader[FIELD_ITEMBARCODE]!=System.DBNull.Value)
+            {
+                _itemBarcode.CurrentValue = reader[FIELD_ITEMBARCODE];
+                _itemBarcode.OriginalValue = reader[FIELD_ITEMBARCODE];
+            }
+            if(reader[FIELD_CASEQUANTITY]!=System.DBNull.Value)
+            {
+                _caseQuantity.CurrentValue = reader[FIELD_CASEQUANTITY];
+                _caseQuantity.OriginalValue = reader[FIELD_CASEQUANTITY];
+            }
+            if(reader[FIELD_LINEQUANTITY]!=System.DBNull.Value)
+            {
+                _lineQuantity.CurrentValue = reader[FIELD_LINEQUANTITY];
+                _lineQuantity.OriginalValue = reader[FIELD_LINEQUANTITY];
+            }
+            if(reader[FIELD_UNITPRICE]!=System.DBNull.Value)
+            {
+                _unitPrice.CurrentValue = reader[FIELD_UNITPRICE];
+                _unitPrice.OriginalValue = reader[FIELD_UNITPRICE];
+            }
+            if(reader[FIELD_LINENETVALUE]!=System.DBNull.Value)
+            {
+                _lineNetValue.CurrentValue = reader[FIELD_LINENETVALUE];
+                _lineNetValue.OriginalValue = reader[FIELD_LINENETVALUE];
+            }
+            if(reader[FIELD_LINETAXVALUE]!=System.DBNull.Value)
+            {
+                _lineTaxValue.CurrentValue = reader[FIELD_LINETAXVALUE];
+                _lineTaxValue.OriginalValue = reader[FIELD_LINETAXVALUE];
+            }
+            if(reader[FIELD_LINEGROSSVALUE]!=System.DBNull.Value)
+            {
+                _lineGrossValue.CurrentValue = reader[FIELD_LINEGROSSVALUE];
+                _lineGrossValue.OriginalValue = reader[FIELD_LINEGROSSVALUE];
+            }
+            if(reader[FIELD_LINEDISCOUNTVALUE]!=System.DBNull.Value)
+            {
+                _lineDiscountValue.CurrentValue = reader[FIELD_LINEDISCOUNTVALUE];
+                _lineDiscountValue.OriginalValue = reader[FIELD_LINEDISCOUNTVALUE];
+            }
+            if(reader[FIELD_TAXRATE]!=System.DBNull.Value)
+            {
+                _taxRate.CurrentValue = reader[FIELD_TAXRATE];
+                _taxRate.OriginalValue = reader[FIELD_TAXRATE];
+            }
+            if(reader[FIELD_CONNECTIONID]!=System.DBNull.Value)
+            {
+                _connectionID.CurrentValue = reader[FIELD_CONNECTIONID];
+                _connectionID.OriginalValue = reader[FIELD_CONNECTIONID];
+            }
+            if(reader[FIELD_INTEGRATIONID]!=System.DBNull.Value)
+            {
+                _integrationID.CurrentValue = reader[FIELD_INTEGRATIONID];
+                _integrationID.OriginalValue = reader[FIELD_INTEGRATIONID];
+            }
+            if(reader[FIELD_LINEEDITTYPEID]!=System.DBNull.Value)
+            {
+                _lineEditTypeID.CurrentValue = reader[FIELD_LINEEDITTYPEID];
+                _lineEditTypeID.OriginalValue = reader[FIELD_LINEEDITTYPEID];
+            }
+            if(reader[FIELD_SYSNOTES]!=System.DBNull.Value)
+            {
+                _sysNotes.CurrentValue = reader[FIELD_SYSNOTES];
+                _sysNotes.OriginalValue = reader[FIELD_SYSNOTES];
+            }
+            if(reader[FIELD_RECORDTIMESTAMP]!=System.DBNull.Value)
+            {
+                _recordTimeStamp.CurrentValue = reader[FIELD_RECORDTIMESTAMP];
+                _recordTimeStamp.OriginalValue = reader[FIELD_RECORDTIMESTAMP];
+            }
+            if(reader[FIELD_UNITIDENTIFIER]!=System.DBNull.Value)
+            {
+                _unitIdentifier.CurrentValue = reader[FIELD_UNITIDENTIFIER];
+                _unitIdentifier.OriginalValue = reader[FIELD_UNITIDENTIFIER];
+            }
+            if(reader[FIELD_DEPARTMENT]!=System.DBNull.Value)
+            {
+                _department.CurrentValue = reader[FIELD_DEPARTMENT];
+                _department.OriginalValue = reader[FIELD_DEPARTMENT];
+            }
+            if(reader[FIELD_SUBDEPARTMENT]!=System.DBNull.Value)
+            {
+                _subDepartment.CurrentValue = reader[FIELD_SUBDEPARTMENT];
+                _subDepartment.OriginalValue = reader[FIELD_SUBDEPARTMENT];
+            }
+
+            _dataRowState = DataRowState.Unchanged;
+        }
+
+        public override void Update()
+        {
+            if(_dataRowState == DataRowState.Unchanged)
+            {
+                return;
+            }
+            
+            SqlCommand cmd = new SqlCommand();
+            cmd.Connection = (SqlConnection)_serverConnection.ActiveConnection;
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Transaction = _serverConnection.ActiveTransaction;
+            
+            if (_dataRowState == DataRowState.Added)
+            {
+                ValidateField();
+                cmd.CommandText = "purchaseinvoicecreditline_Insert";
+                InitAddParameters(cmd);
+            }
+            else if (_dataRowState == DataRowState.Modified)
+            {
+                ValidateField();
+                cmd.CommandText = "purchaseinvoicecreditline_Update";
+                InitUpdateParameters(cmd);
+            }
+            else if(_dataRowState == DataRowState.Deleted)
+            {
+                cmd.CommandText = "purchaseinvoicecreditline_DeleteByDbKey";
+                InitDeleteParameters(cmd);
+            }
+            cmd.ExecuteNonQuery();
+
+            if (_dataRowState == DataRowState.Added)
+            {
+                 _purchaseInvoiceCreditLineID.CurrentValue = Convert.ToInt64(cmd.Parameters["ReturnValue"].Value);
+                 _purchaseInvoiceCreditLineID.OriginalValue = _purchaseInvoiceCreditLineID.CurrentValue;
+            }
+            _dataRowState = DataRowState.Unchanged;
+        }
+
+        protected virtual void OnAddingDataFieldToCollection (DataField field)
+        {
+            this._fields.Add(field);
+        }
+
+        protected void InitializeDataFieldCollection()
+        {
+            OnAddingDataFieldToCollection(_purchaseInvoiceCreditLineID);
+            OnAddingDataFieldToCollection(_purchaseInvoiceCreditID);
+            OnAddingDataFieldToCollection(_lineNumber);
+            OnAddingDataFieldToCollection(_itemCode);
+            OnAddingDataFieldToCollection(_itemDescription);
+            OnAddingDataFieldToCollection(_itemBarcode);
+            OnAddingDataFieldToCollection(_caseQuantity);
+            OnAddingDataFieldToCollection(_lineQuantity);
+            OnAddingDataFieldToCollection(_unitPrice);
+            OnAddingDataFieldToCollection(_lineNetValue);
+            OnAddingDataFieldToCollection(_lineTaxValue);
+            OnAddingDataFieldToCollection(_lineGrossValue);
+            OnAddingDataFieldToCollection(_lineDiscountValue);
+            OnAddingDataFieldToCollection(_taxRate);
+            OnAddingDataFieldToCollection(_connectionID);
+            OnAddingDataFieldToCollection(_integrationID);
+            OnAddingDataFieldToCollection(_lineEditTypeID);
+            OnAddingDataFieldToCollection(_sysNotes);
+            OnAddingDataFieldToCollection(_recordTimeStamp);
+            OnAddingDataFieldToCollection(_unitIdentifier);
+            OnAddingDataFieldToCollection(_department);
+            OnAddingDataFieldToCollection(_subDepartment);
+        }
+
+        protected virtual void ValidateField()
+        {
+            bool hasError = false;
+            List<AvDataException> exceptions = new List<AvDataException>();
+
+            foreach(DataField df in this._fields)
+            {
+                try
+                {
+                    if (df.Nullable == false)
+                    {
+                        if ( df.DataType == typeof(String))
+                        {
+                            if (df.CurrentValue.ToString().Trim()==string.Empty)
+                            {
+                                hasError = true;
+                                exceptions.Add(new AvMissingDataException(df));
+                            }
+                        }
+                        else if (df.DataType == typeof(System.DateTime))
+                        {
+                            if (MyDateTime.IsMinValue((DateTime)df.CurrentValue) == true)
+                            {
+                                hasError = true;
+                                exceptions.Add(new AvInvalidDataException(df));
+                            }
+                        }
+                    }
+                    if (df.DataType == typeof(String))
+                    {
+                        if (df.MaxLength != -1)
+                        {
+                            if (df.CurrentValue.ToString().Length>df.MaxLength)
+                            {
+                                hasError = true;
+                                exceptions.Add(new AvDataOverflowException(df));
+                            }
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    throw;
+                }
+            }
+
+            if (hasError == true)
+            {
+                throw new AvValidationException("Update", TABLE_NAME, exceptions);
+            }
+        }
+
+        #region SetDefaults
+        private void SetDefaults()
+        {
+            _purchaseInvoiceCreditLineID.CurrentValue = Convert.ToInt64(0);
+            _purchaseInvoiceCreditLineID.OriginalValue = _purchaseInvoiceCreditLineID.CurrentValue;
+            _purchaseInvoiceCreditLineID.Nullable = false;
+            _purchaseInvoiceCreditLineID.IsIdentity = true;
+            
+            _purchaseInvoiceCreditID.CurrentValue = Convert.ToInt64(0);
+            _purchaseInvoiceCreditID.OriginalValue = _purchaseInvoiceCreditID.CurrentValue;
+            _purchaseInvoiceCreditID.Nullable = false;
+
+            _lineNumber.CurrentValue = Convert.ToInt32(0);
+            _lineNumber.OriginalValue = _lineNumber.CurrentValue;
+            
+            _itemCode.CurrentValue = string.Empty;
+            _itemCode.OriginalValue = _itemCode.CurrentValue;
+            _itemCode.MaxLength = 20;
+
+            _itemDescription.CurrentValue = string.Empty;
+            _itemDescription.OriginalValue = _itemDescription.CurrentValue;
+            _itemDescription.MaxLength = 60;
+
+            _itemBarcode.CurrentValue = string.Empty;
+            _itemBarcode.OriginalValue = _itemBarcode.CurrentValue;
+            _itemBarcode.MaxLength = 30;
+
+            _caseQuantity.CurrentValue = Convert.ToDouble(0);
+            _caseQuantity.OriginalValue = _caseQuantity.CurrentValue;
+            
+            _lineQuantity.CurrentValue = Convert.ToDouble(0);
+            _lineQuantity.OriginalValue = _lineQuantity.CurrentValue;
+            
+            _unitPrice.CurrentValue = Convert.ToDouble(0);
+            _unitPrice.OriginalValue = _unitPrice.CurrentValue;
+            
+            _lineNetValue.CurrentValue = Convert.ToDouble(0);
+            _lineNetValue.OriginalValue = _lineNetValue.CurrentValue;
+            
+            _lineTaxValue.CurrentValue = Convert.ToDouble(0);
+            _lineTaxValue.OriginalValue = _lineTaxValue.CurrentValue;
+            
+            _lineGrossValue.CurrentValue = Convert.ToDouble(0);
+            _lineGrossValue.OriginalValue = _lineGrossValue.CurrentValue;
+            
+            _lineDiscountValue.CurrentValue = Convert.ToDouble(0);
+            _lineDiscountValue.OriginalValue = _lineDiscountValue.CurrentValue;
+            
+            _taxRate.CurrentValue = Convert.ToDouble(0);
+            _taxRate.OriginalValue = _taxRate.CurrentValue;
+            
+            _connectionID.CurrentValue = Convert.ToInt64(0);
+            _connectionID.OriginalValue = _connectionID.CurrentValue;
+            
+            _integrationID.CurrentValue = string.Empty;
+            _integrationID.OriginalValue = _integrationID.CurrentValue;
+            _integrationID.MaxLength = 50;
+
+            _lineEditTypeID.CurrentValue = Convert.ToInt32(0);
+            _lineEditTypeID.OriginalValue = _lineEditTypeID.CurrentValue;
+            _lineEditTypeID.Nullable = false;
+
+            _sysNotes.CurrentValue = string.Empty;
+            _sysNotes.OriginalValue = _sysNotes.CurrentValue;
+            _sysNotes.MaxLength = 4000;
+
+            _recordTimeStamp.CurrentValue = DateTime.Now;
+            _recordTimeStamp.OriginalValue = _recordTimeStamp.CurrentValue;
+
+            _unitIdentifier.CurrentValue = Convert.ToInt32(0);
+            _unitIdentifier.OriginalValue = _unitIdentifier.CurrentValue;
+            _unitIdentifier.Nullable = false;
+            
+            _department.CurrentValue = string.Empty;
+            _department.OriginalValue = _department.CurrentValue;
+            _department.MaxLength = 10;
+            
+            _subDepartment.CurrentValue = string.Empty;
+            _subDepartment.OriginalValue = _subDepartment.CurrentValue;
+            _subDepartment.MaxLength = 10;
+        }
+        #endregion
+
+        #region InitAddParameters
+        private void InitAddParameters(SqlCommand cmd)
+        {
+            cmd.Parameters.Add(FIELD_PURCHASEINVOICECREDITID, SqlDbType.BigInt);
+            cmd.Parameters[FIELD_PURCHASEINVOICECREDITID].Value = _purchaseInvoiceCreditID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINENUMBER, SqlDbType.Int);
+            cmd.Parameters[FIELD_LINENUMBER].Value = _lineNumber.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_ITEMCODE, SqlDbType.VarChar, 20);
+            cmd.Parameters[FIELD_ITEMCODE].Value = _itemCode.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_ITEMDESCRIPTION, SqlDbType.VarChar, 60);
+            cmd.Parameters[FIELD_ITEMDESCRIPTION].Value = _itemDescription.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_ITEMBARCODE, SqlDbType.VarChar, 30);
+            cmd.Parameters[FIELD_ITEMBARCODE].Value = _itemBarcode.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_CASEQUANTITY, SqlDbType.Decimal);
+            cmd.Parameters[FIELD_CASEQUANTITY].Value = _caseQuantity.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEQUANTITY, SqlDbType.Decimal);
+            cmd.Parameters[FIELD_LINEQUANTITY].Value = _lineQuantity.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_UNITPRICE, SqlDbType.Money);
+            cmd.Parameters[FIELD_UNITPRICE].Value = _unitPrice.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINENETVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINENETVALUE].Value = _lineNetValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINETAXVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINETAXVALUE].Value = _lineTaxValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEGROSSVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINEGROSSVALUE].Value = _lineGrossValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEDISCOUNTVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINEDISCOUNTVALUE].Value = _lineDiscountValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_TAXRATE, SqlDbType.Decimal);
+            cmd.Parameters[FIELD_TAXRATE].Value = _taxRate.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_CONNECTIONID, SqlDbType.BigInt);
+            cmd.Parameters[FIELD_CONNECTIONID].Value = _connectionID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_INTEGRATIONID, SqlDbType.VarChar, 50);
+            cmd.Parameters[FIELD_INTEGRATIONID].Value = _integrationID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEEDITTYPEID, SqlDbType.Int);
+            cmd.Parameters[FIELD_LINEEDITTYPEID].Value = _lineEditTypeID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_SYSNOTES, SqlDbType.VarChar, 4000);
+            cmd.Parameters[FIELD_SYSNOTES].Value = _sysNotes.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_RECORDTIMESTAMP, SqlDbType.DateTime);
+            cmd.Parameters[FIELD_RECORDTIMESTAMP].Value = DateTime.Now;
+            
+            cmd.Parameters.Add(FIELD_UNITIDENTIFIER, SqlDbType.Int);
+            cmd.Parameters[FIELD_UNITIDENTIFIER].Value = _unitIdentifier.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_DEPARTMENT, SqlDbType.VarChar, 10);
+            cmd.Parameters[FIELD_DEPARTMENT].Value = _department.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_SUBDEPARTMENT, SqlDbType.VarChar, 10);
+            cmd.Parameters[FIELD_SUBDEPARTMENT].Value = _subDepartment.CurrentValue;
+            
+            cmd.Parameters.Add("ReturnValue", SqlDbType.BigInt);
+            cmd.Parameters["ReturnValue"].Direction = ParameterDirection.ReturnValue;
+        }
+        #endregion
+
+        #region InitUpdateParameters
+        private void InitUpdateParameters(SqlCommand cmd)
+        {
+            cmd.Parameters.Add(FIELD_PURCHASEINVOICECREDITLINEID, SqlDbType.BigInt);
+            cmd.Parameters[FIELD_PURCHASEINVOICECREDITLINEID].Value = _purchaseInvoiceCreditLineID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_PURCHASEINVOICECREDITID, SqlDbType.BigInt);
+            cmd.Parameters[FIELD_PURCHASEINVOICECREDITID].Value = _purchaseInvoiceCreditID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINENUMBER, SqlDbType.Int);
+            cmd.Parameters[FIELD_LINENUMBER].Value = _lineNumber.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_ITEMCODE, SqlDbType.VarChar, 20);
+            cmd.Parameters[FIELD_ITEMCODE].Value = _itemCode.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_ITEMDESCRIPTION, SqlDbType.VarChar, 60);
+            cmd.Parameters[FIELD_ITEMDESCRIPTION].Value = _itemDescription.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_ITEMBARCODE, SqlDbType.VarChar, 30);
+            cmd.Parameters[FIELD_ITEMBARCODE].Value = _itemBarcode.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_CASEQUANTITY, SqlDbType.Decimal);
+            cmd.Parameters[FIELD_CASEQUANTITY].Value = _caseQuantity.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEQUANTITY, SqlDbType.Decimal);
+            cmd.Parameters[FIELD_LINEQUANTITY].Value = _lineQuantity.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_UNITPRICE, SqlDbType.Money);
+            cmd.Parameters[FIELD_UNITPRICE].Value = _unitPrice.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINENETVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINENETVALUE].Value = _lineNetValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINETAXVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINETAXVALUE].Value = _lineTaxValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEGROSSVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINEGROSSVALUE].Value = _lineGrossValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEDISCOUNTVALUE, SqlDbType.Money);
+            cmd.Parameters[FIELD_LINEDISCOUNTVALUE].Value = _lineDiscountValue.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_TAXRATE, SqlDbType.Decimal);
+            cmd.Parameters[FIELD_TAXRATE].Value = _taxRate.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_CONNECTIONID, SqlDbType.BigInt);
+            cmd.Parameters[FIELD_CONNECTIONID].Value = _connectionID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_INTEGRATIONID, SqlDbType.VarChar, 50);
+            cmd.Parameters[FIELD_INTEGRATIONID].Value = _integrationID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_LINEEDITTYPEID, SqlDbType.Int);
+            cmd.Parameters[FIELD_LINEEDITTYPEID].Value = _lineEditTypeID.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_SYSNOTES, SqlDbType.VarChar, 4000);
+            cmd.Parameters[FIELD_SYSNOTES].Value = _sysNotes.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_UNITIDENTIFIER, SqlDbType.Int);
+            cmd.Parameters[FIELD_UNITIDENTIFIER].Value = _unitIdentifier.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_DEPARTMENT, SqlDbType.VarChar, 10);
+            cmd.Parameters[FIELD_DEPARTMENT].Value = _department.CurrentValue;
+            
+            cmd.Parameters.Add(FIELD_SUBDEPARTMENT, SqlDbType.VarChar, 10);
+            cmd.Parameters[FIELD_SUBDEPARTMENT].Value = _subDepartment.CurrentValue;
+        }
+        #endregion
+
+        #region InitDeleteParameters
+        private void InitDeleteParameters(SqlCommand cmd)
+        {
+            cmd.Parameters.Add(FIELD_PURCHASEINVOICECREDITLINEID, SqlDbType.BigInt);
+            cmd.Parameters[FIELD_PURCHASEINVOICECREDITLINEID].Value = _purchaseInvoiceCreditLineID.CurrentValue;
+        }
+
+        #endregion
+        #endregion
+
+
+        #region Fields
+        public const string TABLE_NAME = "[PurchaseInvoiceCreditLine]";
+        public const string FIELD_PURCHASEINVOICECREDITLINEID = "PurchaseInvoiceCreditLineID";
+        public const string FIELD_PURCHASEINVOICECREDITID = "PurchaseInvoiceCreditID";
+        public const string FIELD_LINENUMBER = "LineNumber";
+        public const string FIELD_ITEMCODE = "ItemCode";
+        public const string FIELD_ITEMDESCRIPTION = "ItemDescription";
+        public const string FIELD_ITEMBARCODE = "ItemBarcode";
+        public const string FIELD_CASEQUANTITY = "CaseQuantity";
+        public const string FIELD_LINEQUANTITY = "LineQuantity";
+        public const string FIELD_UNITPRICE = "UnitPrice";
+        public const string FIELD_LINENETVALUE = "LineNetValue";
+        public const string FIELD_LINETAXVALUE = "LineTaxValue";
+        public const string FIELD_LINEGROSSVALUE = "LineGrossValue";
+        public const string FIELD_LINEDISCOUNTVALUE = "LineDiscountValue";
+        public const string FIELD_TAXRATE = "TaxRate";
+        public const string FIELD_CONNECTIONID = "ConnectionID";
+        public const string FIELD_INTEGRATIONID = "IntegrationID";
+        public const string FIELD_LINEEDITTYPEID = "LineEditTypeID";
+        public const string FIELD_SYSNOTES = "SysNotes";
+        public const string FIELD_RECORDTIMESTAMP = "RecordTimeStamp";
+        public const string FIELD_UNITIDENTIFIER = "UnitIdentifier";
+        public const string FIELD_DEPARTMENT = "Department";
+        public const string FIELD_SUBDEPARTMENT = "SubDepartment";
+        
+        protected DataField _purchaseInvoiceCreditLineID = new DataField("PurchaseInvoiceCreditLineID", typeof(System.Int64), true);
+        protected DataField _purchaseInvoiceCreditID = new DataField("PurchaseInvoiceCreditID", typeof(System.Int64), false);
+        protected DataField _lineNumber = new DataField("LineNumber", typeof(System.Int32), false);
+        protected DataField _itemCode = new DataField("ItemCode", typeof(System.String), false);
+        protected DataField _itemDescription = new DataField("ItemDescription", typeof(System.String), false);
+        protected DataField _itemBarcode = new DataField("ItemBarcode", typeof(System.String), false);
+        protected DataField _caseQuantity = new DataField("CaseQuantity", typeof(System.Double), false);
+        protected DataField _lineQuantity = new DataField("LineQuantity", typeof(System.Double), false);
+        protected DataField _unitPrice = new DataField("UnitPrice", typeof(System.Double), false);
+        protected DataField _lineNetValue = new DataField("LineNetValue", typeof(System.Double), false);
+        protected DataField _lineTaxValue = new DataField("LineTaxValue", typeof(System.Double), false);
+        protected DataField _lineGrossValue = new DataField("LineGrossValue", typeof(System.Double), false);
+        protected DataField _lineDiscountValue = new DataField("LineDiscountValue", typeof(System.Double), false);
+        protected DataField _taxRate = new DataField("TaxRate", typeof(System.Double), false);
+        protected DataField _connectionID = new DataField("ConnectionID", typeof(System.Int64), false);
+        protected DataField _integrationID = new DataField("IntegrationID", typeof(System.String), false);
+        protected DataField _lineEditTypeID = new DataField("LineEditTypeID", typeof(System.Int32), false);
+        protected DataField _sysNotes = new DataField("SysNotes", typeof(System.String), false);
+        protected DataField _recordTimeStamp = new DataField("RecordTimeStamp", typeof(System.DateTime), false);
+        protected DataField _unitIdentifier = new DataField("UnitIdentifier", typeof(System.Int32), false);
+        protected DataField _department = new DataField("Department", typeof(System.String), false);
+        protected DataField _subDepartment = new DataField("SubDepartment", typeof(System.String), false);
+        #endregion
+    }
+}

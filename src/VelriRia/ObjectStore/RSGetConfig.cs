@@ -1,0 +1,7 @@
+namespace VelriRia.ObjectStore
+{
+    public class RSGetConfig : PersistentObjects.PersistentRSGetConfig
+    {
+        public bool UseODBC => !string.IsNullOrEmpty(RSODBCConnString);
+    }
+}

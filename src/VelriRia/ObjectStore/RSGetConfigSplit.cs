@@ -1,0 +1,6 @@
+namespace VelriRia.ObjectStore
+{
+    public class RSGetConfigSplit : PersistentObjects.PersistentRSGetConfigSplit
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace VelriRia.ObjectStore
+{
+    class SubDepartment : PersistentObjects.PersistentSubDepartment
+    {
+    }
+}
