@@ -75,5 +75,14 @@ namespace VelriRia.ObjectStore
         }
     }
 
-
+    /// <summary>
+    /// Transaction codes of the sales that a link writes itself; an account customer's code is the cash one's neighbour.
+    /// </summary>
+    internal enum TransactionCodeEnum
+    {
+        SaleAccount = 1,
+        Sale = 2,
+        MiscellaneousAccount = 3,
+        Miscellaneous = 4
+    }
 }

@@ -431,7 +431,7 @@ namespace VelriRia.CaptivaLink
         {
             try
             {
-                if (force || CaptivaGetLogs.IsDateToGet(date, config.SiteID, "retail"))
+                if (force || CaptivaGetLogs.IsDateToGet(date, config.SiteID, "retail", string.Empty))
                 {
                     CaptivaLink captiva = new CaptivaLink(config);
                     captiva.ImportDate(config, date);

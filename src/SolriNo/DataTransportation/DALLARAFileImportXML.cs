@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using System.Linq;
 using VelriRia.Data;
 using Advent.CodeBase;
+using DBCommand = System.Data.SqlClient.SqlCommand;
 
 namespace VelriRia
 {
@@ -88,7 +89,7 @@ namespace VelriRia
 				{
 					long newRecordID;
 
-					if (Component.AppEnvironment == AppEnvironment.Console && _shop.IsMultishop)
+					if (Component.AppEnvironment == ApplicationEnvironmentEnum.HeadOffice && _shop.IsMultishop)
                     {
                         string shopCodeOnRow = row.Element(_shopCodeFieldCode).Value.ToLower().Trim();
 						if (!_shop.MultiShopCodeExists(row.Element(_shopCodeFieldCode).Value))
@@ -314,7 +315,7 @@ namespace VelriRia
             string deleteChildCommandText = "delete b from {0} a, {1} b where a.{2} = b.{2} and a.ShopCode = '{3}'";
             if (_shop.IsMultishop)
             {
-                if (Component.AppEnvironment == AppEnvironment.Console)
+                if (Component.AppEnvironment == ApplicationEnvironmentEnum.HeadOffice)
                 {
                     //eyefinder console
                     shopCodeToFilter = _shop.MultiShopCodeSQLList;

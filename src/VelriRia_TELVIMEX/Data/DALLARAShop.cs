@@ -401,7 +401,7 @@ namespace VelriRia.Data
 			if (String.IsNullOrEmpty(this.ShopName))
 				errors.Add(new ValidationError(String.Format("Shop: {0}", this.ShopCode), "Shop Name", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
 
-			if (this.IsMultishop && Component.AppEnvironment == DallaraSettings.Enums.AppEnvironment.MAC && this.MultiShopCodes.Count==0)
+			if (this.IsMultishop && VelriRia.Component.AppEnvironment == ApplicationEnvironmentEnum.HeadOffice && this.MultiShopCodes.Count==0)
 				errors.Add(new ValidationError(String.Format("Shop: {0}", this.ShopCode), "Shop Code List", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
 
 			this.ValidateSettingFolder(errors, "Inbox Path", this.InboxPath);

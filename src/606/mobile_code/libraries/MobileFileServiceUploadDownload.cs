@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Advent;
 using Advent.Common;
 using Advent.Common.Data;
-using SELVIVIA;
 using System.Net;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;

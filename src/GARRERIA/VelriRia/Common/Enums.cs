@@ -4,6 +4,7 @@ namespace VelriRia
     public enum CSVMapDocTypeEnum
     {
         InvoiceCredit = 0,
+        PurchaseInvoiceCreditNote = InvoiceCredit,
         EuroDataTransaction = 10,
     }
 

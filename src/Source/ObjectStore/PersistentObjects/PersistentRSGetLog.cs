@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Advent.CodeBase;
 using Advent.Data.Core;
-using VelriRia.ObjectStore.UserObjects;
 
 namespace VelriRia.ObjectStore.PersistentObjects
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using Advent.CodeBase;
 using Advent.Data.Core;
-using VelriRia.ObjectStore.UserObjects;
 
 namespace VelriRia.ObjectStore.PersistentObjects
 {

@@ -250,7 +250,7 @@ namespace VelriRia.EdgePoSLink {
                         row.AccountLedgerID = module == "Retail" ? 0 : 1;
                         row.AccountReference = trader.Get( module == "Retail" ? "custNo" : "suppNo");
                         row.AccountName = trader.Get("name");
-                        row.BWGAccountNumber = trader.Get("accsReference");
+                        row.VALVIDORAccountNumber = trader.Get("accsReference");
                         row.AddressLine1 = string.Empty;
                         row.AddressLine2 = string.Empty;
                         row.AddressLine3 = string.Empty;

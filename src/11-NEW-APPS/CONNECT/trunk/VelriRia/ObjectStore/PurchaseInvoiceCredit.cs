@@ -4,6 +4,16 @@ namespace VelriRia.ObjectStore
 {
     class PurchaseInvoiceCredit : PersistentObjects.PersistentPurchaseInvoiceCredit
     {
+        public enum DirectionEnum
+        {
+            Receiving = 1
+        }
+
+        public enum UnitIdentifierENum
+        {
+            Unknown = 0
+        }
+
         private PurchaseInvoiceCreditLines _lines;
         public PurchaseInvoiceCreditLines Lines
         {
