@@ -1,0 +1,1 @@
+-- Nothing left to do: CALRIRIALink_Init creates the Calriria tables as they are now.

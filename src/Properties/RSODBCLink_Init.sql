@@ -1,0 +1,1 @@
+-- Nothing left to do: RSLink_10_Init creates the ODBC columns of RSGetConfig.

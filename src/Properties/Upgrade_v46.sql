@@ -1,0 +1,2 @@
+UPDATE [dbo].[SysInfo] SET [BuildVersion] = 46
+GO

@@ -1,0 +1,2 @@
+UPDATE [dbo].[SysInfo] SET [BuildVersion] = 77
+GO

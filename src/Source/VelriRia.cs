@@ -1418,6 +1418,8 @@ namespace VelriRia
 
         private static void RunVersionUpgrade_RSLink(params string[] scripts)
         {
+            foreach (string script in scripts)
+                RunSQLBatchFile(script);
         }
     }
 }

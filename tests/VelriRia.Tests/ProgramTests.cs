@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace VelriRia.Tests
@@ -9,13 +7,10 @@ namespace VelriRia.Tests
         [Fact]
         public void WrongArgumentEndsWithExitCode1AndTheMessageInTheEventLog()
         {
-            var eventLog = Run.TempFolder();
-
-            var result = Run.Program(new[] { "/x" }, eventLog);
+            var result = Run.Program(Run.Install(null), "/x");
 
             Assert.Equal(1, result.ExitCode);
-            var entries = Directory.GetFiles(eventLog, "*.log", SearchOption.AllDirectories).Select(File.ReadAllText).ToList();
-            Assert.Contains(entries, e => e.Contains(string.Format(Properties.Resources.ErrorMessage_InvalidParameter, "/x")));
+            Assert.Contains(string.Format(Properties.Resources.ErrorMessage_InvalidParameter, "/x"), result.EventLog);
         }
     }
 }

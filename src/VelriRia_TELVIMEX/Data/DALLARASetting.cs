@@ -100,7 +100,7 @@ namespace VelriRia.Data
 			}
 		}
 		
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_LogPath", DbType="VarChar(255) NOT NULL", CanBeNull=false, UpdateCheck=UpdateCheck.Never)]
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_LogPath", DbType="VarChar(255)", UpdateCheck=UpdateCheck.Never)]
 		public string LogPath
 		{
 			get
@@ -118,7 +118,7 @@ namespace VelriRia.Data
 			}
 		}
 		
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ArchivePath", DbType="VarChar(255) NOT NULL", CanBeNull=false, UpdateCheck=UpdateCheck.Never)]
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ArchivePath", DbType="VarChar(255)", UpdateCheck=UpdateCheck.Never)]
 		public string ArchivePath
 		{
 			get
@@ -136,7 +136,7 @@ namespace VelriRia.Data
 			}
 		}
 		
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ErrorPath", DbType="VarChar(255) NOT NULL", CanBeNull=false, UpdateCheck=UpdateCheck.Never)]
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ErrorPath", DbType="VarChar(255)", UpdateCheck=UpdateCheck.Never)]
 		public string ErrorPath
 		{
 			get

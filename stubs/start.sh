@@ -1,0 +1,57 @@
+#!/bin/sh
+# Starts the stand-ins that VelriRia's runs and tests need, on loopback, with their data in a temporary folder
+# (VELRIRIA_STUBS, default /tmp/velriria-stubs); what already runs is left running. See README.md.
+#   MariaDB                       127.0.0.1:${MARIADB_PORT:-3307}   user velriria / velriria
+#   SQL Server stand-in (TDS)     127.0.0.1:${SQLSERVER_PORT:-1433} the same logins, on MariaDB
+set -e
+ROOT=$(cd "$(dirname "$0")/.." && pwd)
+DIR=${VELRIRIA_STUBS:-/tmp/velriria-stubs}
+MARIADB_PORT=${MARIADB_PORT:-3307}
+SQLSERVER_PORT=${SQLSERVER_PORT:-1433}
+mkdir -p "$DIR"
+
+running() {
+    [ -f "$DIR/$1.pid" ] && kill -0 "$(cat "$DIR/$1.pid")" 2>/dev/null
+}
+
+wait_port() {
+    python3 - "$1" "$2" <<'PY'
+import socket, sys, time
+for _ in range(120):
+    try:
+        socket.create_connection(('127.0.0.1', int(sys.argv[1])), 1).close(); sys.exit(0)
+    except OSError:
+        time.sleep(0.5)
+sys.exit('%s did not start' % sys.argv[2])
+PY
+}
+
+mariadb_sql() {
+    mariadb --no-defaults -S "$DIR/mariadb.sock" -uroot "$@"
+}
+
+# MariaDB: the SQL Server stand-in's storage, and the databases of the CBE and RS back offices
+if ! running mariadb; then
+    fresh=
+    if [ ! -d "$DIR/mariadb" ]; then
+        mariadb-install-db --no-defaults --user="$(id -un)" --datadir="$DIR/mariadb" --auth-root-authentication-method=normal \
+            --skip-test-db --lower-case-table-names=1 > "$DIR/mariadb-install.log" 2>&1
+        fresh=1
+    fi
+    mariadbd --no-defaults --user="$(id -un)" --datadir="$DIR/mariadb" --socket="$DIR/mariadb.sock" --port="$MARIADB_PORT" \
+        --bind-address=127.0.0.1 --lower-case-table-names=1 --skip-log-bin --log-error="$DIR/mariadb.log" \
+        --pid-file="$DIR/mariadb.pid" > /dev/null 2>&1 &
+    wait_port "$MARIADB_PORT" MariaDB
+    if [ -n "$fresh" ]; then
+        mariadb_sql -e "CREATE USER 'velriria'@'%' IDENTIFIED BY 'velriria'; GRANT ALL ON *.* TO 'velriria'@'%' WITH GRANT OPTION;"
+    fi
+fi
+
+# SQL Server stand-in
+if ! running sqlserver; then
+    dotnet build "$ROOT/stubs/SqlServer/SqlServer.csproj" -nologo -v q -o "$DIR/bin/sqlserver" > "$DIR/sqlserver-build.log" 2>&1 \
+        || { cat "$DIR/sqlserver-build.log"; exit 1; }
+    nohup dotnet "$DIR/bin/sqlserver/SqlServerStandIn.dll" "$SQLSERVER_PORT" 127.0.0.1 "$MARIADB_PORT" > "$DIR/sqlserver.log" 2>&1 &
+    echo $! > "$DIR/sqlserver.pid"
+    wait_port "$SQLSERVER_PORT" "SQL Server stand-in"
+fi
