@@ -3,11 +3,17 @@
 # (VELRIRIA_STUBS, default /tmp/velriria-stubs); what already runs is left running. See README.md.
 #   MariaDB                       127.0.0.1:${MARIADB_PORT:-3307}   user velriria / velriria
 #   SQL Server stand-in (TDS)     127.0.0.1:${SQLSERVER_PORT:-1433} the same logins, on MariaDB
+#   SMTP (Debian python3-aiosmtpd) 127.0.0.1:${SMTP_PORT:-2525} STARTTLS with a certificate made here and trusted by
+#                                 the machine and Mono (host name localhost), login velriria / velriria; mails kept
+#                                 in $VELRIRIA_STUBS/mail
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 DIR=${VELRIRIA_STUBS:-/tmp/velriria-stubs}
 MARIADB_PORT=${MARIADB_PORT:-3307}
 SQLSERVER_PORT=${SQLSERVER_PORT:-1433}
+SMTP_PORT=${SMTP_PORT:-2525}
+SUDO=
+[ "$(id -u)" = 0 ] || SUDO="sudo -n"
 mkdir -p "$DIR"
 
 running() {
@@ -54,4 +60,26 @@ if ! running sqlserver; then
     nohup dotnet "$DIR/bin/sqlserver/SqlServerStandIn.dll" "$SQLSERVER_PORT" 127.0.0.1 "$MARIADB_PORT" > "$DIR/sqlserver.log" 2>&1 &
     echo $! > "$DIR/sqlserver.pid"
     wait_port "$SQLSERVER_PORT" "SQL Server stand-in"
+fi
+
+# certificate of the mail server, trusted by the machine (and by Mono, through ca-certificates-mono)
+if [ ! -f "$DIR/tls/server.crt" ]; then
+    mkdir -p "$DIR/tls"
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=VelriRia stand-ins CA" \
+        -keyout "$DIR/tls/ca.key" -out "$DIR/tls/ca.crt" > /dev/null 2>&1
+    openssl req -newkey rsa:2048 -nodes -subj "/CN=localhost" -keyout "$DIR/tls/server.key" -out "$DIR/tls/server.csr" > /dev/null 2>&1
+    printf 'subjectAltName=DNS:localhost,IP:127.0.0.1\nbasicConstraints=CA:FALSE\nextendedKeyUsage=serverAuth\n' > "$DIR/tls/server.ext"
+    openssl x509 -req -in "$DIR/tls/server.csr" -CA "$DIR/tls/ca.crt" -CAkey "$DIR/tls/ca.key" -CAcreateserial -days 3650 \
+        -extfile "$DIR/tls/server.ext" -out "$DIR/tls/server.crt" > /dev/null 2>&1
+    $SUDO cp "$DIR/tls/ca.crt" /usr/local/share/ca-certificates/velriria-stubs.crt
+    $SUDO update-ca-certificates --fresh > "$DIR/tls/update.log" 2>&1
+fi
+
+# SMTP server
+if ! running smtp; then
+    mkdir -p "$DIR/mail/tmp" "$DIR/mail/new" "$DIR/mail/cur"
+    nohup /usr/bin/python3 -W ignore "$ROOT/stubs/smtp.py" "$SMTP_PORT" "$DIR/tls/server.crt" "$DIR/tls/server.key" "$DIR/mail" \
+        velriria velriria > "$DIR/smtp.log" 2>&1 &
+    echo $! > "$DIR/smtp.pid"
+    wait_port "$SMTP_PORT" "SMTP server"
 fi

@@ -204,29 +204,38 @@ namespace DevExpress.XtraEditors
         public RepositoryItemCheckEdit Properties { get; private set; }
     }
 
-    public class TextEdit : TextBox
+    public class TextEdit : UserControl
     {
+        protected readonly TextBox Box = new TextBox { Dock = DockStyle.Fill };
+
         public event EventHandler EditValueChanged;
 
         public TextEdit()
         {
-            Properties = new RepositoryItemTextEdit(this);
+            Height = 20;
+            Controls.Add(Box);
+            Box.TextChanged += (s, e) =>
+            {
+                OnTextChanged(e);
+                if (EditValueChanged != null)
+                    EditValueChanged(this, e);
+            };
+            Properties = new RepositoryItemTextEdit(Box);
         }
 
         public RepositoryItemTextEdit Properties { get; private set; }
+
+        public override string Text
+        {
+            get { return Box.Text; }
+            set { Box.Text = value; }
+        }
 
         [Bindable(true)]
         public object EditValue
         {
             get { return Text; }
             set { Text = value == null ? string.Empty : Convert.ToString(value); }
-        }
-
-        protected override void OnTextChanged(EventArgs e)
-        {
-            base.OnTextChanged(e);
-            if (EditValueChanged != null)
-                EditValueChanged(this, e);
         }
     }
 
@@ -236,9 +245,11 @@ namespace DevExpress.XtraEditors
 
         public ButtonEdit()
         {
-            var button = new Button { Text = "...", Dock = DockStyle.Right, Width = 24, Cursor = Cursors.Default };
+            var button = new Button { Text = "...", Dock = DockStyle.Right, Width = 24 };
             button.Click += (s, e) => { if (ButtonClick != null) ButtonClick(this, new ButtonPressedEventArgs()); };
             Controls.Add(button);
+            button.BringToFront();
+            Box.BringToFront();
         }
     }
 

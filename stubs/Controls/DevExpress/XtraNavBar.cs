@@ -165,21 +165,14 @@ namespace DevExpress.XtraNavBar
 
         private Control CreateLinkLabel(NavBarItemLink link)
         {
-            var label = new LinkLabel
-            {
-                Text = link.Item.Caption,
-                Image = link.Item.SmallImage,
-                ImageAlign = ContentAlignment.MiddleLeft,
-                TextAlign = ContentAlignment.MiddleLeft,
-                Padding = new Padding(link.Item.SmallImage == null ? 0 : 20, 0, 0, 0),
-                AutoSize = true,
-                Margin = new Padding(10, LinkInterval, 3, 3),
-                Enabled = link.Item.Enabled,
-                Tag = link
-            };
+            var row = new FlowLayoutPanel { AutoSize = true, WrapContents = false, Margin = new Padding(6, LinkInterval, 3, 0) };
+            if (link.Item.SmallImage != null)
+                row.Controls.Add(new PictureBox { Image = link.Item.SmallImage, Size = link.Item.SmallImage.Size, Margin = new Padding(0, 2, 2, 0) });
+            var label = new LinkLabel { Text = link.Item.Caption, AutoSize = true, Enabled = link.Item.Enabled, Margin = new Padding(0, 2, 0, 0) };
             label.LinkClicked += (s, e) => link.Item.RaiseLinkClicked(link);
             link.Item.Changed += (s, e) => label.Enabled = link.Item.Enabled;
-            return label;
+            row.Controls.Add(label);
+            return row;
         }
     }
 }

@@ -181,7 +181,8 @@ namespace Xceed.Grid
                 if (_bindingList != null)
                     _bindingList.ListChanged += BindingList_ListChanged;
 
-                BuildColumns();
+                if (!ColumnProperties().Select(p => p.Name).SequenceEqual(_columns.Select(c => c.FieldName)))
+                    BuildColumns();
                 FillRows();
             }
         }
@@ -196,18 +197,24 @@ namespace Xceed.Grid
             _view.Columns.Clear();
             _columns.Clear();
 
-            foreach (PropertyDescriptor property in ListBindingHelper.GetListItemProperties(_dataSource))
+            foreach (var property in ColumnProperties())
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-                if (type != typeof(string) && !type.IsValueType)
-                    continue;
-
                 DataGridViewColumn viewColumn = type == typeof(bool) ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
                 viewColumn.Name = property.Name;
                 viewColumn.HeaderText = property.DisplayName;
                 _view.Columns.Add(viewColumn);
                 _columns.Add(new Column(property, viewColumn) { ReadOnly = _readOnly });
             }
+        }
+
+        private IEnumerable<PropertyDescriptor> ColumnProperties()
+        {
+            return ListBindingHelper.GetListItemProperties(_dataSource).Cast<PropertyDescriptor>().Where(p =>
+            {
+                var type = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
+                return type == typeof(string) || type.IsValueType;
+            }).ToList();
         }
 
         private void FillRows()

@@ -234,7 +234,7 @@ namespace VelriRia
             // multishopCodeListTextBox
             // 
             this.multishopCodeListTextBox.Location = new System.Drawing.Point(330, 201);
-            this.multishopCodeListTextBox.Size = new System.Drawing.Size(280, 20);
+            this.multishopCodeListTextBox.Size = new System.Drawing.Size(240, 20);
             this.multishopCodeListTextBox.TabIndex = 20;
             this.multishopCodeListTextBox.Name = "multishopCodeListTextBox";
             // 
