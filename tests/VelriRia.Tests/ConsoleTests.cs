@@ -55,6 +55,23 @@ namespace VelriRia.Tests
             Assert.Equal(true, Run.Scalar(connectionString, "select t.IsActive from DALLARAShopTable t, DALLARATable d where t.DALLARATableID = d.DALLARATableID and d.TableName = 'Transaction'"));
             Assert.Equal(true, Run.Scalar(connectionString, "select t.AllowImport from DALLARAShopTable t, DALLARATable d where t.DALLARATableID = d.DALLARATableID and d.TableName = 'Transaction'"));
             Assert.Equal(8, Run.Scalar(connectionString, "select count(*) from DALLARAShopTable"));
+
+            Run.Connect(connectionString);
+            using (var form = new ConsoleForm())
+            {
+                form.InitializeForm();
+                form.Show();
+                Dialogs.ClickLink(form, "Shop Settings");
+                var shops = Dialogs.Find<ShopSettingsControl>(form);
+                Assert.Equal("S001", Dialogs.Find<TextEdit>(shops, "shopCodeTextBox").EditValue);
+                Dialogs.Find<TextEdit>(shops, "shopNameTextBox").EditValue = "Not saved";
+
+                var dialogs = Dialogs.Answer(() => Dialogs.Find<Button>(form, "cancelButton").PerformClick());
+
+                Assert.Single(dialogs);
+                Assert.False(form.Visible);
+            }
+            Assert.Equal("First Shop", Run.Scalar(connectionString, "select ShopName from DALLARAShop"));
         }
     
         [Fact]

@@ -122,6 +122,7 @@ namespace DevExpress.XtraEditors.Repository
                 _dataSource = value;
                 var rows = value as IEnumerable;
                 _owner.DataSource = rows == null ? null : new ArrayList(rows.Cast<object>().ToList());
+                _owner.SelectedIndex = -1;
             }
         }
 
@@ -278,7 +279,7 @@ namespace DevExpress.XtraEditors
 
         public object EditValue
         {
-            get { return SelectedIndex < 0 ? null : SelectedValue; }
+            get { return SelectedIndex < 0 || string.IsNullOrEmpty(ValueMember) ? null : SelectedValue; }
             set
             {
                 if (value == null)

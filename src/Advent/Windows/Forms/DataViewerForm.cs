@@ -16,7 +16,10 @@ namespace Advent.Windows.Forms
             Size = new System.Drawing.Size(640, 400);
             StartPosition = FormStartPosition.CenterParent;
             _grid.Dock = DockStyle.Fill;
+            var closeButton = new Button { Text = "Close", DialogResult = DialogResult.Cancel, Dock = DockStyle.Bottom };
             Controls.Add(_grid);
+            Controls.Add(closeButton);
+            CancelButton = closeButton;
         }
 
         public XGridControl XGridControl
