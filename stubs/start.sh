@@ -6,12 +6,14 @@
 #   SMTP (Debian python3-aiosmtpd) 127.0.0.1:${SMTP_PORT:-2525} STARTTLS with a certificate made here and trusted by
 #                                 the machine and Mono (host name localhost), login velriria / velriria; mails kept
 #                                 in $VELRIRIA_STUBS/mail
+#   FTP (Debian python3-pyftpdlib) 127.0.0.1:${FTP_PORT:-2121}   login velriria / velriria, files in $VELRIRIA_STUBS/ftp
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 DIR=${VELRIRIA_STUBS:-/tmp/velriria-stubs}
 MARIADB_PORT=${MARIADB_PORT:-3307}
 SQLSERVER_PORT=${SQLSERVER_PORT:-1433}
 SMTP_PORT=${SMTP_PORT:-2525}
+FTP_PORT=${FTP_PORT:-2121}
 SUDO=
 [ "$(id -u)" = 0 ] || SUDO="sudo -n"
 mkdir -p "$DIR"
@@ -82,4 +84,12 @@ if ! running smtp; then
         velriria velriria > "$DIR/smtp.log" 2>&1 &
     echo $! > "$DIR/smtp.pid"
     wait_port "$SMTP_PORT" "SMTP server"
+fi
+
+# FTP server
+if ! running ftp; then
+    mkdir -p "$DIR/ftp"
+    nohup /usr/bin/python3 "$ROOT/stubs/ftp.py" "$FTP_PORT" "$DIR/ftp" velriria velriria > "$DIR/ftp.log" 2>&1 &
+    echo $! > "$DIR/ftp.pid"
+    wait_port "$FTP_PORT" "FTP server"
 fi

@@ -206,3 +206,18 @@ BEGIN
 	WHERE [RSGetLogID] = @RSGetLogID
 END
 GO
+CREATE PROCEDURE [dbo].[RS_LinkServer]
+AS
+BEGIN
+	-- The RS back-office database is on this server: the RS procedures read it by its three-part name [RS].[dbo],
+	-- so there is no linked server to add.
+	RETURN 0
+END
+GO
+CREATE PROCEDURE [dbo].[RS_DropServer]
+AS
+BEGIN
+	-- Nothing to drop: see RS_LinkServer.
+	RETURN 0
+END
+GO

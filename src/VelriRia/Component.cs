@@ -256,6 +256,7 @@ namespace VelriRia
             smtp.UseDefaultCredentials = false;
             smtp.Credentials = networkCredential;
             smtp.Send(message);
+            message.Dispose();
         }
 
         public static void HandleErrorOfLastResort(string source, Exception ex)
@@ -308,12 +309,12 @@ namespace VelriRia
         private static string GetUniqueFileName(string baseFileName)
         {
             string _baseFileName = baseFileName;
-            string newFileName = string.Format(@"{0}\{1}.log", AppFolderErrors, _baseFileName);
+            string newFileName = Path.Combine(AppFolderErrors, _baseFileName + ".log");
             if (File.Exists(newFileName))
             {
                 for (int i = 2; i < 9999; i++)
                 {
-                    newFileName = string.Format(@"{0}\{1} ({2}).log", AppFolderErrors, _baseFileName, i.ToString());
+                    newFileName = Path.Combine(AppFolderErrors, string.Format("{0} ({1}).log", _baseFileName, i.ToString()));
                     if (!File.Exists(newFileName))
                         break;
                 }
@@ -329,12 +330,12 @@ namespace VelriRia
                 try
                 {
                     //Get common appdata folder for this app
-                    string folder = string.Format(@"{0}\{1}", Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), Application.ProductName);
+                    string folder = Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), Application.ProductName);
                     if (!Directory.Exists(folder))
                         Directory.CreateDirectory(folder);
 
                     //Replace with APPDIR\Errors
-                    folder = string.Format(@"{0}\Errors", folder);
+                    folder = Path.Combine(folder, "Errors");
                     if (!Directory.Exists(folder))
                         Directory.CreateDirectory(folder);
 

@@ -29,10 +29,10 @@ namespace VelriRia {
         /// <returns>the request, or null when there is none</returns>
         public static XmlDocument DownloadRemoteArguments(string kind) {
             string fileName = kind + ".xml";
-            if (!FTPTransferService.FolderExists("/" + RequestsFolder) || !FTPTransferService.GetFileList("/" + RequestsFolder).Contains(fileName))
+            if (!FTPTransferService.FolderExists(RequestsFolder) || !FTPTransferService.GetFileList(RequestsFolder).Contains(fileName))
                 return null;
 
-            string remotePath = string.Format("/{0}/{1}", RequestsFolder, fileName);
+            string remotePath = string.Format("{0}/{1}", RequestsFolder, fileName);
             string localPath = Path.Combine(Path.GetTempPath(), string.Format("{0}_{1}", DateTime.Now.ToString("yyyyMMddHHmmss"), fileName));
             FTPTransferService.DownloadFile(remotePath, ref localPath);
 
@@ -51,7 +51,7 @@ namespace VelriRia {
             string folder = Path.Combine(Path.GetTempPath(), "dallara_upgrade");
             Directory.CreateDirectory(folder);
 
-            string remotePath = "/" + downloadLink.Replace("\\", "/").TrimStart('/');
+            string remotePath = downloadLink.Replace("\\", "/").TrimStart('/');
             string localPath = Path.Combine(folder, Path.GetFileName(remotePath));
             FTPTransferService.DownloadFile(remotePath, ref localPath);
             return localPath;
@@ -120,7 +120,7 @@ namespace VelriRia {
             bool success = true;
             foreach (DALLARAShop shop in ExchangingShops()) {
                 try {
-                    string remoteFolder = string.Format("/{0}/{1}", shop.ShopCode, Component.AppEnvironment == ApplicationEnvironmentEnum.Shop ? ToShopFolder : ToHeadOfficeFolder);
+                    string remoteFolder = string.Format("{0}/{1}", shop.ShopCode, Component.AppEnvironment == ApplicationEnvironmentEnum.Shop ? ToShopFolder : ToHeadOfficeFolder);
                     if (!FTPTransferService.FolderExists(remoteFolder))
                         continue;
 
@@ -145,17 +145,17 @@ namespace VelriRia {
         /// <returns>the number of logs deleted</returns>
         public static int DeleteOldLogs() {
             int olderThanDays = Program.gDBContext.Settings.DeleteLogOlderThan;
-            if (olderThanDays == 0 || !FTPTransferService.FolderExists("/" + LogsFolder))
+            if (olderThanDays == 0 || !FTPTransferService.FolderExists(LogsFolder))
                 return 0;
 
             int count = 0;
-            foreach (string fileName in FTPTransferService.GetFileList("/" + LogsFolder)) {
+            foreach (string fileName in FTPTransferService.GetFileList(LogsFolder)) {
                 DateTime logDate;
                 if (fileName.Length < 16 || !DateTime.TryParseExact(fileName.Substring(0, 16), "yyyy.MM.dd_HH.mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out logDate))
                     continue;
 
                 if ((DateTime.Today - logDate.Date).Days > olderThanDays) {
-                    FTPTransferService.DeleteFile(string.Format("/{0}/{1}", LogsFolder, fileName));
+                    FTPTransferService.DeleteFile(string.Format("{0}/{1}", LogsFolder, fileName));
                     count++;
                 }
             }

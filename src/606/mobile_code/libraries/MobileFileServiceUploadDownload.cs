@@ -266,7 +266,7 @@ namespace VelriRia {
             try {
 
 
-                FtpWebRequest request = CreateRequest(string.Format("{0}{1}", FTPService.FTPAccount.RemoteURL, remoteRelativePath));
+                FtpWebRequest request = CreateRequest(string.Format("{0}/{1}", FTPService.FTPAccount.RemoteURL, remoteRelativePath));
 
                 request.Method = "MKD";
 
@@ -334,7 +334,7 @@ namespace VelriRia {
             StreamReader reader = null;
 
             try {
-                FtpWebRequest request = CreateRequest(string.Format("{0}{1}", FTPService.FTPAccount.RemoteURL, remoteRelativePath));
+                FtpWebRequest request = CreateRequest(string.Format("{0}/{1}", FTPService.FTPAccount.RemoteURL, remoteRelativePath));
                 request.Method = WebRequestMethods.Ftp.ListDirectory;
 
                 request.UsePassive = true;
@@ -385,7 +385,7 @@ namespace VelriRia {
             try {
 
 
-                FtpWebRequest request = CreateRequest(string.Format("{0}{1}", FTPService.FTPAccount.RemoteURL, remoteRelativePath));
+                FtpWebRequest request = CreateRequest(string.Format("{0}/{1}", FTPService.FTPAccount.RemoteURL, remoteRelativePath));
 
                 request.Method = WebRequestMethods.Ftp.DeleteFile;
 

@@ -34,7 +34,7 @@ namespace VelriRia
                 Size = (int)new FileInfo(path).Length;
             }
             else
-                FilePath = string.Format("{0}{1}", FTPService.FTPAccount.RemoteURL, path);
+                FilePath = string.Format("{0}/{1}", FTPService.FTPAccount.RemoteURL, path);
         }
 
         public string FilePath { get; private set; }

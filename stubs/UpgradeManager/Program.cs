@@ -1,0 +1,33 @@
+// Stand-in for VelriRiaUpgradeManager.exe (see README.md), the program that VelriRia starts when an upgrade is
+// requested: VelriRiaUpgradeManager upgrade "<package>" "<program folder>" "<log folder>". It does not install the
+// package: it writes what it was asked to do into a log in the log folder, then calls the program back as the real
+// manager does once an upgrade succeeded: VelriRia.exe /s upgrade true "<log>".
+using System;
+using System.Diagnostics;
+using System.IO;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        if (args.Length != 4 || args[0] != "upgrade")
+        {
+            Console.Error.WriteLine("usage: VelriRiaUpgradeManager upgrade <package> <program folder> <log folder>");
+            return 2;
+        }
+
+        string package = args[1], programFolder = args[2], logFolder = args[3];
+        string log = Path.Combine(logFolder, string.Format("{0}_VelriRiaUpgradeManager.log", DateTime.Now.ToString("yyyy.MM.dd_HH.mm.ss")));
+        File.WriteAllText(log, string.Format("Upgrade requested{0}Package: {1} ({2} bytes){0}Program folder: {3}{0}Log folder: {4}{0}",
+            Environment.NewLine, package, File.Exists(package) ? new FileInfo(package).Length : 0, programFolder, logFolder));
+
+        var start = new ProcessStartInfo(Path.Combine(programFolder, "VelriRia.exe"), string.Format("/s upgrade true \"{0}\"", log))
+        {
+            UseShellExecute = false,
+            WorkingDirectory = programFolder,
+        };
+        using (var process = Process.Start(start))
+            process.WaitForExit();
+        return 0;
+    }
+}
