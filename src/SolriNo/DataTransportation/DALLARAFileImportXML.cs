@@ -71,9 +71,9 @@ namespace VelriRia
 				LogService.WriteInfoEntry("Opening Database Transaction...");
 				if (IsFileAlreadyImported(filePath))
 					throw new Exception("File Has already been imported!");
+				Component.AppServer.BeginTransaction();
 				if (IsTableToBeCleared())
 					ClearTableData();
-				Component.AppServer.BeginTransaction();
 				XElement xmlFile = XElement.Load(filePath);
 				_tableFields = GetTableFieldNames(xmlFile.Element("DataTable").Element("ColumnDefs"));
 				_shopCodeFieldCode = GetShopCodeFieldCode(xmlFile.Element("DataTable").Element("ColumnDefs"));
