@@ -17,8 +17,10 @@ CREATE PROCEDURE [dbo].[department_Insert]
 AS
 BEGIN
 	SET NOCOUNT ON
+	SET IDENTITY_INSERT [dbo].[Department] ON
 	INSERT INTO [dbo].[Department] ([DepartmentID], [ShopCode], [Code], [Name], [RecordTimeStamp])
 	VALUES (@DepartmentID, @ShopCode, @Code, @Name, @RecordTimeStamp)
+	SET IDENTITY_INSERT [dbo].[Department] OFF
 	RETURN SCOPE_IDENTITY()
 END
 GO

@@ -64,7 +64,7 @@ namespace VelriRia.CSVImport
 
             foreach (SubDepartment sub in _subDepartments)
             {
-                if (sub.DepartmentID == department.DepartmentID)
+                if (sub.DepartmentID == department.DepartmentID && sub.Code.ToLower() == code.ToLower())
                 {
                     subDepartment = sub;
                     break;

@@ -91,6 +91,7 @@ namespace VelriRia.CSVImport
 
         private static bool ImportFile(VelriRia.ObjectStore.CSVShopConfig shopConfig, string fileName)
         {
+            _invoices.Clear();
             var csvFileReader = new CSVFileReader();
             csvFileReader.ReadFile(fileName, true);
 
@@ -102,6 +103,7 @@ namespace VelriRia.CSVImport
             var csvMap = shopConfig.CSVMap;
             VelriRia.ObjectStore.PurchaseInvoiceCredit currImportObj = null;
             System.Data.DataRow csvLine = null;
+            System.Data.DataRow docLine = null;
 
             for (var i = 0; i < csvFileReader.FileContent.Rows.Count; i++)
             {
@@ -118,17 +120,18 @@ namespace VelriRia.CSVImport
                     //save prev invoice first
                     if (currImportObj != null)
                     {
-                        ImportFile_AppendInvoiceLine_DRS(shopConfig, currImportObj, csvLine);
+                        ImportFile_AppendInvoiceLine_DRS(shopConfig, currImportObj, docLine);
                         currImportObj.UpdateFull();
                     }
                     currImportObj = ImportFile_CreateInvoice(shopConfig, csvLine);
                 }
                 ImportFile_AppendInvoiceLine(shopConfig, currImportObj, csvLine);
+                docLine = csvLine;
             }
 
             if (currImportObj != null)
             {
-                ImportFile_AppendInvoiceLine_DRS(shopConfig, currImportObj, csvLine);
+                ImportFile_AppendInvoiceLine_DRS(shopConfig, currImportObj, docLine);
                 currImportObj.UpdateFull();
             }
 
