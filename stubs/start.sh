@@ -7,6 +7,7 @@
 #                                 the machine and Mono (host name localhost), login velriria / velriria; mails kept
 #                                 in $VELRIRIA_STUBS/mail
 #   FTP (Debian python3-pyftpdlib) 127.0.0.1:${FTP_PORT:-2121}   login velriria / velriria, files in $VELRIRIA_STUBS/ftp
+#   EdgePoS web API (edgepos.py)  127.0.0.1:${EDGEPOS_PORT:-8081}  one back office per API key: $VELRIRIA_STUBS/edgepos/<APIKey>
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 DIR=${VELRIRIA_STUBS:-/tmp/velriria-stubs}
@@ -14,6 +15,7 @@ MARIADB_PORT=${MARIADB_PORT:-3307}
 SQLSERVER_PORT=${SQLSERVER_PORT:-1433}
 SMTP_PORT=${SMTP_PORT:-2525}
 FTP_PORT=${FTP_PORT:-2121}
+EDGEPOS_PORT=${EDGEPOS_PORT:-8081}
 SUDO=
 [ "$(id -u)" = 0 ] || SUDO="sudo -n"
 mkdir -p "$DIR"
@@ -92,4 +94,12 @@ if ! running ftp; then
     nohup /usr/bin/python3 "$ROOT/stubs/ftp.py" "$FTP_PORT" "$DIR/ftp" velriria velriria > "$DIR/ftp.log" 2>&1 &
     echo $! > "$DIR/ftp.pid"
     wait_port "$FTP_PORT" "FTP server"
+fi
+
+# EdgePoS web API
+if ! running edgepos; then
+    mkdir -p "$DIR/edgepos"
+    nohup /usr/bin/python3 "$ROOT/stubs/edgepos.py" "$EDGEPOS_PORT" "$DIR/edgepos" > "$DIR/edgepos.log" 2>&1 &
+    echo $! > "$DIR/edgepos.pid"
+    wait_port "$EDGEPOS_PORT" "EdgePoS web API"
 fi

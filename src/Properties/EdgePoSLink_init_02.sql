@@ -1,4 +1,5 @@
--- EdgePoS link: its log.
+-- EdgePoS link: its log, and the transaction codes split by reason code, receipt text or card type
+-- (FilterValue with % for contains, ends with, begins with).
 CREATE TABLE [dbo].[EdgePoSGetLog] (
 	[EdgePoSGetLogID] bigint IDENTITY(1,1) NOT NULL,
 	[DALLARAShopID] int NOT NULL,
@@ -76,4 +77,15 @@ BEGIN
 	SELECT * FROM [dbo].[EdgePoSGetLog]
 	WHERE [EdgePoSGetLogID] = @EdgePoSGetLogID
 END
+GO
+CREATE TABLE [dbo].[EdgePoSGetConfigSplit] (
+	[ConfigID] int IDENTITY(1,1) NOT NULL,
+	[ShopCode] varchar(6) NOT NULL,
+	[TransactionCode] int NOT NULL,
+	[FilterName] varchar(20) NOT NULL,
+	[FilterValue] varchar(100) NOT NULL,
+	[UseTransactionCode] int NOT NULL,
+	[SortIndex] int NOT NULL DEFAULT (0),
+	CONSTRAINT [PK_EdgePoSGetConfigSplit] PRIMARY KEY CLUSTERED ([ConfigID])
+)
 GO

@@ -11,21 +11,27 @@ namespace VelriRia.Tests
     static class Dialogs
     {
         /// <summary>
-        /// Runs the action; every modal dialog it opens is answered Yes (or OK) and closed.
+        /// Runs the action; every modal dialog it opens is answered Yes and closed, unless the callback answers it.
         /// </summary>
         /// <returns>the dialogs that opened, by type name</returns>
         public static List<string> Answer(Action action, Action<Form> onDialog = null)
         {
             var opened = new List<string>();
             var timer = new Timer { Interval = 100 };
+            var answered = new HashSet<Form>();
             timer.Tick += (s, e) =>
             {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && answered.Add(f)).ToList())
                 {
                     opened.Add(form.GetType().Name);
-                    if (onDialog != null)
-                        onDialog(form);
-                    form.DialogResult = DialogResult.Yes;
+                    // answered from the dialog's own loop, so that a dialog it opens in turn is answered too
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        if (onDialog != null)
+                            onDialog(form);
+                        if (form.DialogResult == DialogResult.None)
+                            form.DialogResult = DialogResult.Yes;
+                    }));
                 }
             };
             timer.Start();

@@ -47,6 +47,7 @@ namespace VelriRia.EdgePoSLink
         {
             URI = "Report";
             TableName = functionName;
+            _isReport = true;
 
             if(functionParameters != null)
                 foreach (KeyValuePair<string, string> functionParameter in functionParameters)

@@ -491,13 +491,10 @@ namespace VelriRia
 
                 string shopCode = ps.GetParameterValue("shop");
 
-                CBEGetConfigs configs = new CBEGetConfigs();
-                configs.Load();
-
-                foreach (CBEGetConfig config in configs)
+                foreach (EdgePoSGetConfig config in EdgePoSGetConfigs.SelectAll())
                 {
-                    if (string.IsNullOrEmpty(shopCode) || config.SiteID == shopCode)
-                        GetDataFromEdgePoS(from.Value.Date, to.Value.Date, mod, config.SiteID);
+                    if (string.IsNullOrEmpty(shopCode) || config.ShopCode == shopCode)
+                        GetDataFromEdgePoS(from.Value.Date, to.Value.Date, mod, config.ShopCode);
                 }
 
             }

@@ -49,7 +49,7 @@ namespace VelriRia.EdgePoSLink {
             StringBuilder errors = new StringBuilder();
             foreach (EdgePoSGetConfig shopConfig in EdgePoSGetConfigs.SelectAll()) {
                 try {
-                    EdgePoSGetLog latest = EdgePoSGetLogs.GetLatest(shopConfig.ShopCode, module, true);
+                    EdgePoSGetLog latest = EdgePoSGetLogs.GetLatest(module, shopConfig.ShopCode, true);
                     for (DateTime dt = latest == null ? (module == "Retail" ? shopConfig.RetailStartDate : shopConfig.FranchiseStartDate) : latest.GetDate; dt < DateTime.Today; dt = dt.AddDays(1)) {
                         Get(module, shopConfig, dt, force);
                     }
@@ -575,7 +575,7 @@ namespace VelriRia.EdgePoSLink {
                 var row = ((DataRowView)rowView).Row;
                 string rowValue = row["FilterValue"].ToString();
                 string compareText = rowValue.ToLower();
-                if (rowValue.StartsWith("%") && rowValue.EndsWith("%")) { //contains
+                if (rowValue.Length > 1 && rowValue.StartsWith("%") && rowValue.EndsWith("%")) { //contains
                     compareText = compareText.Substring(1, rowValue.Length - 2);
                     if (value.ToLower().Contains(compareText)) {
                         return Convert.ToInt32(row["UseTransactionCode"]);
