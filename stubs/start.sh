@@ -7,6 +7,7 @@
 #                                 the machine and Mono (host name localhost), login velriria / velriria; mails kept
 #                                 in $VELRIRIA_STUBS/mail
 #   FTP (Debian python3-pyftpdlib) 127.0.0.1:${FTP_PORT:-2121}   login velriria / velriria, files in $VELRIRIA_STUBS/ftp
+#   CBE back-office database      the database CBE on MariaDB (cbe.sql)
 #   EdgePoS web API (edgepos.py)  127.0.0.1:${EDGEPOS_PORT:-8081}  one back office per API key: $VELRIRIA_STUBS/edgepos/<APIKey>
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
@@ -55,6 +56,11 @@ if ! running mariadb; then
     if [ -n "$fresh" ]; then
         mariadb_sql -e "CREATE USER 'velriria'@'%' IDENTIFIED BY 'velriria'; GRANT ALL ON *.* TO 'velriria'@'%' WITH GRANT OPTION;"
     fi
+fi
+
+# CBE back-office database (cbe.sql), once
+if [ -z "$(mariadb_sql -N -e "SHOW DATABASES LIKE 'cbe'")" ]; then
+    mariadb_sql < "$ROOT/stubs/cbe.sql"
 fi
 
 # SQL Server stand-in

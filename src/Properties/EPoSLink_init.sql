@@ -226,3 +226,157 @@ BEGIN
 	WHERE [CBEGetLogID] = @CBEGetLogID
 END
 GO
+-- The six procedures of the link. They read the CBE back office, the database CBE on the same server, and write the
+-- site's rows under ShopCode = SiteID.
+-- Retail static data: departments, sub-departments, VAT codes and till transaction types, replaced.
+CREATE PROCEDURE [dbo].[CBE_Retail_init]
+	@SiteID varchar(10)
+AS
+BEGIN
+	SET NOCOUNT ON
+	DELETE s FROM [dbo].[Department] d, [dbo].[SubDepartment] s WHERE d.[DepartmentID] = s.[DepartmentID] AND d.[ShopCode] = @SiteID
+	DELETE FROM [dbo].[Department] WHERE [ShopCode] = @SiteID
+	DELETE FROM [dbo].[TaxRate] WHERE [ShopCode] = @SiteID
+	DELETE FROM [dbo].[TransactionType] WHERE [ShopCode] = @SiteID
+	INSERT INTO [dbo].[Department] ([ShopCode], [Code], [Name])
+	SELECT @SiteID, [DeptCode], [DeptName] FROM [CBE].[dbo].[Dept] WHERE [SiteID] = @SiteID
+	INSERT INTO [dbo].[SubDepartment] ([DepartmentID], [Code], [Name], [DepartmentCode])
+	SELECT d.[DepartmentID], s.[SubDeptCode], s.[SubDeptName], s.[DeptCode]
+	FROM [CBE].[dbo].[SubDept] s JOIN [dbo].[Department] d ON d.[ShopCode] = @SiteID AND d.[Code] = s.[DeptCode]
+	WHERE s.[SiteID] = @SiteID
+	INSERT INTO [dbo].[TaxRate] ([ShopCode], [Code], [Rate], [Name])
+	SELECT @SiteID, [VatCode], [Rate], [Description] FROM [CBE].[dbo].[Vat] WHERE [SiteID] = @SiteID
+	INSERT INTO [dbo].[TransactionType] ([ShopCode], [Code], [Name])
+	SELECT @SiteID, [TypeCode], [TypeName] FROM [CBE].[dbo].[TillType] WHERE [SiteID] = @SiteID
+END
+GO
+-- Franchise static data: customer (ledger 0) and supplier (ledger 1) accounts and products, replaced.
+CREATE PROCEDURE [dbo].[CBE_Franchise_init]
+	@SiteID varchar(10)
+AS
+BEGIN
+	SET NOCOUNT ON
+	DELETE FROM [dbo].[TraderAccount] WHERE [ShopCode] = @SiteID
+	DELETE FROM [dbo].[StockItem] WHERE [ShopCode] = @SiteID
+	INSERT INTO [dbo].[TraderAccount] ([ShopCode], [AccountLedgerID], [AccountReference], [VALVIDORAccountNumber], [AccountName],
+		[AddressLine1], [AddressLine2], [AddressLine3], [AddressLine4], [ContactName], [TelephoneNo])
+	SELECT @SiteID, [Ledger], [AccountNo], [AccountingRef], [Name], [Address1], [Address2], [Address3], [Address4], [Contact], [Phone]
+	FROM [CBE].[dbo].[Account] WHERE [SiteID] = @SiteID
+	INSERT INTO [dbo].[StockItem] ([ShopCode], [SupplierCode], [ItemCode], [ItemBarCode], [ItemDescription], [BarCodeType], [DepartmentCode], [SubDepartmentCode])
+	SELECT @SiteID, [SupplierNo], [ItemCode], [Barcode], [Description], 1, [DeptCode], [SubDeptCode]
+	FROM [CBE].[dbo].[Product] WHERE [SiteID] = @SiteID
+END
+GO
+-- The days from StartDate to yesterday that have sales and have not been got yet.
+CREATE PROCEDURE [dbo].[CBE_Retail_getDates]
+	@SiteID varchar(10),
+	@StartDate datetime
+AS
+BEGIN
+	SET NOCOUNT ON
+	SELECT DISTINCT CONVERT(date, j.[SaleDate]) AS [GetDate]
+	FROM [CBE].[dbo].[SaleJournal] j
+	WHERE j.[SiteID] = @SiteID AND j.[SaleDate] >= CONVERT(date, @StartDate) AND j.[SaleDate] < CONVERT(date, GETDATE())
+		AND NOT EXISTS (SELECT 1 FROM [dbo].[CBEGetLog] l WHERE l.[GetSiteID] = @SiteID AND l.[GetModule] = 'Retail' AND l.[GetSuccess] = 1
+			AND l.[GetReference] LIKE '% records exported' AND l.[GetDate] = CONVERT(date, j.[SaleDate]))
+	ORDER BY [GetDate]
+END
+GO
+-- The days from StartDate to yesterday that have deliveries and have not been got yet.
+CREATE PROCEDURE [dbo].[CBE_Franchise_getDates]
+	@SiteID varchar(10),
+	@StartDate datetime
+AS
+BEGIN
+	SET NOCOUNT ON
+	SELECT DISTINCT CONVERT(date, d.[DeliveryDate]) AS [GetDate]
+	FROM [CBE].[dbo].[Delivery] d
+	WHERE d.[SiteID] = @SiteID AND d.[DeliveryDate] >= CONVERT(date, @StartDate) AND d.[DeliveryDate] < CONVERT(date, GETDATE())
+		AND NOT EXISTS (SELECT 1 FROM [dbo].[CBEGetLog] l WHERE l.[GetSiteID] = @SiteID AND l.[GetModule] = 'Franchise' AND l.[GetSuccess] = 1
+			AND l.[GetReference] LIKE '% records exported' AND l.[GetDate] = CONVERT(date, d.[DeliveryDate]))
+	ORDER BY [GetDate]
+END
+GO
+-- One day's sales journal into [Transaction], replacing the day; returns the number of rows.
+CREATE PROCEDURE [dbo].[CBE_Retail_get]
+	@ProcDate datetime,
+	@SiteID varchar(10)
+AS
+BEGIN
+	SET NOCOUNT ON
+	DECLARE @Day datetime
+	SET @Day = CONVERT(date, @ProcDate)
+	DELETE FROM [dbo].[Transaction] WHERE [ShopCode] = @SiteID AND [TransactionDate] = @Day
+	INSERT INTO [dbo].[Transaction] ([ShopCode], [ShopTillNo], [TransactionCode], [TransactionDate], [TransactionReference],
+		[TransactionSecondReference], [CustomerAccountNumber], [Department], [SubDepartment], [AccountPaymentType],
+		[IsAccountSaleChargedToTill], [GoodsValue], [TaxCode], [TaxValue])
+	SELECT @SiteID, [TillNo], [TypeCode], @Day, [Reference], [Description], [AccountNo], [DeptCode], [SubDeptCode], 0, 0, [Goods], [VatCode], [Vat]
+	FROM [CBE].[dbo].[SaleJournal]
+	WHERE [SiteID] = @SiteID AND [SaleDate] >= @Day AND [SaleDate] < DATEADD(day, 1, @Day)
+	SELECT @@ROWCOUNT
+END
+GO
+-- One day's deliveries: invoices and credit notes into PurchaseInvoiceCredit, deliveries and returns into
+-- PurchaseOrderReturn, with their lines; documents already got are kept, or replaced when forced. Returns the number of
+-- documents.
+CREATE PROCEDURE [dbo].[CBE_Franchise_get]
+	@ProcDate datetime,
+	@SiteID varchar(10),
+	@Force bit
+AS
+BEGIN
+	SET NOCOUNT ON
+	DECLARE @Day datetime, @Count int
+	SET @Day = CONVERT(date, @ProcDate)
+	IF @Force = 1
+	BEGIN
+		DELETE l FROM [dbo].[PurchaseInvoiceCredit] h, [dbo].[PurchaseInvoiceCreditLine] l, [CBE].[dbo].[Delivery] d
+		WHERE l.[PurchaseInvoiceCreditID] = h.[PurchaseInvoiceCreditID] AND h.[ShopCode] = @SiteID AND h.[IntegrationID] = d.[DeliveryRef]
+			AND d.[SiteID] = @SiteID AND d.[DeliveryDate] >= @Day AND d.[DeliveryDate] < DATEADD(day, 1, @Day)
+		DELETE h FROM [dbo].[PurchaseInvoiceCredit] h, [CBE].[dbo].[Delivery] d
+		WHERE h.[ShopCode] = @SiteID AND h.[IntegrationID] = d.[DeliveryRef]
+			AND d.[SiteID] = @SiteID AND d.[DeliveryDate] >= @Day AND d.[DeliveryDate] < DATEADD(day, 1, @Day)
+		DELETE l FROM [dbo].[PurchaseOrderReturn] h, [dbo].[PurchaseOrderReturnLine] l, [CBE].[dbo].[Delivery] d
+		WHERE l.[PurchaseOrderReturnID] = h.[PurchaseOrderReturnID] AND h.[ShopCode] = @SiteID AND h.[IntegrationID] = d.[DeliveryRef]
+			AND d.[SiteID] = @SiteID AND d.[DeliveryDate] >= @Day AND d.[DeliveryDate] < DATEADD(day, 1, @Day)
+		DELETE h FROM [dbo].[PurchaseOrderReturn] h, [CBE].[dbo].[Delivery] d
+		WHERE h.[ShopCode] = @SiteID AND h.[IntegrationID] = d.[DeliveryRef]
+			AND d.[SiteID] = @SiteID AND d.[DeliveryDate] >= @Day AND d.[DeliveryDate] < DATEADD(day, 1, @Day)
+	END
+	INSERT INTO [dbo].[PurchaseInvoiceCredit] ([ShopCode], [DocumentTypeID], [SupplierReference], [DocumentNumber], [DocumentDate],
+		[DeliveryDocumentNumber], [DeliveryDocumentDate], [TotalNetValue], [TotalTaxValue], [TotalAllowance], [TotalGrossValue],
+		[DocumentStatusID], [ConnectionID], [IntegrationID], [DirectionID], [MessageID], [ProcessErrorID], [SendingDateTime])
+	SELECT @SiteID, CASE d.[DocType] WHEN 'CRN' THEN 1 ELSE 0 END, d.[SupplierNo], d.[DocumentNumber], d.[DeliveryDate],
+		d.[DeliveryNumber], d.[DeliveryDate], d.[Net], d.[Vat], 0, d.[Gross], 0, 0, d.[DeliveryRef], 1, 0, 0, GETDATE()
+	FROM [CBE].[dbo].[Delivery] d
+	WHERE d.[SiteID] = @SiteID AND d.[DocType] IN ('INV', 'CRN') AND d.[DeliveryDate] >= @Day AND d.[DeliveryDate] < DATEADD(day, 1, @Day)
+		AND NOT EXISTS (SELECT 1 FROM [dbo].[PurchaseInvoiceCredit] h WHERE h.[ShopCode] = @SiteID AND h.[IntegrationID] = d.[DeliveryRef])
+	SET @Count = @@ROWCOUNT
+	INSERT INTO [dbo].[PurchaseInvoiceCreditLine] ([PurchaseInvoiceCreditID], [LineNumber], [ItemCode], [ItemDescription], [ItemBarcode],
+		[CaseQuantity], [LineQuantity], [UnitPrice], [LineNetValue], [LineTaxValue], [LineGrossValue], [LineDiscountValue], [TaxRate],
+		[ConnectionID], [LineEditTypeID], [UnitIdentifier], [Department], [SubDepartment])
+	SELECT h.[PurchaseInvoiceCreditID], l.[LineNumber], l.[ItemCode], l.[Description], l.[Barcode], l.[CaseQty], l.[Qty], l.[UnitCost],
+		l.[Net], l.[Vat], l.[Gross], 0, l.[VatRate], 0, 0, 0, l.[DeptCode], l.[SubDeptCode]
+	FROM [dbo].[PurchaseInvoiceCredit] h JOIN [CBE].[dbo].[DeliveryLine] l ON l.[DeliveryRef] = h.[IntegrationID]
+	WHERE h.[ShopCode] = @SiteID
+		AND NOT EXISTS (SELECT 1 FROM [dbo].[PurchaseInvoiceCreditLine] x WHERE x.[PurchaseInvoiceCreditID] = h.[PurchaseInvoiceCreditID])
+	INSERT INTO [dbo].[PurchaseOrderReturn] ([ShopCode], [DocumentTypeID], [SupplierReference], [OrderReturnNumber], [OrderReturnDate],
+		[DeliveryDocumentNumber], [DeliveryDocumentDate], [TotalNetValue], [TotalTaxValue], [TotalAllowance], [TotalGrossValue],
+		[DocumentStatusID], [ConnectionID], [IntegrationID], [DirectionID], [MessageID], [ProcessErrorID], [SendingDateTime])
+	SELECT @SiteID, CASE d.[DocType] WHEN 'RET' THEN 3 ELSE 2 END, d.[SupplierNo], d.[DocumentNumber], d.[DeliveryDate],
+		d.[DeliveryNumber], d.[DeliveryDate], d.[Net], d.[Vat], 0, d.[Gross], 0, 0, d.[DeliveryRef], 1, 0, 0, GETDATE()
+	FROM [CBE].[dbo].[Delivery] d
+	WHERE d.[SiteID] = @SiteID AND d.[DocType] IN ('DEL', 'RET') AND d.[DeliveryDate] >= @Day AND d.[DeliveryDate] < DATEADD(day, 1, @Day)
+		AND NOT EXISTS (SELECT 1 FROM [dbo].[PurchaseOrderReturn] h WHERE h.[ShopCode] = @SiteID AND h.[IntegrationID] = d.[DeliveryRef])
+	SET @Count = @Count + @@ROWCOUNT
+	INSERT INTO [dbo].[PurchaseOrderReturnLine] ([PurchaseOrderReturnID], [LineNumber], [ItemCode], [ItemDescription], [ItemBarcode],
+		[CaseQuantity], [LineQuantity], [UnitPrice], [UnitIdentifier], [LineNetValue], [LineTaxValue], [LineGrossValue], [LineDiscountValue],
+		[TaxRate], [Department], [SubDepartment], [ConnectionID], [LineEditTypeID])
+	SELECT h.[PurchaseOrderReturnID], l.[LineNumber], l.[ItemCode], l.[Description], l.[Barcode], l.[CaseQty], l.[Qty], l.[UnitCost], 0,
+		l.[Net], l.[Vat], l.[Gross], 0, l.[VatRate], l.[DeptCode], l.[SubDeptCode], 0, 0
+	FROM [dbo].[PurchaseOrderReturn] h JOIN [CBE].[dbo].[DeliveryLine] l ON l.[DeliveryRef] = h.[IntegrationID]
+	WHERE h.[ShopCode] = @SiteID
+		AND NOT EXISTS (SELECT 1 FROM [dbo].[PurchaseOrderReturnLine] x WHERE x.[PurchaseOrderReturnID] = h.[PurchaseOrderReturnID])
+	SELECT @Count
+END
+GO

@@ -1,0 +1,1 @@
+-- EPoS (CBE) link: nothing left to do; EPoSLink_init creates all its objects.
