@@ -8,6 +8,7 @@
 #                                 in $VELRIRIA_STUBS/mail
 #   FTP (Debian python3-pyftpdlib) 127.0.0.1:${FTP_PORT:-2121}   login velriria / velriria, files in $VELRIRIA_STUBS/ftp
 #   CBE back-office database      the database CBE on MariaDB (cbe.sql)
+#   RS back-office database       the database RS on MariaDB (rs.sql), for ODBC through Debian's odbc-mariadb
 #   EdgePoS web API (edgepos.py)  127.0.0.1:${EDGEPOS_PORT:-8081}  one back office per API key: $VELRIRIA_STUBS/edgepos/<APIKey>
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
@@ -58,10 +59,12 @@ if ! running mariadb; then
     fi
 fi
 
-# CBE back-office database (cbe.sql), once
-if [ -z "$(mariadb_sql -N -e "SHOW DATABASES LIKE 'cbe'")" ]; then
-    mariadb_sql < "$ROOT/stubs/cbe.sql"
-fi
+# CBE and RS back-office databases (cbe.sql, rs.sql), once
+for name in cbe rs; do
+    if [ -z "$(mariadb_sql -N -e "SHOW DATABASES LIKE '$name'")" ]; then
+        mariadb_sql < "$ROOT/stubs/$name.sql"
+    fi
+done
 
 # SQL Server stand-in
 if ! running sqlserver; then

@@ -1,0 +1,1 @@
+-- RS link: nothing left to do; RSLink_10_Init to RSLink_50_Franchise_get create all its objects.

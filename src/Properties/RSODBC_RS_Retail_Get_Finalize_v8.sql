@@ -1,0 +1,1 @@
+-- RS link, ODBC mode, run on ConnectDT after a retail day is moved (@ShopCode, @TransactionDate): nothing left to do.

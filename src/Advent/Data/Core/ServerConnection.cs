@@ -60,10 +60,13 @@ namespace Advent.Data.Core
             _connection.Close();
         }
 
+        /// <summary>
+        /// Opens a transaction; one that is already open is joined, and the first Commit or Rollback ends it.
+        /// </summary>
         public void BeginTransaction()
         {
             if (ActiveTransaction != null)
-                throw new InvalidOperationException("A transaction is already active on this connection.");
+                return;
 
             _transaction = ActiveConnection.BeginTransaction();
         }

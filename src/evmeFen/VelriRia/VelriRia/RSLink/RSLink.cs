@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data.SqlClient;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.Odbc;
 using System.IO;
 using VelriRia.ObjectStore;
 using Advent.CodeBase;
@@ -530,12 +530,12 @@ namespace VelriRia.RSLink
     class RSODBCEngine
     {
 
-        private OleDbConnection _connection;
+        private OdbcConnection _connection;
         public RSODBCEngine(string connectionString)
         {
             try
             {
-                this._connection = new OleDbConnection(connectionString);
+                this._connection = new OdbcConnection(connectionString);
                 _connection.Open();
             }
             catch (Exception ex)
@@ -557,10 +557,10 @@ namespace VelriRia.RSLink
             try
             {
                 string query = File.ReadAllText(sqlFilePath).Replace("@ShopCode", string.Format("'{0}'", shopCode));
-                OleDbCommand cmd = new OleDbCommand(query, _connection);
+                OdbcCommand cmd = new OdbcCommand(query, _connection);
                 cmd.CommandTimeout = 900;
                 DataSet ds = new DataSet();
-                OleDbDataAdapter da = new OleDbDataAdapter(cmd);
+                OdbcDataAdapter da = new OdbcDataAdapter(cmd);
                 da.Fill(ds);
                 return ds;
             }
@@ -574,10 +574,10 @@ namespace VelriRia.RSLink
         {
             try
             {
-                OleDbCommand cmd = new OleDbCommand(sql, _connection);
+                OdbcCommand cmd = new OdbcCommand(sql, _connection);
                 cmd.CommandTimeout = 900;
                 DataSet ds = new DataSet();
-                OleDbDataAdapter da = new OleDbDataAdapter(cmd);
+                OdbcDataAdapter da = new OdbcDataAdapter(cmd);
                 da.Fill(ds);
                 return ds;
             }
