@@ -10,6 +10,7 @@
 #   CBE back-office database      the database CBE on MariaDB (cbe.sql)
 #   RS back-office database       the database RS on MariaDB (rs.sql), for ODBC through Debian's odbc-mariadb
 #   EdgePoS web API (edgepos.py)  127.0.0.1:${EDGEPOS_PORT:-8081}  one back office per API key: $VELRIRIA_STUBS/edgepos/<APIKey>
+#   Captiva web API (captiva.py)  127.0.0.1:${CAPTIVA_PORT:-8082}  one folder per site: $VELRIRIA_STUBS/captiva/<vpos_siteid>
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 DIR=${VELRIRIA_STUBS:-/tmp/velriria-stubs}
@@ -18,6 +19,7 @@ SQLSERVER_PORT=${SQLSERVER_PORT:-1433}
 SMTP_PORT=${SMTP_PORT:-2525}
 FTP_PORT=${FTP_PORT:-2121}
 EDGEPOS_PORT=${EDGEPOS_PORT:-8081}
+CAPTIVA_PORT=${CAPTIVA_PORT:-8082}
 SUDO=
 [ "$(id -u)" = 0 ] || SUDO="sudo -n"
 mkdir -p "$DIR"
@@ -105,10 +107,13 @@ if ! running ftp; then
     wait_port "$FTP_PORT" "FTP server"
 fi
 
-# EdgePoS web API
-if ! running edgepos; then
-    mkdir -p "$DIR/edgepos"
-    nohup /usr/bin/python3 "$ROOT/stubs/edgepos.py" "$EDGEPOS_PORT" "$DIR/edgepos" > "$DIR/edgepos.log" 2>&1 &
-    echo $! > "$DIR/edgepos.pid"
-    wait_port "$EDGEPOS_PORT" "EdgePoS web API"
-fi
+# web API stand-ins: EdgePoS, Captiva
+for api in "edgepos $EDGEPOS_PORT" "captiva $CAPTIVA_PORT"; do
+    set -- $api
+    if ! running "$1"; then
+        mkdir -p "$DIR/$1"
+        nohup /usr/bin/python3 "$ROOT/stubs/$1.py" "$2" "$DIR/$1" > "$DIR/$1.log" 2>&1 &
+        echo $! > "$DIR/$1.pid"
+        wait_port "$2" "$1 web API"
+    fi
+done

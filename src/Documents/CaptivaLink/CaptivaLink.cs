@@ -21,7 +21,7 @@ namespace VelriRia.CaptivaLink
         /// </summary>
         private int _shopCode = 0;
 
-        private string _api_urlBase = "https://mycaptivaserver001.azurewebsites.net/MyCaptivaAPICall.ashx?api_userid={0}&api_pass={1}";
+        private string _api_urlBase = Advent.CodeBase.MyConfigFile.AppSettings.GetValue("CaptivaAPIUrlBase");
         private string _api_user_id = string.Empty;
         private string _api_user_pass = string.Empty;
         private string _clientCode = string.Empty;
@@ -236,6 +236,7 @@ namespace VelriRia.CaptivaLink
                         APIProduct product = products.FindProduct(line.Get("prodid"));
                         if (product == null)
                         {
+                            dallaraTran.TransferHasFailed = true;
                             dallaraTran.TransferFailureMessage = "product is null";
                         }
                         if (product != null && product.IsChild)
