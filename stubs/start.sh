@@ -11,6 +11,7 @@
 #   RS back-office database       the database RS on MariaDB (rs.sql), for ODBC through Debian's odbc-mariadb
 #   EdgePoS web API (edgepos.py)  127.0.0.1:${EDGEPOS_PORT:-8081}  one back office per API key: $VELRIRIA_STUBS/edgepos/<APIKey>
 #   Captiva web API (captiva.py)  127.0.0.1:${CAPTIVA_PORT:-8082}  one folder per site: $VELRIRIA_STUBS/captiva/<vpos_siteid>
+#   NISA web service (nisa.py)    127.0.0.1:${NISA_PORT:-8083}     one folder per account: $VELRIRIA_STUBS/nisa/<username>
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 DIR=${VELRIRIA_STUBS:-/tmp/velriria-stubs}
@@ -20,6 +21,7 @@ SMTP_PORT=${SMTP_PORT:-2525}
 FTP_PORT=${FTP_PORT:-2121}
 EDGEPOS_PORT=${EDGEPOS_PORT:-8081}
 CAPTIVA_PORT=${CAPTIVA_PORT:-8082}
+NISA_PORT=${NISA_PORT:-8083}
 SUDO=
 [ "$(id -u)" = 0 ] || SUDO="sudo -n"
 mkdir -p "$DIR"
@@ -107,8 +109,8 @@ if ! running ftp; then
     wait_port "$FTP_PORT" "FTP server"
 fi
 
-# web API stand-ins: EdgePoS, Captiva
-for api in "edgepos $EDGEPOS_PORT" "captiva $CAPTIVA_PORT"; do
+# web API stand-ins: EdgePoS, Captiva, NISA
+for api in "edgepos $EDGEPOS_PORT" "captiva $CAPTIVA_PORT" "nisa $NISA_PORT"; do
     set -- $api
     if ! running "$1"; then
         mkdir -p "$DIR/$1"

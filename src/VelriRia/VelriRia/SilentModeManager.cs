@@ -141,9 +141,17 @@ namespace VelriRia
         private bool GetNisaInvoices(string shopCode, DateTime? from, DateTime? to)
         {
             LogService.WriteInfoEntry(string.Format("Getting NISA Invoices: Shop={0}, Form={1}, To={2}", shopCode, from.ToString(), to.ToString()));
-            VelriRia.NISA.NisaLink nl = new VelriRia.NISA.NisaLink();
+            try
+            {
+                VelriRia.NISA.NisaLink nl = new VelriRia.NISA.NisaLink();
 
-            return nl.Get(shopCode, from, to);
+                return nl.Get(shopCode, from, to);
+            }
+            catch (Exception ex)
+            {
+                LogService.WriteErrorEntry("SilentModeManager.GetNisaInvoices", ex.GetBaseException());
+                return false;
+            }
         }
 
         private bool GetCalririaInvoices()
