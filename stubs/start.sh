@@ -12,6 +12,7 @@
 #   EdgePoS web API (edgepos.py)  127.0.0.1:${EDGEPOS_PORT:-8081}  one back office per API key: $VELRIRIA_STUBS/edgepos/<APIKey>
 #   Captiva web API (captiva.py)  127.0.0.1:${CAPTIVA_PORT:-8082}  one folder per site: $VELRIRIA_STUBS/captiva/<vpos_siteid>
 #   NISA web service (nisa.py)    127.0.0.1:${NISA_PORT:-8083}     one folder per account: $VELRIRIA_STUBS/nisa/<username>
+#   Calriria web API (calriria.py) 127.0.0.1:${CALRIRIA_PORT:-8084} one folder per customer: $VELRIRIA_STUBS/calriria/<id>
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 DIR=${VELRIRIA_STUBS:-/tmp/velriria-stubs}
@@ -22,6 +23,7 @@ FTP_PORT=${FTP_PORT:-2121}
 EDGEPOS_PORT=${EDGEPOS_PORT:-8081}
 CAPTIVA_PORT=${CAPTIVA_PORT:-8082}
 NISA_PORT=${NISA_PORT:-8083}
+CALRIRIA_PORT=${CALRIRIA_PORT:-8084}
 SUDO=
 [ "$(id -u)" = 0 ] || SUDO="sudo -n"
 mkdir -p "$DIR"
@@ -109,8 +111,8 @@ if ! running ftp; then
     wait_port "$FTP_PORT" "FTP server"
 fi
 
-# web API stand-ins: EdgePoS, Captiva, NISA
-for api in "edgepos $EDGEPOS_PORT" "captiva $CAPTIVA_PORT" "nisa $NISA_PORT"; do
+# web API stand-ins: EdgePoS, Captiva, NISA, Calriria
+for api in "edgepos $EDGEPOS_PORT" "captiva $CAPTIVA_PORT" "nisa $NISA_PORT" "calriria $CALRIRIA_PORT"; do
     set -- $api
     if ! running "$1"; then
         mkdir -p "$DIR/$1"

@@ -22,7 +22,7 @@ namespace VelriRia.Calriria
             get
             {
                 if (Live)
-                    return string.Format("https://api.calririas.com/wholesaleorder/v1/customers/{0}/", CustomerID);
+                    return string.Format(Advent.CodeBase.MyConfigFile.AppSettings.GetValue("CalririaAPIBaseUrl"), CustomerID);
 
                 return string.Format("https://sit-api.calririas.com/wholesaleorder/v1/customers/{0}/", CustomerID);
             }
