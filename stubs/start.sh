@@ -81,10 +81,11 @@ if ! running sqlserver; then
     wait_port "$SQLSERVER_PORT" "SQL Server stand-in"
 fi
 
-# certificate of the mail server, trusted by the machine (and by Mono, through ca-certificates-mono)
+# certificate of the mail server, trusted by the machine (and by Mono, through ca-certificates-mono); its CA has a name
+# of its own each time, because Mono files the certificates it trusts by their subject
 if [ ! -f "$DIR/tls/server.crt" ]; then
     mkdir -p "$DIR/tls"
-    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=VelriRia stand-ins CA" \
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=VelriRia stand-ins CA $(date +%Y%m%d%H%M%S)" \
         -keyout "$DIR/tls/ca.key" -out "$DIR/tls/ca.crt" > /dev/null 2>&1
     openssl req -newkey rsa:2048 -nodes -subj "/CN=localhost" -keyout "$DIR/tls/server.key" -out "$DIR/tls/server.csr" > /dev/null 2>&1
     printf 'subjectAltName=DNS:localhost,IP:127.0.0.1\nbasicConstraints=CA:FALSE\nextendedKeyUsage=serverAuth\n' > "$DIR/tls/server.ext"
