@@ -48,6 +48,25 @@ namespace VelriRia.Tests
         }
 
         /// <summary>
+        /// Opens the console on its Utils page and clicks the buttons in turn, taking the days that PickDateRangeForm offers.
+        /// </summary>
+        public static void ClickUtils(params string[] buttons)
+        {
+            using (var form = new ConsoleForm())
+            {
+                form.InitializeForm();
+                form.Show();
+                ClickLink(form, "Utils");
+                foreach (var button in buttons)
+                    Answer(() => Find<Button>(form, button).PerformClick(), dialog =>
+                    {
+                        if (dialog is PickDateRangeForm)
+                            dialog.DialogResult = DialogResult.OK;
+                    });
+            }
+        }
+
+        /// <summary>
         /// Clicks the link of the navigation bar that has the text.
         /// </summary>
         public static void ClickLink(Control parent, string text)

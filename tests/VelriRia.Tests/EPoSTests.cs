@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using Xunit;
 
 namespace VelriRia.Tests
@@ -112,19 +111,7 @@ namespace VelriRia.Tests
             Deliveries(catalog, site);
             Run.Connect(catalog);
 
-            using (var form = new ConsoleForm())
-            {
-                form.InitializeForm();
-                form.Show();
-                Dialogs.ClickLink(form, "Utils");
-                Dialogs.Answer(() => Dialogs.Find<Button>(form, "cbeInitButton").PerformClick());
-                foreach (var button in new[] { "cbeGetRetailButton", "cbeGetFranchiseButton" })
-                    Dialogs.Answer(() => Dialogs.Find<Button>(form, button).PerformClick(), dialog =>
-                    {
-                        if (dialog is PickDateRangeForm)
-                            dialog.DialogResult = DialogResult.OK;
-                    });
-            }
+            Dialogs.ClickUtils("cbeInitButton", "cbeGetRetailButton", "cbeGetFranchiseButton");
 
             Assert.Equal(3, Run.Scalar(catalog, string.Format("select count(*) from SubDepartment s join Department d on d.DepartmentID = s.DepartmentID where d.ShopCode = '{0}'", site)));
             Assert.Equal(1, Run.Scalar(catalog, string.Format("select count(*) from StockItem where ShopCode = '{0}'", site)));

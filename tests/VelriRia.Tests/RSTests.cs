@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 using Xunit;
 
 namespace VelriRia.Tests
@@ -105,19 +104,7 @@ namespace VelriRia.Tests
             var catalog = RsShop(false, out shop, out folder);
             Run.Connect(catalog);
 
-            using (var form = new ConsoleForm())
-            {
-                form.InitializeForm();
-                form.Show();
-                Dialogs.ClickLink(form, "Utils");
-                Dialogs.Answer(() => Dialogs.Find<Button>(form, "rsInitButton").PerformClick());
-                foreach (var button in new[] { "rsGetRetailButton", "rsGetFranchiseButton" })
-                    Dialogs.Answer(() => Dialogs.Find<Button>(form, button).PerformClick(), dialog =>
-                    {
-                        if (dialog is PickDateRangeForm)
-                            dialog.DialogResult = DialogResult.OK;
-                    });
-            }
+            Dialogs.ClickUtils("rsInitButton", "rsGetRetailButton", "rsGetFranchiseButton");
 
             Assert.Equal(2, Run.Scalar(catalog, string.Format("select count(*) from TaxRate where ShopCode = '{0}'", shop)));
             Assert.Equal(2, Run.Scalar(catalog, string.Format("select count(*) from [Transaction] where ShopCode = '{0}'", shop)));
