@@ -29,7 +29,8 @@ namespace VelriRia.Tests
         }
 
         /// <summary>
-        /// A catalog with shop CAL1 on a customer of the Calriria stand-in (location LOC1), from three days ago.
+        /// A catalog with shop CAL1 on a customer of the Calriria stand-in (location LOC1), from three days ago, after a shop CAL0
+        /// that starts tomorrow.
         /// </summary>
         private static string CalririaShop(string secret, out string customer, out string folder)
         {
@@ -47,7 +48,8 @@ namespace VelriRia.Tests
             }));
             WriteInvoices(customer, 0.5);
             Run.Execute(catalog, string.Format("insert into CALRIRIAGetConfig (DALLARAShopID, APICustomerID, APIKey, APISecret, StartDate, ShipToLocationID, ShopCode, GoBackDays) " +
-                "values (1, '{0}', 'k1', '{1}', '{2:yyyy-MM-dd}', 'LOC1', 'CAL1', 1)", customer, secret, Day.AddDays(-2)));
+                "values (1, '{0}', 'k1', '{1}', '{2:yyyy-MM-dd}', 'LOC1', 'CAL0', 1), (1, '{0}', 'k1', '{1}', '{3:yyyy-MM-dd}', 'LOC1', 'CAL1', 1)",
+                customer, secret, DateTime.Today.AddDays(1), Day.AddDays(-2)));
             return catalog;
         }
 
@@ -84,7 +86,7 @@ namespace VelriRia.Tests
             Run.Program(installation, "/s", string.Format("mod=calririas;get={0:yyyyMMdd}", Day));
 
             Assert.Equal("0.5|0.75", Run.Rows(catalog, "select l.UnitPrice from PurchaseInvoiceCreditLine l join PurchaseInvoiceCredit h " +
-                "on h.PurchaseInvoiceCreditID = l.PurchaseInvoiceCreditID where l.ItemCode = 'I1' order by h.DocumentNumber"));
+                "on h.PurchaseInvoiceCreditID = l.PurchaseInvoiceCreditID where l.ItemCode = 'I1' and h.ShopCode = 'CAL1' order by h.DocumentNumber"));
         }
 
         [Fact]

@@ -219,12 +219,11 @@ namespace VelriRia
                         finally
                         {
                             dayValue = dayValue.AddDays(1);
-
-                            if (!getByDateOnly)
-                                from = null;
                         }
                     }
 
+                    if (!getByDateOnly)
+                        from = null;
                 }
                 catch (Exception ex)
                 {
