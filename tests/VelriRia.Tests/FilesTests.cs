@@ -140,7 +140,7 @@ namespace VelriRia.Tests
             {
                 new[] { "SHOP1_transactiontypes.psv", "CODE|NAME", "1|Sales", "5|Cash" },
                 new[] { "SHOP1_tax.psv", "CODE|RATE", "1|23%", "2|13.5" },
-                new[] { "SHOP1_departments.psv", "CODE|NAME", "10|Grocery", "AB|Alcohol" },
+                new[] { "SHOP1_departments.psv", "CODE|NAME", "10|Grocery", "AB|Alcohol", "30|1|x|Bakery/Bread", "30|2|x|Bakery -- Cakes", "40|1|x|Dairy/Milk" },
                 new[] { "SHOP1_suppliers.psv", "REF|NAME|A1|A2|A3|A4|CONTACT|PHONE|STATION", "SUP1|Acme Foods|1 Main St|Town|County|X1|Joe|0123|A12", "SUP2||||||||" },
                 new[] { "SHOP1_customers.psv", "REF|NAME|A1|A2|A3|A4|CONTACT|PHONE|STATION", "CUST1|Jane|||||||" },
                 new[] { "SHOP1_stockitems.psv", "SUPP1|ITM1|5012345678900,5012345678917|05012345678924|Widget 500g|10", "SUPP1||5099999999999|5012345678931|Gadget|10" },
@@ -157,7 +157,9 @@ namespace VelriRia.Tests
             Assert.True(result.ExitCode == 0, result.EventLog + result.Output);
             Assert.Equal("1 Sales|5 Cash", Run.Rows(catalog, "select Code, Name from TransactionType where ShopCode = 'SHOP1' order by Code"));
             Assert.Equal("1 23 23 %|2 13.5 13.5 %", Run.Rows(catalog, "select Code, Rate, Name from TaxRate where ShopCode = 'SHOP1' order by Code"));
-            Assert.Equal("10 10 Grocery|6566 AB Alcohol", Run.Rows(catalog, "select DepartmentID, Code, Name from Department where ShopCode = 'SHOP1' order by DepartmentID"));
+            Assert.Equal("10 10 Grocery|6566 AB Alcohol|6567 30 Bakery|6568 40 Dairy", Run.Rows(catalog, "select DepartmentID, Code, Name from Department where ShopCode = 'SHOP1' order by DepartmentID"));
+            Assert.Equal("30 1 Bread|30 2 Cakes|40 1 Milk", Run.Rows(catalog, "select d.Code, s.Code, s.Name from SubDepartment s " +
+                "join Department d on d.DepartmentID = s.DepartmentID where d.ShopCode = 'SHOP1' order by d.Code, s.Code"));
             Assert.Equal("0 CUST1 Jane |1 SUP1 Acme Foods A#A12|1 SUP2 NO NAME FROM EPoS ", Run.Rows(catalog, "select AccountLedgerID, AccountReference, AccountName, " +
                 "isnull(VALVIDORAccountNumber, '') from TraderAccount where ShopCode = 'SHOP1' order by AccountLedgerID, AccountReference"));
             Assert.Equal("ITM1 5012345678900 1 10 Widget 500g|ITM1 5012345678917 1 10 Widget 500g|ITM1 05012345678924 2 10 Widget 500g|678931 5012345678931 2 10 Gadget",

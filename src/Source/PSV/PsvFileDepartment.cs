@@ -113,7 +113,7 @@ namespace VelriRia.PSV
             {
                 department.Name = department.Name.Substring(0, 60);
             }
-            department.Update();
+            department.UpdatePatch();
 
             SubDepartment subDepartment = _subDepartments.Load(ShopCode, department.Code, lineValues[1].Trim()) ? _subDepartments[0] : _subDepartments.AddNew();
             subDepartment.DepartmentID = department.DepartmentID;
