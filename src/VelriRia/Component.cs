@@ -256,7 +256,7 @@ namespace VelriRia
             smtp.UseDefaultCredentials = false;
             smtp.Credentials = networkCredential;
             smtp.Send(message);
-            message.Dispose();
+            message.Attachments.Dispose();
         }
 
         public static void HandleErrorOfLastResort(string source, Exception ex)

@@ -33,7 +33,7 @@ namespace VelriRia.Tests
             var connectionString = Run.NewCatalog();
             var folder = Run.TempFolder();
             Run.Configure(connectionString, folder, ApplicationEnvironmentEnum.Shop);
-            Run.ConfigureFtp(connectionString);
+            var ftp = Run.ConfigureFtp(connectionString);
             Run.Execute(connectionString, string.Format("insert into DALLARAShop (ShopCode, ShopName, InboxPath, OutboxPath) values ('S001', 'Shop', '{0}/in', '{0}/missing')", folder));
             Directory.CreateDirectory(Path.Combine(folder, "in"));
             Run.Execute(connectionString, string.Format("update DALLARASetting set EnableErrorReporting = 1, SMTPServer = 'localhost', SMTPPort = {0}, " +
@@ -49,6 +49,7 @@ namespace VelriRia.Tests
             var mail = File.ReadAllText(Directory.GetFiles(mailbox).Except(before).Single());
             Assert.Contains("Subject: VelriRia Error Report - Account ID: ACC1 - Shop: S001", mail);
             Assert.Contains(Path.GetFileName(log), mail);
+            Assert.Equal(File.ReadAllText(log), Gunzip(Path.Combine(ftp, "Logs", Path.GetFileName(log) + ".gz")));
         }
 
         [Fact]
