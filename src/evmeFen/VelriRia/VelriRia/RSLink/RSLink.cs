@@ -557,12 +557,14 @@ namespace VelriRia.RSLink
             try
             {
                 string query = File.ReadAllText(sqlFilePath).Replace("@ShopCode", string.Format("'{0}'", shopCode));
-                OdbcCommand cmd = new OdbcCommand(query, _connection);
-                cmd.CommandTimeout = 900;
-                DataSet ds = new DataSet();
-                OdbcDataAdapter da = new OdbcDataAdapter(cmd);
-                da.Fill(ds);
-                return ds;
+                using (OdbcCommand cmd = new OdbcCommand(query, _connection))
+                using (OdbcDataAdapter da = new OdbcDataAdapter(cmd))
+                {
+                    cmd.CommandTimeout = 900;
+                    DataSet ds = new DataSet();
+                    da.Fill(ds);
+                    return ds;
+                }
             }
             catch (Exception ex)
             {
@@ -574,12 +576,14 @@ namespace VelriRia.RSLink
         {
             try
             {
-                OdbcCommand cmd = new OdbcCommand(sql, _connection);
-                cmd.CommandTimeout = 900;
-                DataSet ds = new DataSet();
-                OdbcDataAdapter da = new OdbcDataAdapter(cmd);
-                da.Fill(ds);
-                return ds;
+                using (OdbcCommand cmd = new OdbcCommand(sql, _connection))
+                using (OdbcDataAdapter da = new OdbcDataAdapter(cmd))
+                {
+                    cmd.CommandTimeout = 900;
+                    DataSet ds = new DataSet();
+                    da.Fill(ds);
+                    return ds;
+                }
             }
             catch (Exception ex)
             {
