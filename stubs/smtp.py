@@ -15,7 +15,7 @@ port, certificate, key, maildir, user, password = sys.argv[1:7]
 
 def authenticate(server, session, envelope, mechanism, auth_data):
     valid = isinstance(auth_data, LoginPassword) and auth_data.login.decode() == user and auth_data.password.decode() == password
-    return AuthResult(success=valid)
+    return AuthResult(success=valid, handled=False)
 
 
 context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
