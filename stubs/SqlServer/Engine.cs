@@ -1,5 +1,5 @@
 // Part of the SQL Server stand-in (see README.md): runs T-SQL batches and stored procedures on MariaDB for one
-// client session: variables, control flow, transactions and the procedures kept in the catalog's __procedures table.
+// client session: variables, IF, transactions and the procedures kept in the catalog's __procedures table.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -27,25 +27,17 @@ namespace SqlServerStandIn
     {
         void Rows(List<Column> columns, IEnumerable<object[]> rows);
         void Done(string command, long? rowCount);
-        void Info(string message);
         void TransactionChanged(bool begun);
-    }
-
-    sealed class ProcedureResult
-    {
-        public int ReturnValue;
-        public Dictionary<string, object> Outputs = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
     }
 
     sealed class Engine : ICatalog
     {
-        private enum Flow { Normal, Break, Continue, Return }
+        private enum Flow { Normal, Return }
 
         private sealed class Scope
         {
             public Dictionary<string, Variable> Variables = new Dictionary<string, Variable>(StringComparer.OrdinalIgnoreCase);
             public int ReturnValue;
-            public SqlError CaughtError;
         }
 
         private readonly MySqlConnection _db;
@@ -65,7 +57,7 @@ namespace SqlServerStandIn
             get { return _transactionCount > 0; }
         }
 
-        #region transactions (also asked for by the client's transaction manager requests)
+        #region transactions (asked for by the client's transaction manager requests)
 
         public void BeginTransaction(IResultSink sink)
         {
@@ -121,7 +113,8 @@ namespace SqlServerStandIn
             Run(block, scope, sink);
         }
 
-        public ProcedureResult ExecuteProcedure(string name, List<KeyValuePair<string, object>> arguments, IResultSink sink)
+        /// <returns>the procedure's return value</returns>
+        public int ExecuteProcedure(string name, List<KeyValuePair<string, object>> arguments, IResultSink sink)
         {
             var procedure = GetProcedure(name);
             var scope = new Scope();
@@ -136,8 +129,6 @@ namespace SqlServerStandIn
                     value = arguments[index].Value;
                 else if (parameter.Default != null)
                     value = Evaluate(parameter.Default, scope);
-                else if (parameter.Output)
-                    value = null;
                 else
                     throw new SqlError(201, string.Format("Procedure or function '{0}' expects parameter '{1}', which was not supplied.", procedure.Name, parameter.Name));
                 scope.Variables[parameter.Name] = new Variable { Type = parameter.Type, Value = TSqlTypes.ConvertTo(value, parameter.Type) };
@@ -155,11 +146,7 @@ namespace SqlServerStandIn
             {
                 _noCount = noCount;
             }
-
-            var result = new ProcedureResult { ReturnValue = scope.ReturnValue };
-            foreach (var parameter in procedure.Parameters.Where(p => p.Output))
-                result.Outputs[parameter.Name] = scope.Variables[parameter.Name].Value;
-            return result;
+            return scope.ReturnValue;
         }
 
         private static string NormalizeName(string name)
@@ -188,23 +175,6 @@ namespace SqlServerStandIn
                     return Run(ifStatement.Then, scope, sink);
                 return ifStatement.Else == null ? Flow.Normal : Run(ifStatement.Else, scope, sink);
             }
-            if (statement is WhileStatement)
-            {
-                var loop = (WhileStatement)statement;
-                while (IsTrue(loop.Condition, scope))
-                {
-                    var flow = Run(loop.Body, scope, sink);
-                    if (flow == Flow.Break)
-                        break;
-                    if (flow == Flow.Return)
-                        return flow;
-                }
-                return Flow.Normal;
-            }
-            if (statement is BreakStatement)
-                return Flow.Break;
-            if (statement is ContinueStatement)
-                return Flow.Continue;
             if (statement is DeclareStatement)
             {
                 foreach (var declaration in ((DeclareStatement)statement).Variables)
@@ -245,73 +215,20 @@ namespace SqlServerStandIn
                 scope.ReturnValue = value == null ? 0 : Convert.ToInt32(TSqlTypes.ConvertTo(Evaluate(value, scope), "int") ?? 0);
                 return Flow.Return;
             }
-            if (statement is TransactionStatement)
-            {
-                var action = ((TransactionStatement)statement).Action;
-                if (action == "BEGIN") BeginTransaction(sink);
-                else if (action == "COMMIT") Commit(sink);
-                else Rollback(sink);
-                return Flow.Normal;
-            }
             if (statement is ExecStatement)
             {
                 RunExec((ExecStatement)statement, scope, sink);
                 return Flow.Normal;
-            }
-            if (statement is PrintStatement)
-            {
-                sink.Info(Convert.ToString(Evaluate(((PrintStatement)statement).Value, scope), CultureInfo.InvariantCulture));
-                return Flow.Normal;
-            }
-            if (statement is RaiseErrorStatement)
-            {
-                var raise = (RaiseErrorStatement)statement;
-                if (raise.Arguments == null)
-                    throw scope.CaughtError ?? new SqlError(50000, "THROW without arguments outside of a CATCH block.");
-                var message = Convert.ToString(Evaluate(raise.Arguments[0], scope), CultureInfo.InvariantCulture);
-                var arguments = raise.Arguments.Skip(3).Select(a => Evaluate(a, scope)).ToArray();
-                message = FormatMessage(message, arguments);
-                int severity = Convert.ToInt32(Evaluate(raise.Arguments[1], scope));
-                if (severity < 11)
-                    sink.Info(message);
-                else
-                    throw new SqlError(50000, message, (byte)Math.Min(severity, 16));
-                return Flow.Normal;
-            }
-            if (statement is TryCatchStatement)
-            {
-                var tryCatch = (TryCatchStatement)statement;
-                try
-                {
-                    return Run(tryCatch.Try, scope, sink);
-                }
-                catch (SqlError error)
-                {
-                    scope.CaughtError = error;
-                    return Run(tryCatch.Catch, scope, sink);
-                }
             }
             if (statement is CreateProcedureStatement)
             {
                 var create = (CreateProcedureStatement)statement;
                 var definition = Parser.ParseProcedure(create.Definition);
                 bool exists = Scalar("SELECT COUNT(*) FROM `__procedures` WHERE name = @name", new Dictionary<string, object> { { "@name", definition.Name } }) is long count && count > 0;
-                if (exists && !create.Alter)
+                if (exists)
                     throw new SqlError(2714, string.Format("There is already an object named '{0}' in the database.", definition.Name));
-                if (!exists && create.Alter)
-                    throw new SqlError(208, string.Format("Invalid object name '{0}'.", definition.Name));
-                NonQuery("REPLACE INTO `__procedures` (name, definition) VALUES (@name, @definition)",
+                NonQuery("INSERT INTO `__procedures` (name, definition) VALUES (@name, @definition)",
                     new Dictionary<string, object> { { "@name", definition.Name }, { "@definition", create.Definition } });
-                _procedures.Remove(definition.Name);
-                return Flow.Normal;
-            }
-            if (statement is DropProcedureStatement)
-            {
-                var drop = (DropProcedureStatement)statement;
-                int deleted = NonQuery("DELETE FROM `__procedures` WHERE name = @name", new Dictionary<string, object> { { "@name", drop.Name } });
-                _procedures.Remove(drop.Name);
-                if (deleted == 0 && !drop.IfExists)
-                    throw new SqlError(3701, string.Format("Cannot drop the procedure '{0}', because it does not exist or you do not have permission.", drop.Name));
                 return Flow.Normal;
             }
             RunSql(((SqlStatement)statement).Tokens, scope, sink);
@@ -341,21 +258,13 @@ namespace SqlServerStandIn
             }
 
             var arguments = exec.Arguments.Select(a => new KeyValuePair<string, object>(a.Name, Evaluate(a.Value, scope))).ToList();
-            var result = ExecuteProcedure(exec.Procedure, arguments, sink);
-            foreach (var argument in exec.Arguments.Where(a => a.Output))
-            {
-                var target = argument.Value.Count == 1 && argument.Value[0].Kind == TokenKind.Variable ? GetVariable(scope, argument.Value[0].Value) : null;
-                var parameterName = argument.Name ?? GetProcedure(exec.Procedure).Parameters[exec.Arguments.IndexOf(argument)].Name;
-                object value;
-                if (target != null && result.Outputs.TryGetValue(parameterName, out value))
-                    target.Value = TSqlTypes.ConvertTo(value, target.Type);
-            }
+            var returnValue = ExecuteProcedure(exec.Procedure, arguments, sink);
             if (exec.ReturnVariable != null)
-                GetVariable(scope, exec.ReturnVariable).Value = result.ReturnValue;
+                GetVariable(scope, exec.ReturnVariable).Value = returnValue;
         }
 
         /// <summary>
-        /// The parameter list of sp_executesql: "@p0 int,@p1 varchar(10) OUTPUT".
+        /// The parameter list of sp_executesql: "@p0 int,@p1 varchar(10)".
         /// </summary>
         public static Dictionary<string, Variable> ParameterDeclarations(string declarations)
         {
@@ -371,12 +280,6 @@ namespace SqlServerStandIn
         private void RunSql(List<Token> tokens, Scope scope, IResultSink sink)
         {
             var translation = Translator.Translate(tokens, this);
-
-            if (translation.InsertExecTarget != null)
-            {
-                RunInsertExec(translation, scope, sink);
-                return;
-            }
 
             long count = 0;
             for (int i = 0; i < translation.Statements.Count; i++)
@@ -406,55 +309,6 @@ namespace SqlServerStandIn
             _rowCount = translation.Kind == "DDL" ? 0 : count;
             if (translation.Kind != "DDL" && translation.AssignTo == null)
                 sink.Done(translation.Kind, _noCount ? (long?)null : count);
-        }
-
-        private void RunInsertExec(Translation translation, Scope scope, IResultSink sink)
-        {
-            var capture = new CapturingSink(sink);
-            RunExec((ExecStatement)Parser.ParseBatch(string.Join(" ", translation.InsertExecSource.Select(t => t.Text))).Statements[0], scope, capture);
-            long count = 0;
-            if (capture.Result != null)
-            {
-                foreach (var row in capture.Result)
-                {
-                    var values = new Dictionary<string, object>();
-                    for (int i = 0; i < row.Length; i++)
-                        values["@__v" + i] = row[i];
-                    count += NonQuery(translation.InsertExecTarget + " VALUES (" + string.Join(", ", values.Keys) + ")", values);
-                }
-            }
-            _rowCount = count;
-            sink.Done("INSERT", _noCount ? (long?)null : count);
-        }
-
-        private sealed class CapturingSink : IResultSink
-        {
-            private readonly IResultSink _inner;
-            public List<object[]> Result;
-
-            public CapturingSink(IResultSink inner)
-            {
-                _inner = inner;
-            }
-
-            public void Rows(List<Column> columns, IEnumerable<object[]> rows)
-            {
-                var list = rows.ToList();
-                if (Result == null)
-                    Result = list;
-            }
-
-            public void Done(string command, long? rowCount) { }
-
-            public void Info(string message)
-            {
-                _inner.Info(message);
-            }
-
-            public void TransactionChanged(bool begun)
-            {
-                _inner.TransactionChanged(begun);
-            }
         }
 
         private long Stream(MySqlDataReader reader, List<string> hints, IResultSink sink)
@@ -522,12 +376,6 @@ namespace SqlServerStandIn
             return variable;
         }
 
-        private static string FormatMessage(string message, object[] arguments)
-        {
-            int next = 0;
-            return Regex.Replace(message, "%[-+ 0#]*[0-9]*(?:\\.[0-9]+)?[disuxXo]", m => next < arguments.Length ? Convert.ToString(arguments[next++], CultureInfo.InvariantCulture) : m.Value);
-        }
-
         #endregion
 
         #region expressions
@@ -586,12 +434,6 @@ namespace SqlServerStandIn
                     command.Parameters.AddWithValue(name, _identity);
                 else if (name.Equals("@__rowcount", StringComparison.OrdinalIgnoreCase))
                     command.Parameters.AddWithValue(name, _rowCount);
-                else if (name.Equals("@__trancount", StringComparison.OrdinalIgnoreCase))
-                    command.Parameters.AddWithValue(name, _transactionCount);
-                else if (name.Equals("@__error_message", StringComparison.OrdinalIgnoreCase))
-                    command.Parameters.AddWithValue(name, scope.CaughtError == null ? (object)DBNull.Value : scope.CaughtError.Message);
-                else if (name.Equals("@__error_number", StringComparison.OrdinalIgnoreCase))
-                    command.Parameters.AddWithValue(name, scope.CaughtError == null ? (object)DBNull.Value : scope.CaughtError.Number);
                 else if (IsInsideString(sql, match.Index))
                     continue;
                 else
@@ -646,18 +488,6 @@ namespace SqlServerStandIn
         public bool ObjectExists(string name)
         {
             var parameters = new Dictionary<string, object> { { "@name", name } };
-            if (name.StartsWith("#"))
-            {
-                try
-                {
-                    Scalar("SELECT 1 FROM `" + name.Replace("`", "``") + "` LIMIT 0", parameters);
-                    return true;
-                }
-                catch (MySqlException)
-                {
-                    return false;
-                }
-            }
             return Convert.ToInt64(Scalar("SELECT (SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = DATABASE() AND table_name = @name) + " +
                 "(SELECT COUNT(*) FROM `__procedures` WHERE name = @name)", parameters)) > 0;
         }

@@ -178,7 +178,7 @@ namespace SqlServerStandIn
 
         private static bool IsNameStart(char c)
         {
-            return char.IsLetter(c) || c == '_' || c == '#';
+            return char.IsLetter(c) || c == '_';
         }
 
         private static bool IsNameChar(char c)

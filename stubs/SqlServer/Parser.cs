@@ -1,4 +1,4 @@
-// Part of the SQL Server stand-in (see README.md): reads a T-SQL batch into statements. Control flow, variables and
+// Part of the SQL Server stand-in (see README.md): reads a T-SQL batch into statements. Blocks, IF, variables and
 // procedures are kept here; every other statement is a run of tokens that the Translator turns into MariaDB SQL.
 using System;
 using System.Collections.Generic;
@@ -12,12 +12,6 @@ namespace SqlServerStandIn
 
     sealed class IfStatement : Statement { public List<Token> Condition; public Statement Then; public Statement Else; }
 
-    sealed class WhileStatement : Statement { public List<Token> Condition; public Statement Body; }
-
-    sealed class BreakStatement : Statement { }
-
-    sealed class ContinueStatement : Statement { }
-
     sealed class Declaration { public string Name; public string Type; public List<Token> Value; }
 
     sealed class DeclareStatement : Statement { public List<Declaration> Variables = new List<Declaration>(); }
@@ -28,21 +22,11 @@ namespace SqlServerStandIn
 
     sealed class ReturnStatement : Statement { public List<Token> Value; }
 
-    sealed class TransactionStatement : Statement { public string Action; }
-
-    sealed class ExecArgument { public string Name; public List<Token> Value; public bool Output; }
+    sealed class ExecArgument { public string Name; public List<Token> Value; }
 
     sealed class ExecStatement : Statement { public string ReturnVariable; public string Procedure; public List<ExecArgument> Arguments = new List<ExecArgument>(); public List<Token> Dynamic; }
 
-    sealed class PrintStatement : Statement { public List<Token> Value; }
-
-    sealed class RaiseErrorStatement : Statement { public List<List<Token>> Arguments; }
-
-    sealed class TryCatchStatement : Statement { public Block Try; public Block Catch; }
-
-    sealed class CreateProcedureStatement : Statement { public string Name; public string Definition; public bool Alter; }
-
-    sealed class DropProcedureStatement : Statement { public string Name; public bool IfExists; }
+    sealed class CreateProcedureStatement : Statement { public string Name; public string Definition; }
 
     sealed class SqlStatement : Statement { public List<Token> Tokens; }
 
@@ -51,7 +35,7 @@ namespace SqlServerStandIn
     /// </summary>
     sealed class ProcedureDefinition
     {
-        public sealed class Parameter { public string Name; public string Type; public List<Token> Default; public bool Output; }
+        public sealed class Parameter { public string Name; public string Type; public List<Token> Default; }
 
         public string Name;
         public List<Parameter> Parameters = new List<Parameter>();
@@ -62,9 +46,8 @@ namespace SqlServerStandIn
     {
         private static readonly HashSet<string> StatementStarts = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
-            "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "WHILE", "BEGIN", "END", "RETURN",
-            "EXEC", "EXECUTE", "CREATE", "ALTER", "DROP", "TRUNCATE", "PRINT", "RAISERROR", "COMMIT", "ROLLBACK",
-            "BREAK", "CONTINUE", "THROW", "WITH", "OPEN", "FETCH", "CLOSE", "DEALLOCATE", "MERGE", "USE", "GO"
+            "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "BEGIN", "END", "RETURN",
+            "EXEC", "EXECUTE", "CREATE", "ALTER", "DROP", "TRUNCATE", "WITH", "OPEN", "FETCH", "CLOSE", "DEALLOCATE", "MERGE", "GO"
         };
 
         private readonly string _sql;
@@ -93,7 +76,7 @@ namespace SqlServerStandIn
         public static ProcedureDefinition ParseProcedure(string definition)
         {
             var parser = new Parser(definition);
-            parser.ExpectWord("CREATE", "ALTER");
+            parser.ExpectWord("CREATE");
             parser.ExpectWord("PROCEDURE", "PROC");
             var procedure = new ProcedureDefinition { Name = parser.ReadObjectName() };
             bool parenthesised = parser.Current.IsSymbol("(");
@@ -111,11 +94,6 @@ namespace SqlServerStandIn
                     parameter.Default = new List<Token> { parser.Next() };
                     if (parameter.Default[0].IsSymbol("-"))
                         parameter.Default.Add(parser.Next());
-                }
-                if (parser.Current.Is("OUTPUT") || parser.Current.Is("OUT"))
-                {
-                    parser._index++;
-                    parameter.Output = true;
                 }
                 procedure.Parameters.Add(parameter);
                 if (parser.Current.IsSymbol(","))
@@ -191,31 +169,8 @@ namespace SqlServerStandIn
             var token = Current;
             if (token.Is("BEGIN"))
             {
-                if (Peek(1).Is("TRAN") || Peek(1).Is("TRANSACTION"))
-                {
-                    _index += 2;
-                    SkipTransactionName();
-                    return new TransactionStatement { Action = "BEGIN" };
-                }
-                if (Peek(1).Is("TRY"))
-                {
-                    _index += 2;
-                    var statement = new TryCatchStatement { Try = ParseBlockUntil("END", "TRY") };
-                    ExpectWord("BEGIN");
-                    ExpectWord("CATCH");
-                    statement.Catch = ParseBlockUntil("END", "CATCH");
-                    return statement;
-                }
                 _index++;
-                return ParseBlockUntil("END", null);
-            }
-            if (token.Is("COMMIT") || token.Is("ROLLBACK"))
-            {
-                _index++;
-                if (Current.Is("TRAN") || Current.Is("TRANSACTION") || Current.Is("WORK"))
-                    _index++;
-                SkipTransactionName();
-                return new TransactionStatement { Action = token.Value.ToUpperInvariant() };
+                return ParseBlockUntil("END");
             }
             if (token.Is("IF"))
             {
@@ -231,13 +186,6 @@ namespace SqlServerStandIn
                 }
                 return statement;
             }
-            if (token.Is("WHILE"))
-            {
-                _index++;
-                return new WhileStatement { Condition = ReadExpression(), Body = ParseStatement() };
-            }
-            if (token.Is("BREAK")) { _index++; return new BreakStatement(); }
-            if (token.Is("CONTINUE")) { _index++; return new ContinueStatement(); }
             if (token.Is("DECLARE"))
                 return ParseDeclare();
             if (token.Is("SET") && (Peek(1).Kind == TokenKind.Variable))
@@ -274,62 +222,19 @@ namespace SqlServerStandIn
             }
             if (token.Is("EXEC") || token.Is("EXECUTE"))
                 return ParseExec();
-            if (token.Is("PRINT"))
+            if (token.Is("CREATE") && (Peek(1).Is("PROCEDURE") || Peek(1).Is("PROC")))
             {
-                _index++;
-                return new PrintStatement { Value = ReadExpression() };
-            }
-            if (token.Is("RAISERROR"))
-            {
-                _index++;
-                ExpectSymbol("(");
-                var arguments = ReadArguments();
-                while (Current.Is("WITH") || Current.Is("NOWAIT") || Current.Is("LOG") || Current.Is("SETERROR") || Current.IsSymbol(","))
-                    _index++;
-                return new RaiseErrorStatement { Arguments = arguments };
-            }
-            if (token.Is("THROW"))
-            {
-                _index++;
-                var arguments = new List<List<Token>>();
-                if (IsExpressionStart(Current))
-                {
-                    arguments.Add(ReadExpressionUntilComma());
-                    ExpectSymbol(",");
-                    arguments.Add(ReadExpressionUntilComma());
-                    ExpectSymbol(",");
-                    arguments.Add(ReadExpressionUntilComma());
-                }
-                return new RaiseErrorStatement { Arguments = arguments.Count == 0 ? null : new List<List<Token>> { arguments[1], new List<Token> { new Token { Kind = TokenKind.Number, Text = "16", Value = "16" } }, arguments[2] } };
-            }
-            if ((token.Is("CREATE") || token.Is("ALTER")) && (Peek(1).Is("PROCEDURE") || Peek(1).Is("PROC")))
-            {
-                int start = _index;
                 _index += 2;
                 var name = ReadObjectName();
                 var definition = _sql.Substring(token.Position);
                 _index = _tokens.Count - 1;
-                return new CreateProcedureStatement { Name = name, Definition = definition, Alter = token.Is("ALTER") };
+                return new CreateProcedureStatement { Name = name, Definition = definition };
             }
-            if (token.Is("DROP") && (Peek(1).Is("PROCEDURE") || Peek(1).Is("PROC")))
-            {
-                _index += 2;
-                var statement = new DropProcedureStatement();
-                if (Current.Is("IF") && Peek(1).Is("EXISTS"))
-                {
-                    statement.IfExists = true;
-                    _index += 2;
-                }
-                statement.Name = ReadObjectName();
-                return statement;
-            }
-            if (token.Is("USE"))
-                throw new SqlError(40508, "USE statement is not supported to switch between databases. Use a new connection to connect to a different database.");
 
             return new SqlStatement { Tokens = ReadSqlStatement() };
         }
 
-        private Block ParseBlockUntil(string end, string second)
+        private Block ParseBlockUntil(string end)
         {
             var block = new Block();
             while (true)
@@ -338,19 +243,13 @@ namespace SqlServerStandIn
                     _index++;
                 if (Current.Kind == TokenKind.End)
                     throw Syntax();
-                if (Current.Is(end) && (second == null || Peek(1).Is(second)))
+                if (Current.Is(end))
                 {
-                    _index += second == null ? 1 : 2;
+                    _index++;
                     return block;
                 }
                 block.Statements.Add(ParseStatement());
             }
-        }
-
-        private void SkipTransactionName()
-        {
-            if (Current.IsName && !StatementStarts.Contains(Current.Value) || Current.Kind == TokenKind.Variable)
-                _index++;
         }
 
         private Statement ParseDeclare()
@@ -404,11 +303,6 @@ namespace SqlServerStandIn
                     _index++;
                 }
                 argument.Value = ReadExpressionUntilComma();
-                if (argument.Value.Count > 0 && (argument.Value[argument.Value.Count - 1].Is("OUTPUT") || argument.Value[argument.Value.Count - 1].Is("OUT")))
-                {
-                    argument.Output = true;
-                    argument.Value.RemoveAt(argument.Value.Count - 1);
-                }
                 statement.Arguments.Add(argument);
                 if (!Current.IsSymbol(","))
                     break;
@@ -468,21 +362,6 @@ namespace SqlServerStandIn
             return true;
         }
 
-        private List<List<Token>> ReadArguments()
-        {
-            var arguments = new List<List<Token>>();
-            while (true)
-            {
-                arguments.Add(ReadExpressionUntilComma());
-                if (Current.IsSymbol(")"))
-                {
-                    _index++;
-                    return arguments;
-                }
-                ExpectSymbol(",");
-            }
-        }
-
         private List<Token> ReadExpressionUntilComma()
         {
             var expression = new List<Token>();
@@ -525,7 +404,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// An expression of IF, WHILE, SET or RETURN: up to the next statement at this level.
+        /// An expression of IF, SET or RETURN: up to the next statement at this level.
         /// </summary>
         private List<Token> ReadExpression()
         {
@@ -569,12 +448,9 @@ namespace SqlServerStandIn
                     var previous = statement[statement.Count - 1];
                     bool continues = false;
                     if (token.Is("SELECT"))
-                        continues = previous.Is("UNION") || previous.Is("ALL") || previous.Is("EXCEPT") || previous.Is("INTERSECT") ||
-                            (first.Is("INSERT") && !sawSource) || (first.Is("WITH") && !sawSource);
+                        continues = previous.Is("UNION") || previous.Is("ALL") || (first.Is("INSERT") && !sawSource) || (first.Is("WITH") && !sawSource);
                     else if (token.Is("SET"))
                         continues = first.Is("UPDATE") && !sawSet;
-                    else if (token.Is("EXEC") || token.Is("EXECUTE"))
-                        continues = first.Is("INSERT") && !sawSource;
                     else if (token.Is("WITH"))
                         continues = true;
                     else if (token.Is("END"))
@@ -583,7 +459,7 @@ namespace SqlServerStandIn
                         continues = token.Is("SET") || token.Is("DROP") && first.Is("ALTER") || token.Is("ALTER") && first.Is("ALTER") && !sawSet;
                     if (!continues)
                         break;
-                    if (token.Is("SELECT") || token.Is("EXEC") || token.Is("EXECUTE"))
+                    if (token.Is("SELECT"))
                         sawSource = true;
                     if (token.Is("SET"))
                         sawSet = true;

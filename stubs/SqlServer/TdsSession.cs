@@ -205,7 +205,7 @@ namespace SqlServerStandIn
             catch (MySqlException ex)
             {
                 bool denied = ex.ErrorCode == MySqlErrorCode.AccessDenied || ex.ErrorCode == MySqlErrorCode.DatabaseAccessDenied;
-                _writer.Error(true, denied ? 18456 : 4060, 14, denied ? string.Format("Login failed for user '{0}'.", user) : string.Format("Cannot open database \"{0}\" requested by the login. The login failed. {1}", database, ex.Message), ServerName, null);
+                _writer.Error(denied ? 18456 : 4060, 14, denied ? string.Format("Login failed for user '{0}'.", user) : string.Format("Cannot open database \"{0}\" requested by the login. The login failed. {1}", database, ex.Message), ServerName, null);
                 _writer.Done(0xFD, TdsWriter.DoneError, 0, 0);
                 _writer.EndMessage();
                 return false;
@@ -252,7 +252,7 @@ namespace SqlServerStandIn
             {
                 var error = ToSqlError(ex);
                 FlushDone(true);
-                _writer.Error(true, error.Number, error.Severity, error.Message, ServerName, null);
+                _writer.Error(error.Number, error.Severity, error.Message, ServerName, null);
                 _writer.Done((byte)(_inProcedure ? 0xFE : 0xFD), TdsWriter.DoneError, 0, 0);
             }
             _wroteFinal = false;
@@ -323,7 +323,6 @@ namespace SqlServerStandIn
         private sealed class RpcParameter
         {
             public string Name;
-            public bool Output;
             public TdsType Type;
             public object Value;
         }
@@ -351,7 +350,7 @@ namespace SqlServerStandIn
                     break;
                 int length = reader.ReadByte();
                 var parameter = new RpcParameter { Name = Encoding.Unicode.GetString(reader.ReadBytes(length * 2)) };
-                parameter.Output = (reader.ReadByte() & 0x01) != 0;
+                reader.ReadByte();
                 parameter.Type = TdsTypes.ReadTypeInfo(reader);
                 parameter.Value = TdsTypes.ReadValue(reader, parameter.Type);
                 parameters.Add(parameter);
@@ -359,7 +358,6 @@ namespace SqlServerStandIn
 
             _inProcedure = true;
             int returnValue = 0;
-            var outputs = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
             string bareName = procedure.Substring(procedure.LastIndexOf('.') + 1).Trim('[', ']');
             if (bareName.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
             {
@@ -374,32 +372,15 @@ namespace SqlServerStandIn
                     variable.Value = TSqlTypes.ConvertTo(parameter.Value, variable.Type);
                 }
                 _engine.ExecuteBatch(sql, variables, this);
-                foreach (var parameter in parameters.Where(p => p.Output))
-                    outputs[parameter.Name] = variables[parameter.Name.StartsWith("@") ? parameter.Name : "@" + parameter.Name].Value;
             }
             else
             {
                 var arguments = parameters.Select(p => new KeyValuePair<string, object>(string.IsNullOrEmpty(p.Name) ? null : p.Name, p.Value)).ToList();
-                var result = _engine.ExecuteProcedure(bareName, arguments, this);
-                returnValue = result.ReturnValue;
-                foreach (var parameter in parameters.Where(p => p.Output))
-                {
-                    object value;
-                    var name = parameter.Name.StartsWith("@") ? parameter.Name : "@" + parameter.Name;
-                    result.Outputs.TryGetValue(name, out value);
-                    outputs[parameter.Name] = value;
-                }
+                returnValue = _engine.ExecuteProcedure(bareName, arguments, this);
             }
 
             FlushDone(true);
             _writer.ReturnStatus(returnValue);
-            ushort ordinal = 0;
-            foreach (var parameter in parameters)
-            {
-                if (parameter.Output)
-                    _writer.ReturnValue(ordinal, parameter.Name, parameter.Type.SqlType, TSqlTypes.ConvertTo(outputs[parameter.Name], parameter.Type.SqlType));
-                ordinal++;
-            }
             _writer.Done(0xFE, 0, 0, 0);
             _wroteFinal = true;
         }
@@ -472,12 +453,6 @@ namespace SqlServerStandIn
                 case "DELETE": _pendingCommand = CurDelete; break;
                 default: _pendingCommand = 0; break;
             }
-        }
-
-        public void Info(string message)
-        {
-            FlushDone(true);
-            _writer.Error(false, 0, 0, message, ServerName, null);
         }
 
         public void TransactionChanged(bool begun)

@@ -89,7 +89,7 @@ namespace SqlServerStandIn
             UInt64((ulong)count);
         }
 
-        public void Error(bool isError, int number, byte severity, string message, string server, string procedure)
+        public void Error(int number, byte severity, string message, string server, string procedure)
         {
             var body = new TdsWriter(Stream.Null) { PacketSize = int.MaxValue };
             body.Int32(number);
@@ -99,7 +99,7 @@ namespace SqlServerStandIn
             body.BVarChar(server);
             body.BVarChar(procedure ?? string.Empty);
             body.Int32(1);
-            Byte((byte)(isError ? 0xAA : 0xAB));
+            Byte(0xAA);
             var bytes = body._buffer.ToArray();
             UInt16((ushort)bytes.Length);
             Bytes(bytes);
@@ -152,18 +152,6 @@ namespace SqlServerStandIn
         {
             Byte(0x79);
             Int32(value);
-        }
-
-        public void ReturnValue(ushort ordinal, string name, string type, object value)
-        {
-            Byte(0xAC);
-            UInt16(ordinal);
-            BVarChar(name);
-            Byte(0x01);
-            UInt32(0);
-            UInt16(0x0009);
-            TdsTypes.WriteTypeInfo(this, type);
-            TdsTypes.WriteValue(this, type, value);
         }
 
         #endregion

@@ -22,17 +22,12 @@ namespace SqlServerStandIn
         public bool ReturnsRows;
         public List<string> ColumnTypes;    // SQL Server types of the select list, null where MariaDB's own type stands
         public List<string> AssignTo;       // SELECT @a = ...: the variables that take the values
-        public string InsertExecTarget;     // INSERT INTO t (cols) EXEC ...: the INSERT part
-        public List<Token> InsertExecSource;
     }
 
     sealed class Translator
     {
-        private static readonly HashSet<string> TableHints = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        { "NOLOCK", "ROWLOCK", "UPDLOCK", "HOLDLOCK", "READPAST", "TABLOCK", "TABLOCKX", "PAGLOCK", "XLOCK", "READUNCOMMITTED", "READCOMMITTED", "SERIALIZABLE", "NOWAIT" };
-
         private static readonly HashSet<string> ClauseWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        { "FROM", "WHERE", "GROUP", "HAVING", "ORDER", "UNION", "EXCEPT", "INTERSECT", "INTO", "FOR", "OPTION" };
+        { "FROM", "WHERE", "GROUP", "HAVING", "ORDER", "UNION", "FOR", "OPTION" };
 
         private readonly List<Token> _t;
         private readonly ICatalog _catalog;
@@ -50,7 +45,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// An expression of IF, WHILE, SET, DECLARE or RETURN, as the select list of a MariaDB SELECT.
+        /// An expression of IF, SET, DECLARE or RETURN, as the select list of a MariaDB SELECT.
         /// </summary>
         public static string TranslateExpression(List<Token> tokens, ICatalog catalog)
         {
@@ -128,18 +123,10 @@ namespace SqlServerStandIn
                 result.ColumnTypes = items.Select(r => ColumnType(r.Item1, r.Item2)).ToList();
             }
 
-            int into = _t[itemsEnd].Is("INTO") ? itemsEnd : -1;
-            int restStart = into >= 0 ? into + 2 : itemsEnd;
-            sql.Append(' ').Append(Emit(restStart, Count));
+            sql.Append(' ').Append(Emit(itemsEnd, Count));
             if (limit != null)
                 sql.Append(" LIMIT ").Append(limit);
 
-            if (into >= 0)
-            {
-                result.Statements.Add(string.Format("CREATE TEMPORARY TABLE {0} AS {1}", Name(_t[into + 1]), sql));
-                result.Kind = "INSERT";
-                return;
-            }
             result.ReturnsRows = result.AssignTo == null;
             result.Statements.Add(sql.ToString());
         }
@@ -171,10 +158,6 @@ namespace SqlServerStandIn
                     limit = Emit(i, i + 1);
                     i++;
                 }
-                if (_t[i].Is("PERCENT"))
-                    throw new SqlError(50000, "TOP ... PERCENT is not supported by this server.");
-                if (_t[i].Is("WITH") && _t[i + 1].Is("TIES"))
-                    i += 2;
             }
             itemsStart = i;
             return head.ToString();
@@ -214,23 +197,15 @@ namespace SqlServerStandIn
                 {
                     case "COUNT":
                         return "int";
-                    case "COUNT_BIG":
-                        return "bigint";
                     case "SCOPE_IDENTITY":
                         return "decimal(38,0)";
                     case "CAST":
-                    case "TRY_CAST":
                         return TypeText(FindAtDepth0("AS", start + 2, end - 1) + 1, end - 1);
                     case "CONVERT":
-                    case "TRY_CONVERT":
                         return TypeText(start + 2, SplitTopLevel(start + 2, end - 1)[0].Item2);
                     case "ISNULL":
                     case "COALESCE":
                         return ColumnType(start + 2, SplitTopLevel(start + 2, end - 1)[0].Item2);
-                    case "LEN":
-                    case "CHARINDEX":
-                    case "DATEDIFF":
-                    case "DATEPART":
                     case "YEAR":
                     case "MONTH":
                     case "DAY":
@@ -271,21 +246,11 @@ namespace SqlServerStandIn
             int nameEnd = NameEnd(i);
             var target = new StringBuilder("INSERT INTO ").Append(Emit(i, nameEnd));
             i = nameEnd;
-            if (_t[i].Is("WITH") && _t[i + 1].IsSymbol("("))
-                i = FindClose(i + 1) + 1;
             if (_t[i].IsSymbol("("))
             {
                 int close = FindClose(i);
                 target.Append(' ').Append(Emit(i, close + 1));
                 i = close + 1;
-            }
-            if (_t[i].Is("OUTPUT"))
-                throw new SqlError(50000, "INSERT ... OUTPUT is not supported by this server.");
-            if (_t[i].Is("EXEC") || _t[i].Is("EXECUTE"))
-            {
-                result.InsertExecTarget = target.ToString();
-                result.InsertExecSource = _t.GetRange(i, Count - i);
-                return;
             }
             if (_t[i].Is("DEFAULT") && _t[i + 1].Is("VALUES"))
             {
@@ -310,8 +275,6 @@ namespace SqlServerStandIn
             var targetParts = NameParts(i, nameEnd);
             string target = targetParts[targetParts.Count - 1];
             i = nameEnd;
-            if (_t[i].Is("WITH") && _t[i + 1].IsSymbol("("))
-                i = FindClose(i + 1) + 1;
             if (!_t[i].Is("SET"))
                 throw new SqlError(102, string.Format("Incorrect syntax near '{0}'.", _t[i].Text));
             int set = i;
@@ -417,7 +380,6 @@ namespace SqlServerStandIn
             int table = Find("TABLE", 0, 3) + 1;
             int nameEnd = NameEnd(table);
             string tableName = Emit(table, nameEnd);
-            bool temporary = _t[nameEnd - 1].Value.StartsWith("#");
             int open = nameEnd;
             int close = FindClose(open);
             var definitions = new List<string>();
@@ -429,7 +391,7 @@ namespace SqlServerStandIn
             {
                 int i = part.Item1;
                 var first = _t[i];
-                if (first.Is("CONSTRAINT") || first.Is("PRIMARY") || first.Is("UNIQUE") || first.Is("FOREIGN") || first.Is("CHECK"))
+                if (first.Is("CONSTRAINT") || first.Is("PRIMARY") || first.Is("UNIQUE") || first.Is("CHECK"))
                 {
                     var constraint = TranslateTableConstraint(part.Item1, part.Item2);
                     if (_t[part.Item1].Is("CONSTRAINT") ? _t[part.Item1 + 2].Is("PRIMARY") : first.Is("PRIMARY"))
@@ -449,8 +411,7 @@ namespace SqlServerStandIn
             foreach (var column in identityColumns.Where(c => !keyColumns.Any(k => string.Equals(k, c, StringComparison.OrdinalIgnoreCase))))
                 definitions.Add(string.Format("KEY ({0})", Quote(column)));
 
-            result.Statements.Add(string.Format("CREATE {0}TABLE {1} ({2}) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4",
-                temporary ? "TEMPORARY " : string.Empty, tableName, string.Join(", ", definitions)));
+            result.Statements.Add(string.Format("CREATE TABLE {0} ({1}) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4", tableName, string.Join(", ", definitions)));
 
             string bareName = _t[nameEnd - 1].Value;
             foreach (var column in versionColumns)
@@ -508,20 +469,18 @@ namespace SqlServerStandIn
                     primaryKey = true;
                     sql.Append(" PRIMARY KEY");
                     i += 2;
-                    if (_t[i].Is("CLUSTERED") || _t[i].Is("NONCLUSTERED"))
+                    if (_t[i].Is("CLUSTERED"))
                         i++;
                 }
                 else if (token.Is("UNIQUE"))
                 {
                     sql.Append(" UNIQUE");
                     i++;
-                    if (_t[i].Is("CLUSTERED") || _t[i].Is("NONCLUSTERED"))
+                    if (_t[i].Is("CLUSTERED"))
                         i++;
                 }
                 else if (token.Is("COLLATE"))
                     i += 2;
-                else if (token.Is("ROWGUIDCOL") || token.Is("SPARSE"))
-                    i++;
                 else
                     throw new SqlError(102, string.Format("Incorrect syntax near '{0}'.", token.Text));
             }
@@ -535,10 +494,8 @@ namespace SqlServerStandIn
                 start++;
                 end--;
             }
-            if (_t[start].Is("GETDATE") || _t[start].Is("CURRENT_TIMESTAMP") || _t[start].Is("SYSDATETIME"))
+            if (_t[start].Is("GETDATE"))
                 return "CURRENT_TIMESTAMP(3)";
-            if (_t[start].Is("NEWID"))
-                return "(UUID())";
             if (end - start == 1 && (_t[start].Kind == TokenKind.Number || _t[start].Kind == TokenKind.String))
                 return Emit(start, end);
             if (end - start == 2 && _t[start].IsSymbol("-"))
@@ -558,7 +515,7 @@ namespace SqlServerStandIn
             for (; i < end; i++)
             {
                 var token = _t[i];
-                if (token.Is("CLUSTERED") || token.Is("NONCLUSTERED") || token.Is("ASC") || token.Is("DESC"))
+                if (token.Is("CLUSTERED") || token.Is("ASC") || token.Is("DESC"))
                     continue;
                 if (token.Is("WITH") && _t[i + 1].IsSymbol("("))
                 {
@@ -610,7 +567,7 @@ namespace SqlServerStandIn
                         int forIndex = FindAtDepth0("FOR", part.Item1, part.Item2);
                         clauses.Add(string.Format("ALTER COLUMN {0} SET DEFAULT {1}", Quote(_t[forIndex + 1].Value), DefaultValue(part.Item1 + 3, forIndex)));
                     }
-                    else if (first.Is("CONSTRAINT") || first.Is("PRIMARY") || first.Is("UNIQUE") || first.Is("FOREIGN") || first.Is("CHECK"))
+                    else if (first.Is("CONSTRAINT") || first.Is("PRIMARY") || first.Is("UNIQUE") || first.Is("CHECK"))
                         clauses.Add("ADD " + TranslateTableConstraint(part.Item1, part.Item2));
                     else
                     {
@@ -664,8 +621,7 @@ namespace SqlServerStandIn
             if (ifExists)
                 i += 2;
             var names = SplitTopLevel(i, Count).Select(r => Emit(r.Item1, r.Item2)).ToList();
-            bool temporary = _t[i].Value.StartsWith("#");
-            return string.Format("DROP {0}TABLE {1}{2}", temporary ? "TEMPORARY " : string.Empty, ifExists ? "IF EXISTS " : string.Empty, string.Join(", ", names));
+            return string.Format("DROP TABLE {0}{1}", ifExists ? "IF EXISTS " : string.Empty, string.Join(", ", names));
         }
 
         /// <summary>
@@ -742,19 +698,8 @@ namespace SqlServerStandIn
                 if (token.IsSymbol("("))
                 {
                     int close = FindClose(i);
-                    if (close - i == 2 && TableHints.Contains(_t[i + 1].Value))
-                    {
-                        i = close + 1;
-                        continue;
-                    }
                     Append(sql, "(" + Emit(i + 1, close) + ")");
                     i = close + 1;
-                    continue;
-                }
-
-                if (token.Is("WITH") && _t[i + 1].IsSymbol("(") && TableHints.Contains(_t[i + 2].Value))
-                {
-                    i = FindClose(i + 1) + 1;
                     continue;
                 }
 
@@ -781,7 +726,7 @@ namespace SqlServerStandIn
                     int nameEnd = NameEnd(i);
                     var parts = NameParts(i, nameEnd);
                     if (token.Kind == TokenKind.Word && nameEnd == i + 1)
-                        Append(sql, token.Value.StartsWith("#") ? Quote(token.Value) : token.Value);
+                        Append(sql, token.Value);
                     else
                         Append(sql, string.Join(".", parts.Select(Quote)));
                     i = nameEnd;
@@ -838,28 +783,7 @@ namespace SqlServerStandIn
             {
                 case "ISNULL": return string.Format("IFNULL({0}, {1})", arg(0), arg(1));
                 case "GETDATE": return "NOW(3)";
-                case "GETUTCDATE": return "UTC_TIMESTAMP(3)";
-                case "SYSDATETIME": return "NOW(6)";
-                case "LEN": return string.Format("CHAR_LENGTH(RTRIM({0}))", arg(0));
-                case "DATALENGTH": return string.Format("OCTET_LENGTH({0})", arg(0));
-                case "CHARINDEX": return string.Format("LOCATE({0})", string.Join(", ", args.Select((a, n) => arg(n))));
-                case "REPLICATE": return string.Format("REPEAT({0}, {1})", arg(0), arg(1));
-                case "NEWID": return "UUID()";
                 case "SCOPE_IDENTITY": return "@__identity";
-                case "ERROR_MESSAGE": return "@__error_message";
-                case "ERROR_NUMBER": return "@__error_number";
-                case "DB_NAME": return "DATABASE()";
-                case "SUSER_SNAME": case "USER_NAME": case "SUSER_NAME": return "CURRENT_USER()";
-                case "IIF": return string.Format("IF({0}, {1}, {2})", arg(0), arg(1), arg(2));
-                case "EOMONTH": return string.Format("LAST_DAY({0})", arg(0));
-                case "COUNT_BIG": return string.Format("COUNT({0})", Emit(start, end));
-                case "CONCAT": return string.Format("CONCAT_WS('', {0})", string.Join(", ", args.Select((a, n) => arg(n))));
-                case "ROUND":
-                    if (args.Count == 3 && arg(2).Trim() != "0")
-                        return string.Format("TRUNCATE({0}, {1})", arg(0), arg(1));
-                    return string.Format("ROUND({0}, {1})", arg(0), arg(1));
-                case "ISNUMERIC":
-                    return string.Format("(CAST({0} AS CHAR) REGEXP '^[[:space:]]*[-+]?[0-9]*[.]?[0-9]+([eE][-+]?[0-9]+)?[[:space:]]*$')", arg(0));
                 case "DATEADD":
                     {
                         string unit = DatePart(_t[args[0].Item1].Value);
@@ -867,34 +791,12 @@ namespace SqlServerStandIn
                             return string.Format("TIMESTAMPADD(MICROSECOND, ({0}) * 1000, {1})", arg(1), arg(2));
                         return string.Format("TIMESTAMPADD({0}, {1}, {2})", unit, arg(1), arg(2));
                     }
-                case "DATEDIFF":
-                    {
-                        string unit = DatePart(_t[args[0].Item1].Value);
-                        if (unit == "DAY")
-                            return string.Format("DATEDIFF({1}, {0})", arg(1), arg(2));
-                        if (unit == "MONTH")
-                            return string.Format("((YEAR({1}) - YEAR({0})) * 12 + MONTH({1}) - MONTH({0}))", arg(1), arg(2));
-                        if (unit == "YEAR")
-                            return string.Format("(YEAR({1}) - YEAR({0}))", arg(1), arg(2));
-                        return string.Format("TIMESTAMPDIFF({0}, {1}, {2})", unit == "MILLISECOND" ? "MICROSECOND" : unit, arg(1), arg(2)) + (unit == "MILLISECOND" ? " DIV 1000" : string.Empty);
-                    }
-                case "DATEPART":
-                    {
-                        string part = _t[args[0].Item1].Value.ToLowerInvariant();
-                        if (part == "weekday" || part == "dw")
-                            return string.Format("DAYOFWEEK({0})", arg(1));
-                        if (part == "dayofyear" || part == "dy" || part == "y")
-                            return string.Format("DAYOFYEAR({0})", arg(1));
-                        return string.Format("EXTRACT({0} FROM {1})", DatePart(part), arg(1));
-                    }
                 case "CONVERT":
-                case "TRY_CONVERT":
                     {
                         int typeEnd = args[0].Item2;
                         return Convert(TypeText(args[0].Item1, typeEnd), args[1].Item1, args[1].Item2, args.Count > 2 ? int.Parse(arg(2), CultureInfo.InvariantCulture) : (int?)null);
                     }
                 case "CAST":
-                case "TRY_CAST":
                     {
                         int asIndex = FindAtDepth0("AS", start, end);
                         return Convert(TypeText(asIndex + 1, end), start, asIndex, null);
@@ -1059,12 +961,6 @@ namespace SqlServerStandIn
             {
                 case "@@IDENTITY": return "@__identity";
                 case "@@ROWCOUNT": return "@__rowcount";
-                case "@@TRANCOUNT": return "@__trancount";
-                case "@@ERROR": return "0";
-                case "@@SPID": return "CONNECTION_ID()";
-                case "@@FETCH_STATUS": return "-1";
-                case "@@VERSION": return "'Microsoft SQL Server 2008 R2 (stand-in on MariaDB)'";
-                case "@@SERVERNAME": return "@@hostname";
                 default: throw new SqlError(137, string.Format("Must declare the scalar variable \"{0}\".", name));
             }
         }
@@ -1134,7 +1030,7 @@ namespace SqlServerStandIn
             {
                 if (_t[i].IsSymbol("(")) depth++;
                 else if (_t[i].IsSymbol(")")) depth--;
-                else if (depth == 0 && (_t[i].Is("UNION") || _t[i].Is("EXCEPT") || _t[i].Is("INTERSECT"))) return i;
+                else if (depth == 0 && _t[i].Is("UNION")) return i;
             }
             return end;
         }
@@ -1201,11 +1097,6 @@ namespace SqlServerStandIn
         private static string Quote(string name)
         {
             return name == "*" ? name : "`" + name.Replace("`", "``") + "`";
-        }
-
-        private string Name(Token token)
-        {
-            return Quote(token.Value);
         }
 
         #endregion
