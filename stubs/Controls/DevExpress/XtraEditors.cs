@@ -24,13 +24,7 @@ namespace DevExpress.XtraEditors.Controls
     {
         public LookUpColumnInfo(string fieldName, int width)
         {
-            FieldName = fieldName;
-            Width = width;
         }
-
-        public string FieldName { get; private set; }
-
-        public int Width { get; set; }
     }
 }
 
@@ -267,8 +261,6 @@ namespace DevExpress.XtraEditors
 
     public class LookUpEdit : ComboBox
     {
-        public event EventHandler EditValueChanged;
-
         public LookUpEdit()
         {
             DropDownStyle = ComboBoxStyle.DropDownList;
@@ -287,13 +279,6 @@ namespace DevExpress.XtraEditors
                 else
                     SelectedValue = value;
             }
-        }
-
-        protected override void OnSelectedValueChanged(EventArgs e)
-        {
-            base.OnSelectedValueChanged(e);
-            if (EditValueChanged != null)
-                EditValueChanged(this, e);
         }
     }
 }

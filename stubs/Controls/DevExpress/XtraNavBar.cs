@@ -19,12 +19,6 @@ namespace DevExpress.XtraNavBar
 {
     public class NavBarLinkEventArgs : EventArgs
     {
-        public NavBarLinkEventArgs(NavBarItemLink link)
-        {
-            Link = link;
-        }
-
-        public NavBarItemLink Link { get; private set; }
     }
 
     public delegate void NavBarLinkEventHandler(object sender, NavBarLinkEventArgs e);
@@ -63,10 +57,10 @@ namespace DevExpress.XtraNavBar
             }
         }
 
-        internal void RaiseLinkClicked(NavBarItemLink link)
+        internal void RaiseLinkClicked()
         {
             if (_enabled && LinkClicked != null)
-                LinkClicked(this, new NavBarLinkEventArgs(link));
+                LinkClicked(this, new NavBarLinkEventArgs());
         }
     }
 
@@ -169,7 +163,7 @@ namespace DevExpress.XtraNavBar
             if (link.Item.SmallImage != null)
                 row.Controls.Add(new PictureBox { Image = link.Item.SmallImage, Size = link.Item.SmallImage.Size, Margin = new Padding(0, 2, 2, 0) });
             var label = new LinkLabel { Text = link.Item.Caption, AutoSize = true, Enabled = link.Item.Enabled, Margin = new Padding(0, 2, 0, 0) };
-            label.LinkClicked += (s, e) => link.Item.RaiseLinkClicked(link);
+            label.LinkClicked += (s, e) => link.Item.RaiseLinkClicked();
             link.Item.Changed += (s, e) => label.Enabled = link.Item.Enabled;
             row.Controls.Add(label);
             return row;

@@ -87,11 +87,6 @@ namespace Xceed.Grid
     {
         private readonly List<Column> _columns = new List<Column>();
 
-        public int Count
-        {
-            get { return _columns.Count; }
-        }
-
         public Column this[int index]
         {
             get { return _columns[index]; }
