@@ -142,7 +142,6 @@ namespace VelriRia.Data
 			this._validationErrors = new ValidationErrorCollection();
 
 			this.Settings.ValidateSettings(this._validationErrors);
-			this.FTPAccount.ValidateSettings(this._validationErrors);
 
 			foreach (DALLARAShop shop in this.DALLARAShops.ToList().Union(this.GetChangeSet().Inserts.OfType<DALLARAShop>()))
 				shop.ValidateSettings(this._validationErrors);

@@ -44,7 +44,6 @@ namespace VelriRia.Data
 
 		private string _MailPassword;
 		public const string SECTION_GENERAL = "General Settings";
-		public const string SECTION_ERRORREPORTING = "Error Reporting";
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_DALLARASettingID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true, UpdateCheck=UpdateCheck.Never)]
 		public int DALLARASettingID
@@ -338,30 +337,9 @@ namespace VelriRia.Data
 			if (this.AppEnviornment == ApplicationEnvironmentEnum.None)
 				errors.Add(new ValidationError(SECTION_GENERAL, "Application Environment", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
 
-			if (this.AppEnviornment == ApplicationEnvironmentEnum.HeadOffice && String.IsNullOrEmpty(this.HeadOfficeName))
-				errors.Add(new ValidationError(SECTION_GENERAL, "Head Office Name", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
-
 			this.ValidateSettingFolder(errors, "Log Path", this.LogPath);
 			this.ValidateSettingFolder(errors, "Archive Path", this.ArchivePath);
 			this.ValidateSettingFolder(errors, "Error Path", this.ErrorPath);
-
-			if (this.DeleteLogOlderThan < 0)
-				errors.Add(new ValidationError(SECTION_GENERAL, "Delete Logs Older Than", "The number of days cannot be negative!"));
-
-			if (this.DeleteArchivesOlderThan < 0)
-				errors.Add(new ValidationError(SECTION_GENERAL, "Delete Archives Older Than", "The number of days cannot be negative!"));
-
-			if (this.EnableErrorReporting)
-			{
-				if (String.IsNullOrEmpty(this.SMTPServer))
-					errors.Add(new ValidationError(SECTION_ERRORREPORTING, "SMTP Server", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
-
-				if (this.SMTPPort == null)
-					errors.Add(new ValidationError(SECTION_ERRORREPORTING, "Port", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
-
-				if (String.IsNullOrEmpty(this.MailAddress))
-					errors.Add(new ValidationError(SECTION_ERRORREPORTING, "Mail Address", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
-			}
 		}
 
 		private void ValidateSettingFolder(ValidationErrorCollection errors, string pathName, string path)

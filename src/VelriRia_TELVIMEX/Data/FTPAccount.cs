@@ -25,7 +25,6 @@ namespace VelriRia.Data
 		private string _UserName;
 
 		private string _Password;
-		public const string SECTION_FTPACCOUNT = "FTP Account";
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_FTPAccountID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true, UpdateCheck=UpdateCheck.Never)]
 		public int FTPAccountID
@@ -153,19 +152,6 @@ namespace VelriRia.Data
 		{
 			get { return Decrypt(this.Password); }
 			set { this.Password = Encrypt(value); }
-		}
-
-		internal void ValidateSettings(ValidationErrorCollection errors)
-		{
-			if (this.AccountIDIsNotSet)
-				return;
-
-			Uri uri;
-			if (!Uri.TryCreate(this.RemoteURL, UriKind.Absolute, out uri) || uri.Scheme != Uri.UriSchemeFtp)
-				errors.Add(new ValidationError(SECTION_FTPACCOUNT, "Remote URL", "The remote URL must be an address such as ftp://server/folder"));
-
-			if (String.IsNullOrEmpty(this.UserName))
-				errors.Add(new ValidationError(SECTION_FTPACCOUNT, "User Name", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
 		}
 
 		private static string Encrypt(string value)
