@@ -84,7 +84,9 @@ namespace VelriRia.Tests
             Directory.CreateDirectory(Path.Combine(ftp, "Requests"));
             Directory.CreateDirectory(Path.Combine(ftp, "Upgrades"));
             File.WriteAllText(Path.Combine(ftp, "Requests", "upgrade.xml"), "<request><downloadLink>Upgrades/VelriRia_2.0.0.97.zip</downloadLink></request>");
-            File.WriteAllBytes(Path.Combine(ftp, "Upgrades", "VelriRia_2.0.0.97.zip"), new byte[1234]);
+            using (var package = new ZipArchive(File.Create(Path.Combine(ftp, "Upgrades", "VelriRia_2.0.0.97.zip")), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(package.CreateEntry("VelriRia.exe").Open()))
+                writer.Write("new version");
 
             var result = Run.Program(Run.Install(connectionString), "/s");
 
@@ -95,7 +97,7 @@ namespace VelriRia.Tests
             var response = Directory.GetFiles(responses).Single();
             Assert.EndsWith("_VelriRiaUpgradeManager_HO_SUCCESS.log.gz", response);
             var text = Gunzip(response);
-            Assert.Contains("dallara_upgrade/VelriRia_2.0.0.97.zip (1234 bytes)", text);
+            Assert.Contains(string.Format("dallara_upgrade/VelriRia_2.0.0.97.zip ({0} bytes, 1 files)", new FileInfo(Path.Combine(ftp, "Upgrades", "VelriRia_2.0.0.97.zip")).Length), text);
             Assert.EndsWith("_VelriRiaUpgradeManager_HO_SUCCESS.log", text);
         }
 
