@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 
 using Advent.Windows.Forms;
 using VelriRia.ObjectStore;
@@ -9,7 +8,7 @@ namespace VelriRia
     /// <summary>
     /// Shows the rows of an EdgePoS API table for a shop's configuration, as a page in the log folder.
     /// </summary>
-    public partial class EdgePosDataViewForm : Form
+    public partial class EdgePosDataViewForm : BaseForm
     {
         public EdgePosDataViewForm()
         {
@@ -29,16 +28,16 @@ namespace VelriRia
                     return;
                 }
 
-                Cursor = Cursors.WaitCursor;
+                CursorBusy();
                 EdgePoSLink.EdgePoSLink.ViewAPITableData(config, new EdgePoSLink.APIUri(tableNameTextBox.Text.Trim(), queryStringTextBox.Text.Trim()));
             }
             catch (Exception ex)
             {
-                MyMessageBox.ErrorBox(ex.Message);
+                HandleError(ex);
             }
             finally
             {
-                Cursor = Cursors.Default;
+                CursorDefault();
             }
         }
     }

@@ -1,12 +1,12 @@
 using System;
-using System.Windows.Forms;
+using Advent.Windows.Forms;
 
 namespace VelriRia
 {
     /// <summary>
     /// Asks for the first and last day of a range of days.
     /// </summary>
-    public partial class PickDateRangeForm : Form
+    public partial class PickDateRangeForm : BaseForm
     {
         public PickDateRangeForm()
         {

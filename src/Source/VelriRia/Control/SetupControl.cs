@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Advent.Windows.Forms;
-
 namespace VelriRia
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Advent.Windows.Forms;
 using VelriRia.Data;
 
 namespace VelriRia
