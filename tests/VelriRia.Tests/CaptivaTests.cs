@@ -65,7 +65,7 @@ namespace VelriRia.Tests
             var result = Run.Program(Run.Install(catalog), "/s");
 
             Assert.True(result.ExitCode == 0, result.EventLog + result.Output);
-            string pizza = Md5("Pizza"), drinks = Md5("Drinks");
+            string pizza = "c6586b2e09d0ed0ee6431a1bb280657f", drinks = "0c96179df5834759b90ee5cb3834a365"; // MD5 of the department names
             Assert.Equal(string.Format("{0} Drinks|{1} Pizza", drinks, pizza), Run.Rows(catalog, "select Code, Name from Department where ShopCode = 'PIZ1' order by Name"));
             Assert.Equal(string.Format("D1 5000111 {0} 1|P1 P1 {1} 2|P2 P2 {1} 2", drinks, pizza), Run.Rows(catalog, "select ItemCode, ItemBarCode, DepartmentCode, " +
                 "SubDepartmentCode from StockItem where ShopCode = 'PIZ1' order by ItemCode"));
@@ -104,12 +104,6 @@ namespace VelriRia.Tests
             Assert.Equal(8, Run.Scalar(catalog, string.Format("select count(*) from [Transaction] where ShopTillNo = {0}", site)));
             Assert.Equal("True|True", Run.Rows(catalog, string.Format("select GetSuccess from CaptivaGetLog where GetSiteID = {0}", site)));
             Assert.StartsWith("API Invalid Response: invalid login", (string)Run.Scalar(catalog, string.Format("select GetResponse from CaptivaGetLog where GetSiteID = {0}", other)));
-        }
-
-        private static string Md5(string text)
-        {
-            using (var md5 = System.Security.Cryptography.MD5.Create())
-                return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLowerInvariant();
         }
     }
 }
