@@ -108,6 +108,10 @@ namespace VelriRia.Tests
             Assert.Equal("Shop: ", error.SettingSectionTitle);
             Assert.Equal(Properties.Resources.ErrorMessage_EmptyValue, error.Message);
             Assert.Equal(0, Run.Scalar(connectionString, "select count(*) from DALLARAShop"));
+
+            Program.gDBContext.DALLARAShops.InsertOnSubmit(new DALLARAShop { ShopCode = "S2", ShopName = "No Outbox", InboxPath = Path.Combine(folder, "in") });
+            Assert.False(Program.gDBContext.SaveDataContext());
+            Assert.Contains(Program.gDBContext.ValidationErrors.Cast<ValidationError>(), e => e.SettingName == "Outbox Path");
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using VelriRia.Data;
 using Xunit;
 
@@ -101,6 +102,47 @@ namespace VelriRia.Tests
 
             Assert.True(File.Exists(Path.Combine(folder, "error", "S001_Transaction_broken.xml")));
             Assert.Empty(Directory.GetFiles(Path.Combine(folder, "in")));
+        }
+
+        [Fact]
+        public void ImportTakesRowsThatLackAColumnAndKeepsTextThatReadsAsADate()
+        {
+            var office = Run.NewCatalog();
+            var officeFolder = Run.TempFolder();
+            Run.Configure(office, officeFolder, ApplicationEnvironmentEnum.HeadOffice);
+            Run.AddShop(office, officeFolder, "S001", null, "PurchaseInvoiceCredit");
+            Run.Execute(office, "insert into PurchaseInvoiceCredit (ShopCode, DocumentTypeID, SupplierReference, DocumentNumber, DeliveryDocumentNumber, TotalGrossValue, " +
+                "DirectionID, MessageID, ProcessErrorID, SendingDateTime) values ('S001', 1, 'SUP', '3/4', 'DN1', 10, 1, 0, 0, '2024-03-01')");
+            Run.Execute(office, "insert into PurchaseInvoiceCreditLine (PurchaseInvoiceCreditID, LineNumber, ItemCode, LineGrossValue, LineEditTypeID, UnitIdentifier) " +
+                "select PurchaseInvoiceCreditID, 1, 'A1', 10, 0, 0 from PurchaseInvoiceCredit");
+            Run.Connect(office);
+            LogService.InitializeLogFile();
+            var officeShop = Program.gDBContext.FirstShop;
+            var export = new DALLARAFileExportXML(officeShop, officeShop.DALLARAShopTables.Single(t => t.IsActive).DALLARATable);
+            Assert.True(export.ExportFile());
+
+            var shop = Run.NewCatalog();
+            var folder = Run.TempFolder();
+            Run.Configure(shop, folder, ApplicationEnvironmentEnum.Shop);
+            Run.AddShop(shop, folder, "S001", null, "PurchaseInvoiceCredit");
+            var xml = XElement.Load(export.ExportFilePath);
+            var table = xml.Element("DataTable");
+            RemoveColumn(table.Element("ColumnDefs"), xml.Descendants("DataRow").Single(), "DeliveryDocumentNumber");
+            RemoveColumn(table.Element("LinkedTable").Element("ColumnDefs"), xml.Descendants("LinkedRow").Single(), "ItemCode");
+            var file = Path.Combine(folder, "in", Path.GetFileName(export.ExportFilePath));
+            xml.Save(file);
+            Run.Connect(shop);
+            LogService.InitializeLogFile();
+            var target = Program.gDBContext.FirstShop;
+
+            Assert.True(new JALRINEXFileImportXML(target.DALLARAShopTables.Single(t => t.IsActive).DALLARATable, target).ImportFile(file));
+            Assert.Equal("3/4 none 10", Run.Rows(shop, "select DocumentNumber, isnull(DeliveryDocumentNumber, 'none'), TotalGrossValue from PurchaseInvoiceCredit"));
+            Assert.Equal("1 none 10", Run.Rows(shop, "select LineNumber, isnull(ItemCode, 'none'), LineGrossValue from PurchaseInvoiceCreditLine"));
+        }
+
+        private static void RemoveColumn(XElement columnDefs, XElement row, string column)
+        {
+            row.Element(columnDefs.Attributes().Single(a => a.Value == column).Name.LocalName).Remove();
         }
     }
 }

@@ -19,7 +19,7 @@ namespace VelriRia
 		private int _totalChildRecord;
 		private int _processedRecords;
 		private int _processedChildRecords;
-		private int _shopCodeColIndex;
+		private int _shopCodeColIndex = -1;
 		private bool _fileCreated;
 		private DateTime _startedTime;
 		
@@ -55,7 +55,11 @@ namespace VelriRia
 					return false;
 				}	
 				if (!WriteFileHeader())
+				{
+					_streamWriter.Close();
+					File.Delete(ExportFilePath);
 					return false;
+				}
 				WriteFileContent();
 				ValidateExport();
 				if (!FinalizeFile())
@@ -263,7 +267,7 @@ namespace VelriRia
 				{
 					if (_shop.IsMultishop)
 					{
-						_streamWriter.WriteCData(CleanString(row[i].ToString()));
+						_streamWriter.WriteCData(CleanString(row[i]));
 					}
 					else
 					{
@@ -272,7 +276,7 @@ namespace VelriRia
 				}
 				else
 				{
-					_streamWriter.WriteCData(CleanString(row[i].ToString()));
+					_streamWriter.WriteCData(CleanString(row[i]));
 				}
 				_streamWriter.WriteEndElement();
 			}	
@@ -321,18 +325,18 @@ namespace VelriRia
 			}			
 		}
 		
-		private string CleanString(string value)
+		private string CleanString(object cell)
 		{
-			DateTime dtTest;
+			string value = cell.ToString();
 			decimal decTest;
 			
 			if (decimal.TryParse(value , out decTest))
 			{
 				return value.ToString().Trim();	
 			}
-			else if (DateTime.TryParse(value , out dtTest))
+			else if (cell is DateTime)
 			{	
-				return dtTest.ToString("yyyy-MM-dd HH:mm:ss");
+				return ((DateTime)cell).ToString("yyyy-MM-dd HH:mm:ss");
 			}
 			else
 			{

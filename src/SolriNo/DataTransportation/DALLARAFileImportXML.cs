@@ -130,10 +130,10 @@ namespace VelriRia
         private string GetTableFieldNames(XElement xmlMasterTableFields)
 		{
 			StringBuilder fields = new StringBuilder();
-			fields.AppendFormat("[{0}]" , xmlMasterTableFields.Attribute("C1").Value);
+			fields.AppendFormat("[{0}]" , xmlMasterTableFields.Attribute("C1").Value.Replace("]" , "]]"));
             for (int i = 2; i < xmlMasterTableFields.Attributes().Count(); i++)
             {
-				fields.AppendFormat(",[{0}]" , xmlMasterTableFields.Attribute("C" + i.ToString()).Value);
+				fields.AppendFormat(",[{0}]" , xmlMasterTableFields.Attribute("C" + i.ToString()).Value.Replace("]" , "]]"));
 			}
 			return fields.ToString();
 		}	
@@ -201,7 +201,7 @@ namespace VelriRia
 			cmd.AppendFormat("Insert into [{0}] ({1}) Values (", _table.TableName , _tableFields);
 			cmd.AppendFormat("{0}", GetSQLConvertString(1 , xmlRecord.Element("C1").Value.Replace("'" , "''"), false));
 
-			for (int i = 2; i < xmlRecord.Elements().Count(); i++)
+			for (int i = 2; i < _tableFieldDataTypes.Count; i++)
 			{
 				if (xmlRecord.Element("C" + i.ToString()) != null)
 				{
@@ -209,6 +209,8 @@ namespace VelriRia
 					fieldValue = GetSQLConvertString(i, fieldValue, false);
 					cmd.AppendFormat(",{0}" , fieldValue);
 				}
+				else
+					cmd.Append(",NULL");
 			}
 			cmd.Append(")");
 			cmd.AppendLine("select @@IDENTITY");
@@ -220,8 +222,13 @@ namespace VelriRia
 			StringBuilder cmd = new StringBuilder();
 			cmd.AppendFormat("Insert into [{0}] ({1}) Values (", _table.ChildTableName , _childTableFields);
 			cmd.AppendFormat("Convert(bigint,'{0}')", masterID.ToString());			
-			for (int i = 2; i < xmlChild.Elements().Count(); i++)
+			for (int i = 2; i < _childTableFieldDataTypes.Count; i++)
 			{
+				if (xmlChild.Element("C" + i.ToString()) == null)
+				{
+					cmd.Append(",NULL");
+					continue;
+				}
 				string fieldValue = xmlChild.Element("C" + i.ToString()).Value.Replace("'" , "''");
 				fieldValue = GetSQLConvertString(i, fieldValue, true);
 				cmd.AppendFormat(",{0}" , fieldValue);

@@ -407,7 +407,7 @@ namespace VelriRia.Data
 			this.ValidateSettingFolder(errors, "Inbox Path", this.InboxPath);
 			this.ValidateSettingFolder(errors, "Outbox Path", this.OutboxPath);
 
-			if(!string.IsNullOrEmpty(this.InboxPath)
+			if(!string.IsNullOrEmpty(this.InboxPath) && !string.IsNullOrEmpty(this.OutboxPath)
 				&& this.InboxPath.Trim().ToLower()==this.OutboxPath.Trim().ToLower())
 				errors.Add(new ValidationError(String.Format("Shop: {0}", this.ShopCode), "Inbox Path and Outbox Path", "The Inbox and Outbox paths CANNOT be the same!!!"));
 

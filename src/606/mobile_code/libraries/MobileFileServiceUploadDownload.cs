@@ -135,12 +135,10 @@ namespace VelriRia {
                     if (LocalPath.EndsWith(".zip")) {
                         GZipHelper.UnZip(LocalPath);
 
-                        // Delete zip file.
-                        File.Delete(LocalPath);
-
-                        // after Unzip path will be without extension and localPath needs to hold the full path
-                        // with .xml extension
+                        // Unzip wrote the content over the zip file itself: localPath needs to hold the full path
+                        // with .xml extension, so the content is moved there
                         localPath = LocalPath.Replace(".zip", ".xml");
+                        File.Move(LocalPath, localPath);
                     } else if (LocalPath.EndsWith(".gz")) {
                         // unzipped file will be locaPath minus .gz extension
                         localPath = GZipHelper.UnZip(LocalPath);
