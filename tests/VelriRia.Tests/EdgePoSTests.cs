@@ -135,8 +135,11 @@ namespace VelriRia.Tests
             string folder;
             var catalog = EdgePoSShop(BackOffice(), Day.AddDays(-2), out folder);
             Run.Execute(catalog, string.Format("insert into EdgePoSGetLog (DALLARAShopID, ShopCode, GetDate, GetModule, GetReference, GetResponse, GetSuccess, " +
+                "RecordTimeStamp) values (1, 'E01', '{0:yyyy-MM-dd}', 'Retail', '0 records exported', 'Success', 1, getdate())", Day.AddDays(-3)));
+            Run.Execute(catalog, string.Format("insert into EdgePoSGetLog (DALLARAShopID, ShopCode, GetDate, GetModule, GetReference, GetResponse, GetSuccess, " +
                 "RecordTimeStamp) values (1, 'E01', '{0:yyyy-MM-dd}', 'Retail', '0 records exported', 'Success', 1, getdate())", Day.AddDays(-1)));
             AddConfig(catalog, "E02", "unknown-key", Day);
+            Run.Execute(catalog, "insert into TaxRate (ShopCode, Code, Rate, Name) values ('E02', 49, 23, 'Kept')");
 
             var result = Run.Program(Run.Install(catalog), "/s");
 
@@ -146,13 +149,15 @@ namespace VelriRia.Tests
             Assert.Equal("Both Static Data False|Franchise  False|Retail  False", Run.Rows(catalog, "select distinct GetModule, GetReference, GetSuccess " +
                 "from EdgePoSGetLog where ShopCode = 'E02' order by GetModule"));
             Assert.Contains("APIKey: Invalid API key", (string)Run.Scalar(catalog, "select max(GetResponse) from EdgePoSGetLog where ShopCode = 'E02' and GetModule = 'Retail'"));
+            Assert.Equal("Kept", Run.Scalar(catalog, "select Name from TaxRate where ShopCode = 'E02'"));
         }
 
         [Fact]
         public void ParameterStringGetsTheDaysOfOneModuleAgain()
         {
             string folder;
-            var catalog = EdgePoSShop(BackOffice(), Day, out folder);
+            var key = BackOffice();
+            var catalog = EdgePoSShop(key, Day, out folder);
             var installation = Run.Install(catalog);
             var arguments = string.Format("get={0:yyyyMMdd};mod=rc;shop=E01", Day);
 
@@ -162,6 +167,10 @@ namespace VelriRia.Tests
             Assert.Equal(10, Run.Scalar(catalog, "select count(*) from [Transaction] where ShopCode = 'E01'"));
             Assert.Equal(0, Run.Scalar(catalog, "select count(*) from PurchaseInvoiceCredit"));
             Assert.Equal(0, Run.Scalar(catalog, "select count(*) from Department"));
+
+            Write(key, "salesData", Sale(Day, "T9", 1, "REFUND", "", null, new[] { SaleLine("1", "10", "101", "A1", "Tea 80", "1", -12.3, false) }, new object[0]));
+            Assert.Equal(1, Run.Program(installation, "/s", arguments).ExitCode);
+            Assert.Equal(10, Run.Scalar(catalog, "select count(*) from [Transaction] where ShopCode = 'E01'"));
         }
 
         [Fact]

@@ -51,11 +51,11 @@ namespace VelriRia.EdgePoSLink
                     {
                         if (!props.ContainsKey(prop.Name))
                             props.Add(prop.Name, prop);
-
-                        if (_htmlCount++ > APIEngine.HtmlCountMax)
-                            // Only show the first few objects
-                            break;
                     }
+
+                    if (++_htmlCount >= APIEngine.HtmlCountMax)
+                        // Only show the first few objects
+                        break;
                 }
 
                 // HACK - allow for our expand buttons
@@ -109,7 +109,7 @@ namespace VelriRia.EdgePoSLink
 
                 htmlSb.AppendLine("</tr>");
 
-                if (_htmlCount++ > APIEngine.HtmlCountMax)
+                if (++_htmlCount >= APIEngine.HtmlCountMax && _htmlCount < this.Count)
                 {
                     // Only show the first few objects
                     _htmlCountMessage = string.Format("Only the first {0} results (of {1}) are listed",

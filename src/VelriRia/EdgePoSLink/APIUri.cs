@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Text;
+using Newtonsoft.Json;
 using VelriRia.ObjectStore;
 
 namespace VelriRia.EdgePoSLink
@@ -73,12 +74,12 @@ namespace VelriRia.EdgePoSLink
                         if (string.IsNullOrEmpty(s)) continue;
                         if (i > 0) pars.Append(", ");
 
-                        var aParm = s.Split(new char[] {'='});
+                        var aParm = s.Split(new char[] {'='}, 2);
                         var key = aParm[0].Trim();
-                        var val = aParm[1].Trim();
+                        var val = aParm.Length > 1 ? aParm[1].Trim() : string.Empty;
 
-                        pars.Append("{\"name\": \"" + key + "\", ");
-                        pars.Append("\"value\": \"" + val + "\"}");
+                        pars.Append("{\"name\": " + JsonConvert.ToString(key) + ", ");
+                        pars.Append("\"value\": " + JsonConvert.ToString(val) + "}");
                     }
                     pars.Append("]");
                 }
@@ -87,7 +88,7 @@ namespace VelriRia.EdgePoSLink
                 return pars.ToString();
             }
             else
-                return "{\"query\": {\"tablename\": \"" + TableName + "\",\"querystring\": \"" + QueryString + "\" }}";
+                return "{\"query\": {\"tablename\": \"" + TableName + "\",\"querystring\": " + JsonConvert.ToString(QueryString) + " }}";
         }
     }
 }

@@ -19,7 +19,7 @@ namespace VelriRia.ObjectStore
 
         public static EdgePoSGetLog GetLatest(string module, string shopCode, bool success)
         {
-            var sql = "select * from {0} where {1}=@shopCode and {2}=@module and {3}={4}";
+            var sql = "select * from {0} where {1}=@shopCode and {2}=@module and {3}={4} order by GetDate desc";
             sql = string.Format(sql, "[EdgePoSGetLog]", "ShopCode", "GetModule", "GetSuccess", success ? "1" : "0");
             var logs = new EdgePoSGetLogs();
             var cmd = Component.PrepareTextCommand(sql);

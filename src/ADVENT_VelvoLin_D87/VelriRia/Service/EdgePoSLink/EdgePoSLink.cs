@@ -28,6 +28,7 @@ namespace VelriRia.EdgePoSLink {
             DateTime startDate = DateTime.Today.Date;
             try {
                 if (force || EdgePoSGetLogs.IsDateToGet(startDate, config.ShopCode, module, "Static Data")) {
+                    Component.AppServer.BeginTransaction();
                     ClearTables(config, module);
                     ImportDepartments(config);
                     ImportVatDetails(config);
@@ -39,8 +40,10 @@ namespace VelriRia.EdgePoSLink {
                     }
                     if (module == "Franchise" || module == "Both") { ImportProdcuts(config); }
                     EdgePoSGetLogs.SetDateGot(startDate.Date, config.ShopCode, module, "Static Data", string.Empty);
+                    Component.AppServer.Commit();
                 }
             } catch (Exception ex) {
+                Component.AppServer.Rollback();
                 EdgePoSGetLogs.SetDateGot(startDate.Date, config.ShopCode, module, "Static Data", ex.Message);
                 throw new Exception(string.Format("Error while initializing {1} module:{0}{2}{0}{0}{0}", Environment.NewLine, module, ex.Message)); 
             }
@@ -106,6 +109,7 @@ namespace VelriRia.EdgePoSLink {
         }
 
         public static void ClearTables(EdgePoSGetConfig config, string module) {
+            bool joined = Component.AppServer.ActiveTransaction != null;
             try {
                 Component.AppServer.BeginTransaction();
                 ExecuteShopCommand(string.Format("delete s from\t{0} d, {1} s where d.{2} = s.{2} and d.{3}=@ShopCode", "[Department]", "[SubDepartment]", "DepartmentID", "ShopCode"), config.ShopCode);
@@ -120,7 +124,7 @@ namespace VelriRia.EdgePoSLink {
                 if (module == "Franchise" || module == "Both") {
                     ExecuteShopCommand(string.Format("delete from {0} where {1}=@ShopCode and AccountLedgerID = 1", "[TraderAccount]", "ShopCode"), config.ShopCode);
                 }
-                Component.AppServer.Commit();
+                if (!joined) { Component.AppServer.Commit(); }
             } catch (Exception) {
                 Component.AppServer.Rollback();
                 throw;
@@ -128,6 +132,7 @@ namespace VelriRia.EdgePoSLink {
         }
 
         public static void ClearTranTables(EdgePoSGetConfig config, string module, DateTime date) {
+            bool joined = Component.AppServer.ActiveTransaction != null;
             try {
                 Component.AppServer.BeginTransaction();
                 if (module == "Retail") {
@@ -136,7 +141,7 @@ namespace VelriRia.EdgePoSLink {
                     command.Parameters.AddWithValue("@TransactionDate", date.ToString("yyyy-MM-dd"));
                     command.ExecuteNonQuery();
                 }
-                Component.AppServer.Commit();
+                if (!joined) { Component.AppServer.Commit(); }
             } catch (Exception) {
                 Component.AppServer.Rollback();
                 throw;
@@ -145,6 +150,7 @@ namespace VelriRia.EdgePoSLink {
         }
 
         public static void ImportProdcuts(EdgePoSGetConfig config) {
+            bool joined = Component.AppServer.ActiveTransaction != null;
             foreach (APIObject dept in APIEngine.Get(config, new APIUri("deptDetail", "deleted = false")).Data) {
                 APIResponse responseProds = APIEngine.Get(config, new APIUri("articleDetail", "deleted = false and statAllowSale = true and deptCode = '" + dept.Get("deptCode") + "'"));
                 try {
@@ -163,9 +169,9 @@ namespace VelriRia.EdgePoSLink {
                             item.DepartmentCode = article.Get("deptCode");
                             item.SubDepartmentCode = article.Get("cgCode");
                             item.Update();
-                        } catch (Exception) { }
+                        } catch (Exception ex) { LogService.WriteErrorEntry("EdgePoSLink.ImportProdcuts", ex); }
                     }
-                    Component.AppServer.Commit();
+                    if (!joined) { Component.AppServer.Commit(); }
                 } catch (Exception) {
                     Component.AppServer.Rollback();
                     throw;
@@ -174,6 +180,7 @@ namespace VelriRia.EdgePoSLink {
         }
 
         public static void ImportDepartments(EdgePoSGetConfig config) {
+            bool joined = Component.AppServer.ActiveTransaction != null;
             APIResponse depts = APIEngine.Get(config, new APIUri("deptDetail", "deleted = false"));
             APIResponse subdepts = APIEngine.Get(config, new APIUri("comgDetail", "deleted = false"));
             
@@ -202,10 +209,11 @@ namespace VelriRia.EdgePoSLink {
                                 s.Update();
                             }
                         }
-                    } catch (Exception) {
+                    } catch (Exception ex) {
+                        LogService.WriteErrorEntry("EdgePoSLink.Import", ex);
                     }
                 }
-                Component.AppServer.Commit();
+                if (!joined) { Component.AppServer.Commit(); }
             } catch (Exception) {
                 Component.AppServer.Rollback();
                 throw;
@@ -214,6 +222,7 @@ namespace VelriRia.EdgePoSLink {
         }
 
         public static void ImportVatDetails(EdgePoSGetConfig config) {
+            bool joined = Component.AppServer.ActiveTransaction != null;
             APIResponse vatDetails = APIEngine.Get(config, new APIUri("vatDetail", "deleted = false"));
 
             try {
@@ -227,10 +236,11 @@ namespace VelriRia.EdgePoSLink {
                         row.Rate = taxDetail.GetDouble("vatRate");
                         row.Name = taxDetail.Get("description");
                         row.Update();
-                    } catch (Exception) {
+                    } catch (Exception ex) {
+                        LogService.WriteErrorEntry("EdgePoSLink.Import", ex);
                     }
                 }
-                Component.AppServer.Commit();
+                if (!joined) { Component.AppServer.Commit(); }
             } catch (Exception) {
                 Component.AppServer.Rollback();
                 throw;
@@ -238,6 +248,7 @@ namespace VelriRia.EdgePoSLink {
         }
 
         public static void ImportTraders(EdgePoSGetConfig config, string module) {
+            bool joined = Component.AppServer.ActiveTransaction != null;
             APIResponse traders = APIEngine.Get(config, new APIUri((module == "Retail" ? "custDetail" : "suppDetail"), "deleted = false"));
 
             try {
@@ -261,10 +272,11 @@ namespace VelriRia.EdgePoSLink {
                         row.MailAddress = string.Empty;
                         row.URLAddress = string.Empty;
                         row.Update();
-                    } catch (Exception) {
+                    } catch (Exception ex) {
+                        LogService.WriteErrorEntry("EdgePoSLink.Import", ex);
                     }
                 }
-                Component.AppServer.Commit();
+                if (!joined) { Component.AppServer.Commit(); }
             } catch (Exception) {
                 Component.AppServer.Rollback();
                 throw;
@@ -285,12 +297,12 @@ namespace VelriRia.EdgePoSLink {
                 foreach (APIObject transaction in r_grHead.Data) {
                     try {
                         if (!string.IsNullOrEmpty(transaction.Get("invoice"))) {
-                            ++records;
                             ImportInvoiceTransaction(config, vatDetails, transaction);
+                            ++records;
                         }
                         if (!string.IsNullOrEmpty(transaction.Get("grn"))) {
-                            ++records;
                             ImportDeliveryTransaction(config, vatDetails, transaction);
+                            ++records;
                         }
                     } catch (Exception ex) {
                         string errorMessage = "grseq: " + transaction.Get("grseq") + Environment.NewLine + ex.Message;
@@ -455,8 +467,8 @@ namespace VelriRia.EdgePoSLink {
             try {
                 APIResponse vatDetails = APIEngine.Get(config, new APIUri("vatDetail", "deleted = false"));
                 APIResponse salesTran = APIEngine.Get(config, new APIUri("salesData", dt.ToString("yyyyMMdd")));
-                ClearTranTables(config, module, dt);
                 Component.AppServer.BeginTransaction();
+                ClearTranTables(config, module, dt);
                 Transactions table = new Transactions();
                 foreach (APIObject transaction in salesTran.Data) {
                     string accountNumber = transaction.Get("custNo");
