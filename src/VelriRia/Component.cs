@@ -255,8 +255,14 @@ namespace VelriRia
           
             smtp.UseDefaultCredentials = false;
             smtp.Credentials = networkCredential;
-            smtp.Send(message);
-            message.Attachments.Dispose();
+            try
+            {
+                smtp.Send(message);
+            }
+            finally
+            {
+                message.Attachments.Dispose();
+            }
         }
 
         public static void HandleErrorOfLastResort(string source, Exception ex)

@@ -72,6 +72,7 @@ namespace VelriRia.Tests
             Assert.Contains("RENOTE DATA GET REQUEST: get=20240301;getTo=20240302;mod=rc", log);
             Assert.DoesNotContain("Getting DAILY Data", log);
             Assert.False(File.Exists(Path.Combine(ftp, "Requests", "get.xml")));
+            Assert.Equal("QUI=", new ParameterString("get=20240301;shop=QUI=", false).GetParameterValue("shop"));
         }
 
         [Fact]

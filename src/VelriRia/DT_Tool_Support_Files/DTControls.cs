@@ -32,6 +32,7 @@ namespace VelriRia
                 {
                     this.EditValue = fb.SelectedPath;
                 }
+                fb.Dispose();
             }
             catch (Exception ex)
             {

@@ -334,7 +334,8 @@ namespace VelriRia
                 foreach (CBEGetConfig config in configs)
                 {
                     if (string.IsNullOrEmpty(shopCode) || config.SiteID == shopCode)
-                        GetDataFromEPoS_Again(from.Value.Date, to.Value.Date, mod, config.SiteID);
+                        if (!GetDataFromEPoS_Again(from.Value.Date, to.Value.Date, mod, config.SiteID))
+                            status = true;
                 }
 
             }
@@ -501,7 +502,8 @@ namespace VelriRia
                 foreach (EdgePoSGetConfig config in EdgePoSGetConfigs.SelectAll())
                 {
                     if (string.IsNullOrEmpty(shopCode) || config.ShopCode == shopCode)
-                        GetDataFromEdgePoS(from.Value.Date, to.Value.Date, mod, config.ShopCode);
+                        if (!GetDataFromEdgePoS(from.Value.Date, to.Value.Date, mod, config.ShopCode))
+                            status = true;
                 }
 
             }
@@ -637,7 +639,8 @@ namespace VelriRia
                     foreach (RSGetConfig config in configs)
                     {
                         if (string.IsNullOrEmpty(shopCode) || config.SiteID == shopCode)
-                            GetDataFromRS_Again(from.Value.Date, to.Value.Date, mod, config.SiteID);
+                            if (!GetDataFromRS_Again(from.Value.Date, to.Value.Date, mod, config.SiteID))
+                                status = true;
                     }
 
                 }

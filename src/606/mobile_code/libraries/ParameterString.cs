@@ -118,7 +118,7 @@ namespace VelriRia {
                             continue;
                         }
 
-                        string[] keyValuePair = part.Split('=');
+                        string[] keyValuePair = part.Split(new char[] { '=' }, 2);
 
                         Parameter parameter = new Parameter();
                         parameter.Name = keyValuePair[0];

@@ -398,6 +398,7 @@ namespace VelriRia
                 // Open data view form
                 var dataForm = new EdgePosDataViewForm();
                 dataForm.ShowDialog();
+                dataForm.Dispose();
             }
             catch (Exception ex)
             {

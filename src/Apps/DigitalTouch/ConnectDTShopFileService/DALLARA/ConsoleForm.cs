@@ -231,6 +231,7 @@ namespace VelriRia
             errorForm.XGridControl.GroupTemplates.Add(new Xceed.Grid.Group("SettingSectionTitle"));
             errorForm.XGridControl.UpdateGrouping();
             errorForm.ShowDialog();
+            errorForm.Dispose();
         }
 
         private void RefreshOptions()
