@@ -57,7 +57,7 @@ namespace VelriRia.Calriria
             catalogues
         }
 
-        private static APIConfig _config;
+        private APIConfig _config;
 
         public APIEngine(APIConfig config)
         {

@@ -95,6 +95,7 @@ namespace VelriRia.Tests
             File.WriteAllText(Path.Combine(Run.StandIns, "captiva", other.ToString("00000"), "login.json"), "{\"user\": \"pizza\", \"password\": \"secret\"}");
             Run.Execute(catalog, string.Format("insert into CaptivaGetConfig (SiteID, ShopCode, RetailStartDate, APIUser, APIPass, IsLocal, LogPayload) " +
                 "values ({0}, 'PIZ2', '{1:yyyy-MM-dd}', 'pizza', 'wrong', 0, 0)", other, Day));
+            Run.Execute(catalog, "insert into Department (DepartmentID, ShopCode, Code, Name) values (1, 'PIZ2', 'D1', 'Kept')");
             var installation = Run.Install(catalog);
             var arguments = string.Format("get={0:yyyyMMdd};mod=rc", Day);
 
@@ -103,6 +104,7 @@ namespace VelriRia.Tests
 
             Assert.Equal(8, Run.Scalar(catalog, string.Format("select count(*) from [Transaction] where ShopTillNo = {0}", site)));
             Assert.Equal("True|True", Run.Rows(catalog, string.Format("select GetSuccess from CaptivaGetLog where GetSiteID = {0}", site)));
+            Assert.Equal("Kept", Run.Scalar(catalog, "select Name from Department where ShopCode = 'PIZ2'"));
             Assert.StartsWith("API Invalid Response: invalid login", (string)Run.Scalar(catalog, string.Format("select GetResponse from CaptivaGetLog where GetSiteID = {0}", other)));
         }
     }

@@ -107,6 +107,7 @@ namespace VelriRia.CaptivaLink
                     }
                     catch (Exception ex)
                     {
+                        LogService.WriteErrorEntry("CaptivaLink.ImportDepartments", ex);
                     }
                 }
 
@@ -154,6 +155,7 @@ namespace VelriRia.CaptivaLink
                     }
                     catch (Exception ex)
                     {
+                        LogService.WriteErrorEntry("CaptivaLink.ImportProdcuts", ex);
                     }
                 }
 
@@ -399,8 +401,6 @@ namespace VelriRia.CaptivaLink
         {
             _shopCode = config.SiteID;
             
-            this.ClearTables(date, _shopCode);
-
             string api_urlBase = string.Format("{0}&vpos_siteid={1}", this._api_urlBase, config.SiteID.ToString("00000"));
 
             // get products and department
@@ -409,9 +409,6 @@ namespace VelriRia.CaptivaLink
             APIResponse productsResponse = APIEngine.Get(api_url_products_date,
                 config.LogPayload,
                 string.Format("{0}_{1}_products.xml", config.SiteID, date.ToString("yyyy-MM-dd")));
-            this.ImportDepartments(productsResponse.GetDepartments());
-            APIObjects products = productsResponse.GetProducts();
-            this.ImportProdcuts(products);
 
 
             // get orders
@@ -419,6 +416,11 @@ namespace VelriRia.CaptivaLink
             APIResponse respose = APIEngine.Get(api_url_get_date,
                 config.LogPayload,
                 string.Format("{0}_{1}_sales.xml", config.SiteID, date.ToString("yyyy-MM-dd")));
+
+            this.ClearTables(date, _shopCode);
+            this.ImportDepartments(productsResponse.GetDepartments());
+            APIObjects products = productsResponse.GetProducts();
+            this.ImportProdcuts(products);
             this.ImportOrders(date, respose.GetOrders(), products);
 
         }

@@ -232,8 +232,9 @@ namespace VelriRia.CaptivaLink
                 {
                     retProducts.Add(new APIProduct(item.XML));
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    LogService.WriteErrorEntry("APIResponse.GetProducts", ex);
                 }
             }
             return retProducts;
@@ -263,7 +264,7 @@ namespace VelriRia.CaptivaLink
                     var result = ((XmlElement)(response[0])).GetAttribute("result");
                     if (string.IsNullOrEmpty(result)) throw new Exception("Unrecognized XML Response [RESULT] Missing!!!");
 
-                    throw new Exception(String.Format("API Invalid Response: " + result));
+                    throw new Exception("API Invalid Response: " + result);
                 }
 
                 _data = new APIObject((XmlElement)reqData[0]);

@@ -631,6 +631,8 @@ namespace VelriRia.RSLink
         private string BuildInsert(DataTable tbl, string tableName)
         {
             StringBuilder result = new StringBuilder();
+            if (tbl.Rows.Count == 0)
+                return "select 0";
 
             StringBuilder insertCols = new StringBuilder();
             insertCols.Append(string.Format("INSERT INTO {0} (", tableName));
@@ -657,7 +659,7 @@ namespace VelriRia.RSLink
                     else if (dc.DataType == typeof(string))
                         insertRow.Append(string.Format("'{0}'", row[dc].ToString().Replace("'", "''")));
                     else if (dc.DataType == typeof(DateTime))
-                        insertRow.Append(string.Format("'{0}'", ((DateTime)row[dc]).ToString("yyyy-MM-dd HH:mm:ss")));
+                        insertRow.Append(row[dc] == DBNull.Value ? "NULL" : string.Format("'{0}'", ((DateTime)row[dc]).ToString("yyyy-MM-dd HH:mm:ss")));
                     else
                         insertRow.Append(string.Format("'{0}'", row[dc]));
                     insertRow.Append(",");
