@@ -488,7 +488,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (field.DataType == typeof(string))
 					{
-						if (field.CurrentValue.ToString().Trim() == string.Empty)
+						if (System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
 						{
 							hasException = true;
 							coll.Add(new AvMissingDataException(field));
@@ -504,7 +504,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 					}
 				}
 				// Check for Fields with maximum lengths
-				if (field.DataType == typeof(string) && field.MaxLength != -1 && field.CurrentValue.ToString().Length > field.MaxLength)
+				if (field.DataType == typeof(string) && field.MaxLength != -1 && System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
 				{
 					hasException = true;
 					coll.Add(new AvDataOverflowException(field));

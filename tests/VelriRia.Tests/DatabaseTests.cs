@@ -26,6 +26,32 @@ namespace VelriRia.Tests
             Assert.Equal(1, Run.Scalar(connectionString, "select count(*) from DALLARASetting"));
         }
 
+        [Fact]
+        public void StockItemWithoutASupplierCodeIsSaved()
+        {
+            var connectionString = Run.NewCatalog();
+            Run.Connect(connectionString);
+            var item = new VelriRia.ObjectStore.StockItems().AddNew();
+            item.ShopCode = "S1";
+            item.ItemCode = "I1";
+            item.SupplierCode = null;
+            item.Update();
+
+            Assert.Equal("I1 none", Run.Rows(connectionString, "select ItemCode, isnull(SupplierCode, 'none') from StockItem"));
+        }
+
+        [Fact]
+        public void ConnectionOpensTheCatalogItWasLastGiven()
+        {
+            string first = Run.NewConnectionString(), second = Run.NewConnectionString();
+            var server = new Advent.Data.Core.ServerConnection { ConnectionString = first };
+            server.Open();
+            server.ConnectionString = second;
+            server.Open();
+
+            Assert.Equal(new SqlConnectionStringBuilder(second).InitialCatalog, (string)new SqlCommand("select DATABASE()", server.ActiveConnection).ExecuteScalar(), true);
+        }
+
         private static string Schema(string connectionString)
         {
             using (var connection = new SqlConnection(connectionString))

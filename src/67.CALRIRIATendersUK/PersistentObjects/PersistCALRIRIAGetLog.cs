@@ -290,7 +290,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (df.DataType == typeof(System.String)) 
 					{
-						if (df.CurrentValue.ToString().Trim() == string.Empty) 
+						if (System.Convert.ToString(df.CurrentValue).Trim() == string.Empty) 
 						{
 							bValidationFail = true;
 							exceptions.Add(new AvMissingDataException(df));
@@ -308,7 +308,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				
 				if (df.DataType == typeof(System.String))
 				{
-					if (df.MaxLength != -1 && df.CurrentValue.ToString().Length > df.MaxLength)
+					if (df.MaxLength != -1 && System.Convert.ToString(df.CurrentValue).Length > df.MaxLength)
 					{
 						bValidationFail = true;
 						exceptions.Add(new AvDataOverflowException(df));

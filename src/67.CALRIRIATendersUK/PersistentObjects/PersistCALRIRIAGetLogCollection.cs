@@ -59,7 +59,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				reader = cmd.ExecuteReader();
 			}
 
-			return base.ProcessReader(reader);
+			return this.ProcessDataReader(reader);
 		}
         /// <summary>
         /// Private method to process only the data reader, ensuring that the data 

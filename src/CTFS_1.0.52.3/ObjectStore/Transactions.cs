@@ -17,7 +17,7 @@ namespace VelriRia.ObjectStore
             {
                 if (field.DataType == typeof(string))
                 {
-                    if (field.MaxLength != -1 && field.CurrentValue.ToString().Length > field.MaxLength)
+                    if (field.MaxLength != -1 && System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                     {
                         field.CurrentValue = field.CurrentValue.ToString().Substring(0, field.MaxLength);
                     }

@@ -272,7 +272,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if(field.DataType == typeof(String))
                     {
-                        if(field.CurrentValue.ToString().Trim() == string.Empty)
+                        if(System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
                         {
 	                        invalidField = true;
 	                        exceptionList.Add(new AvMissingDataException(field));
@@ -288,7 +288,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                     }
 				}	
 				
-				if(field.DataType == typeof(String) && field.MaxLength != - 1 && field.CurrentValue.ToString().Length > field.MaxLength)
+				if(field.DataType == typeof(String) && field.MaxLength != - 1 && System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                 {
 					invalidField = true;
 					exceptionList.Add(new AvDataOverflowException(field));                

@@ -611,7 +611,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if (field.DataType == typeof(System.String))
                     {
-                        if (field.CurrentValue.ToString().Trim() == string.Empty)
+                        if (System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
                         {
                             isFaulted = true;
                             exceptions.Add(new AvMissingDataException(field));
@@ -632,7 +632,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                     // check if length of the string is less than or equal to field's MaxLength
                     if (field.MaxLength != -1)
                     {
-                        if (field.CurrentValue.ToString().Length > field.MaxLength)
+                        if (System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                         {
                             isFaulted = true;
                             exceptions.Add(new AvDataOverflowException(field));

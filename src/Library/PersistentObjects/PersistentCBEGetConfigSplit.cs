@@ -203,7 +203,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if(field.DataType == typeof(string))
 					{
-						if(field.CurrentValue.ToString().Trim() == string.Empty)
+						if(System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
 						{
 							validationFailed = true; 
 							validationExceptionList.Add(new AvMissingDataException(field)); 
@@ -223,7 +223,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 
 				if(field.DataType == typeof(string))
 				{
-					if(field.MaxLength != -1 && field.CurrentValue.ToString().Length > field.MaxLength)
+					if(field.MaxLength != -1 && System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
 					{
 						validationFailed = true; 
 						validationExceptionList.Add(new AvDataOverflowException(field)); 

@@ -313,7 +313,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (field.DataType == typeof(System.String)) 
 					{
-						if (field.CurrentValue.ToString().Trim() == string.Empty) 
+						if (System.Convert.ToString(field.CurrentValue).Trim() == string.Empty) 
 						{
 							anyErrors = true;
 							exceptionHolder.Add(new AvMissingDataException(field));
@@ -333,7 +333,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (field.MaxLength != -1) 
 					{
-						if (field.CurrentValue.ToString().Length > field.MaxLength) 
+						if (System.Convert.ToString(field.CurrentValue).Length > field.MaxLength) 
 						{
 							anyErrors = true;
 							exceptionHolder.Add(new AvDataOverflowException(field));

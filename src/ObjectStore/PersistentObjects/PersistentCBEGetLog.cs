@@ -263,7 +263,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (field.DataType == typeof(string))
 					{
-						if (field.CurrentValue.ToString().Trim() == String.Empty)
+						if (System.Convert.ToString(field.CurrentValue).Trim() == String.Empty)
 						{
 							hasValidationException = true;
 							dataExceptions.Add(new AvMissingDataException(field));
@@ -281,7 +281,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 
                 if (field.DataType == typeof(string) && field.MaxLength != -1)
                 {
-                    if (field.CurrentValue.ToString().Length > field.MaxLength)
+                    if (System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                     {
                         hasValidationException = true;
                         dataExceptions.Add( new AvDataOverflowException(field));

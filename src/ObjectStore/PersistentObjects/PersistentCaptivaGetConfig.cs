@@ -239,7 +239,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if (field.DataType == typeof(string))
                     {
-                        if (field.CurrentValue.ToString().Trim() == string.Empty)
+                        if (System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
                         {
                             hasError = true;
                             invalidFields.Add(new AvMissingDataException(field));

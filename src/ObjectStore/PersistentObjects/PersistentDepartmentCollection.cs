@@ -49,7 +49,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 					).ExecuteReader();	
 			}
 
-			return this.ProcessReader(reader);
+			return this.ProcessDataReader(reader);
 		}
 
 		/// <summary> 

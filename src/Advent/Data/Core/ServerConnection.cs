@@ -46,7 +46,10 @@ namespace Advent.Data.Core
         public void Open()
         {
             if (_connection != null && _connection.ConnectionString != ConnectionString)
+            {
                 Close();
+                _connection = null;
+            }
 
             var connection = ActiveConnection;
         }

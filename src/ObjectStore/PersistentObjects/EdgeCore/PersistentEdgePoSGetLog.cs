@@ -367,7 +367,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if (field.DataType == typeof(string)) // check for missing string field
                     {
-						if(field.CurrentValue.ToString().Trim() == string.Empty)
+						if(System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
 						{
 							exc = true;
 							exceptions.Add(new AvMissingDataException(field));
@@ -385,7 +385,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 }
                 if (field.DataType == typeof(string) && field.MaxLength != -1) //check for data overflow
                 {
-                    if (field.CurrentValue.ToString().Length > field.MaxLength)
+                    if (System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                     {
                         exc = true;
                         exceptions.Add(new AvDataOverflowException(field));

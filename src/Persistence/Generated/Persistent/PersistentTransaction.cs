@@ -520,7 +520,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (field.DataType == typeof(string))
 					{
-						if (field.CurrentValue.ToString().Trim()==string.Empty)
+						if (System.Convert.ToString(field.CurrentValue).Trim()==string.Empty)
 						{
 							error = true;
 							Advent.Data.Core.AvMissingDataException dataEx = new Advent.Data.Core.AvMissingDataException(field);
@@ -540,7 +540,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				}
 
 				// Validate data that has exceeded maximum length.
-				if (field.DataType == typeof(string) && field.MaxLength != -1 && field.CurrentValue.ToString().Length > field.MaxLength)
+				if (field.DataType == typeof(string) && field.MaxLength != -1 && System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
 				{
 					error = true;
 					Advent.Data.Core.AvDataOverflowException dataEx = new Advent.Data.Core.AvDataOverflowException(field);

@@ -343,7 +343,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (tmpField.DataType == typeof(String) )
 					{
-						if (tmpField.CurrentValue.ToString().Trim() == String.Empty)
+						if (System.Convert.ToString(tmpField.CurrentValue).Trim() == String.Empty)
 						{
 							hasError = true;
 							validationExceptions.Add(new AvMissingDataException(tmpField));
@@ -362,7 +362,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				// String max length validation.
 				if (tmpField.DataType == typeof(String) && tmpField.MaxLength != -1)
 				{
-					if (tmpField.CurrentValue.ToString().Length > tmpField.MaxLength)
+					if (System.Convert.ToString(tmpField.CurrentValue).Length > tmpField.MaxLength)
 					{
 						hasError = true;
 						validationExceptions.Add(new AvDataOverflowException(tmpField));

@@ -261,7 +261,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (field.DataType == typeof(String))
 					{
-						if (field.CurrentValue.ToString().Trim() == String.Empty)
+						if (System.Convert.ToString(field.CurrentValue).Trim() == String.Empty)
 						{
 							validationError = true;
 							exceptionList.Add(new AvMissingDataException(field));
@@ -277,7 +277,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 					}
 				}
 				if (field.DataType == typeof(String) && field.MaxLength != -1 &&
-				    field.CurrentValue.ToString().Length > field.MaxLength)
+				    System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
 				{
 					validationError = true;
 					exceptionList.Add(new AvDataOverflowException(field));

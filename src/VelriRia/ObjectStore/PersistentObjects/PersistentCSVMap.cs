@@ -202,7 +202,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if(field.DataType == typeof(string))
 					{
-						if(field.CurrentValue.ToString().Trim()==string.Empty)
+						if(System.Convert.ToString(field.CurrentValue).Trim()==string.Empty)
 						{
 							errorFound=true;
 							exceptions.Add(new AvMissingDataException(field));
@@ -217,7 +217,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 						}
 					}
 				}			
-				if(field.DataType == typeof(string) && field.MaxLength!=-1 && field.CurrentValue.ToString().Length>field.MaxLength)
+				if(field.DataType == typeof(string) && field.MaxLength!=-1 && System.Convert.ToString(field.CurrentValue).Length>field.MaxLength)
 				{
 					errorFound=true;
 					exceptions.Add(new AvDataOverflowException(field));

@@ -195,7 +195,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if (field.DataType == typeof(string))
                     {
-                        if (field.CurrentValue.ToString().Trim() == string.Empty)
+                        if (System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
                         {
                             hasError = true;
                             errors.Add(new AvMissingDataException(field));
@@ -214,7 +214,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 if (field.DataType == typeof(string))
                 {
                     if (field.MaxLength != -1)
-                        if (field.CurrentValue.ToString().Length > field.MaxLength)
+                        if (System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                         {
                             hasError = true;
                             errors.Add(new AvDataOverflowException(field));

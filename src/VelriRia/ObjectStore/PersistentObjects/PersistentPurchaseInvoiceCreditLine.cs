@@ -598,7 +598,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                     {
                         if ( df.DataType == typeof(String))
                         {
-                            if (df.CurrentValue.ToString().Trim()==string.Empty)
+                            if (System.Convert.ToString(df.CurrentValue).Trim()==string.Empty)
                             {
                                 hasError = true;
                                 exceptions.Add(new AvMissingDataException(df));
@@ -617,7 +617,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                     {
                         if (df.MaxLength != -1)
                         {
-                            if (df.CurrentValue.ToString().Length>df.MaxLength)
+                            if (System.Convert.ToString(df.CurrentValue).Length>df.MaxLength)
                             {
                                 hasError = true;
                                 exceptions.Add(new AvDataOverflowException(df));

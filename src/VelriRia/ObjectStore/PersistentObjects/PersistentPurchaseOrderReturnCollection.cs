@@ -35,7 +35,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			else 			
 				reader = (SqlDataReader)(PrepareTextCommand(string.Format("Select * From {0} {1}", _tableName, _defaultOrderBy))).ExecuteReader();
 
-			return ProcessReader(reader);
+			return ProcessDataReader(reader);
 		}
 
 		private bool ProcessDataReader(SqlDataReader reader)

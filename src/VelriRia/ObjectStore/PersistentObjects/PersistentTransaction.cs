@@ -359,7 +359,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if (_field.DataType == typeof(string))
                     {
-                        if (_field.CurrentValue.ToString().Trim()==string.Empty)
+                        if (System.Convert.ToString(_field.CurrentValue).Trim()==string.Empty)
                         {
                             validation = true;
                             ExceptionCollection.Add(new AvMissingDataException(_field));
@@ -376,7 +376,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 }
                 if (_field.DataType == typeof(string))
                 {
-                    if (_field.MaxLength != -1 && _field.CurrentValue.ToString().Length > _field.MaxLength)
+                    if (_field.MaxLength != -1 && System.Convert.ToString(_field.CurrentValue).Length > _field.MaxLength)
                     {
                         validation = true;
                         ExceptionCollection.Add(new AvDataOverflowException(_field));

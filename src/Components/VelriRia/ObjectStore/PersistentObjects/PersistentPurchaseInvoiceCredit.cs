@@ -745,7 +745,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                     {
                         if (field.DataType == typeof(string))
                         {
-                            if (field.CurrentValue.ToString().Trim() == String.Empty)
+                            if (System.Convert.ToString(field.CurrentValue).Trim() == String.Empty)
                             {
                                 _valid = true;
                                 missingFieldValidationException.Add(new AvMissingDataException(field));
@@ -766,7 +766,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                     {
                         if (field.MaxLength != -1)
                         {
-                            if (field.CurrentValue.ToString().Length > field.MaxLength)
+                            if (System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                             {
                                 _valid = true;
                                 missingFieldValidationException.Add(new AvDataOverflowException(field));

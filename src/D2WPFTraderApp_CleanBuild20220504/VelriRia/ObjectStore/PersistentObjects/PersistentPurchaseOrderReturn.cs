@@ -614,7 +614,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if( field.DataType == typeof( System.String ) )
 					{
-						if( field.CurrentValue.ToString().Trim() == System.String.Empty )
+						if( System.Convert.ToString(field.CurrentValue).Trim() == System.String.Empty )
 						{
 							foundError = true;
 							list.Add( new AvMissingDataException( field ) );
@@ -631,7 +631,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				}
 
 				if( field.DataType == typeof( System.String ) && field.MaxLength != -1 && 
-					field.CurrentValue.ToString().Length > field.MaxLength )
+					System.Convert.ToString(field.CurrentValue).Length > field.MaxLength )
 				{
 					foundError = true;
 					list.Add( new AvDataOverflowException( field ) );

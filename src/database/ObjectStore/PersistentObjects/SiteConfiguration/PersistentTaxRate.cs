@@ -435,7 +435,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				reader = cmd.ExecuteReader();
 			}
 
-			return base.ProcessReader(reader);
+			return this.ProcessDataReader(reader);
 		}
 
 		private bool ProcessDataReader(SqlDataReader reader)

@@ -212,7 +212,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if (field.DataType == typeof(System.String))
                     {
-                        if (field.CurrentValue.ToString().Trim() == string.Empty)
+                        if (System.Convert.ToString(field.CurrentValue).Trim() == string.Empty)
                         {
                             throwException = true;
                             exceptionList.Add(new AvMissingDataException(field));
@@ -231,7 +231,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 {
                     if (field.MaxLength != -1)
                     {
-                        if (field.CurrentValue.ToString().Length > field.MaxLength)
+                        if (System.Convert.ToString(field.CurrentValue).Length > field.MaxLength)
                         {
                             throwException = true;
                             exceptionList.Add(new AvDataOverflowException(field));
