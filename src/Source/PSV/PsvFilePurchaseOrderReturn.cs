@@ -32,6 +32,7 @@ namespace VelriRia.PSV
                 {
                     case "TH":
                         UpdateCurrentPO();
+                        _currentPO = null;
 
                         if (lineValues.Length < 6) throw new Exception("Invalid header columns count, should be at least 6 columns!");
                         break;
@@ -146,7 +147,7 @@ namespace VelriRia.PSV
                 poHedaer.OrderReturnNumber = fileValues[3].Trim();
                 poHedaer.OrderReturnDate = Convert.ToDateTime(fileValues[4]);
             }
-            poHedaer.DeliveryDocumentNumber = fileValues[6].Trim();
+            poHedaer.DeliveryDocumentNumber = fileValues.Length > 6 ? fileValues[6].Trim() : poHedaer.OrderReturnNumber;
             poHedaer.DeliveryDocumentDate = poHedaer.OrderReturnDate;
             poHedaer.TotalGrossValue = 0.0;
             poHedaer.TotalNetValue = 0.0;
@@ -206,7 +207,7 @@ namespace VelriRia.PSV
             poLine.Department = fileValues[11].Trim();
             poLine.SubDepartment = string.Empty;
             poLine.CaseQuantity = 0.0;
-            if (ShopEPooSCode == "HT")
+            if (ShopEPooSCode == "HT" && fileValues.Length > 12)
             {
                 poLine.SubDepartment = fileValues[12].Trim();
             }

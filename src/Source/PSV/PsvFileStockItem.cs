@@ -138,7 +138,7 @@ namespace VelriRia.PSV
             catch (Exception ex)
             {
                 _errorCount++;
-                LogService.WriteWarningEntry(string.Format("Error while creating record for Supplier Code: [{0}] - Item Code: [{1}] - Barcode: [{2}]", stockItem.SupplierCode, stockItem.ItemCode, barCode.Code));
+                LogService.WriteWarningEntry(string.Format("Error while creating record for Supplier Code: [{0}] - Item Code: [{1}] - Barcode: [{2}] - {3}", stockItem.SupplierCode, stockItem.ItemCode, barCode.Code, ex.Message));
                 return false;
             }
 
@@ -160,7 +160,7 @@ namespace VelriRia.PSV
         {
             try
             {
-                LogService.WriteInfoEntry(string.Format("{0} StockItem records imported", _stockItems.Count));
+                LogService.WriteInfoEntry(string.Format("{0} StockItem records imported", _stockItems.Count - _errorCount));
                 if (_errorCount > 0)
                 {
                     LogService.WriteWarningEntry(string.Format("{0} StockItem records NOT imported", _errorCount));

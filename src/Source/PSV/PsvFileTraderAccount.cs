@@ -88,7 +88,7 @@ namespace VelriRia.PSV
                         int result = 0;
                         if (station.StartsWith("A") && int.TryParse(stationNo, out result))
                         {
-                            traderAccount.VALVIDORAccountNumber = string.Format("A#{0}", station);
+                            traderAccount.VALVIDORAccountNumber = string.Format("A#{0}", stationNo);
                         }
                         else
                         {
@@ -102,7 +102,7 @@ namespace VelriRia.PSV
                 {
                     if (df.DataType == typeof(string))
                     {
-                        if (df.CurrentValue.ToString().Length > df.MaxLength)
+                        if (System.Convert.ToString(df.CurrentValue).Length > df.MaxLength)
                         {
                             df.CurrentValue = df.CurrentValue.ToString().Substring(0, df.MaxLength);
                         }

@@ -133,7 +133,7 @@ namespace VelriRia.PSV
             {
                 tempDateStr = fileName.Substring(fileName.Length - 10, 6);
                 tempDateStr = string.Format("{0}/{1}/{2}", tempDateStr.Substring(4, 2), tempDateStr.Substring(2, 2), tempDateStr.Substring(0, 2));
-                tempDate = Convert.ToDateTime(tempDateStr);
+                tempDate = DateTime.ParseExact(tempDateStr, "dd/MM/yy", System.Globalization.CultureInfo.InvariantCulture);
                 tempDate = tempDate.Date;
             }
             catch (Exception ex)
