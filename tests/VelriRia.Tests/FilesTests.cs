@@ -38,7 +38,7 @@ namespace VelriRia.Tests
                 "Shop,DocNo,DocType,Supplier,DocDate,DelNo,Gross,Net,Tax,LineNo,ItemCode,Description,Barcode,Qty,Price,LineNet,LineTax,VatRate,Dept,DRS",
                 "S01,INV1,Invoice,SUPA,15/03/2024,DN1,24.60,20.00,4.60,1,ITM1,Widget,5012345678900,2,5.00,10.00,2.30,0.23,10,0.40",
                 "S01,INV1,Invoice,SUPA,15/03/2024,DN1,24.60,20.00,4.60,0,ITM2,Gadget,5012345678917,1,10.00,10.00,2.30,23,10,0.40",
-                "S01,CR1,Credit Note,SUPA,2024-03-16,DN2,-12.30,-10.00,-2.30,1,ITM2,Gadget,5012345678917,-1,10.00,-10.00,-2.30,23,10,0",
+                "S01,CR1,Credit Note,SUPA,16/3/2024 10:00:00,DN2,-12.30,-10.00,-2.30,1,ITM2,\"Gadget \"\"XL\"\", boxed\",5012345678917,-1,10.00,-10.00,-2.30,23,10,0",
                 "S02,X9,Invoice,SUPB,15/03/2024,DN9,1,1,0,1,ITMX,Other,1,1,1,1,0,0,10,5",
             });
             File.WriteAllText(Path.Combine(csvFolder, "other.csv"), "Shop,DocNo\nS02,X1\n");
@@ -49,10 +49,12 @@ namespace VelriRia.Tests
             Assert.Equal("SHOP1 INV1 0 SUPA 2024-03-15 DN1 2024-03-15 24.6 20 4.6 1|SHOP1 CR1 1 SUPA 2024-03-16 DN2 2024-03-16 12.3 10 2.3 1", Run.Rows(catalog,
                 "select ShopCode, DocumentNumber, DocumentTypeID, SupplierReference, DocumentDate, DeliveryDocumentNumber, DeliveryDocumentDate, " +
                 "TotalGrossValue, TotalNetValue, TotalTaxValue, DirectionID from PurchaseInvoiceCredit order by PurchaseInvoiceCreditID"));
-            Assert.Equal("INV1 1 ITM1 2 5 10 2.3 12.3 23 10|INV1 2 ITM2 1 10 10 2.3 12.3 23 10|INV1 4 DRS 1 0.4 0.4 0 0.4 0 DRS|CR1 1 ITM2 1 10 10 2.3 12.3 23 10",
+            Assert.Equal("INV1 1 ITM1 2 5 10 2.3 12.3 23 10|INV1 2 ITM2 1 10 10 2.3 12.3 23 10|INV1 3 DRS 1 0.4 0.4 0 0.4 0 DRS|CR1 1 ITM2 1 10 10 2.3 12.3 23 10",
                 Run.Rows(catalog, "select h.DocumentNumber, l.LineNumber, l.ItemCode, l.LineQuantity, l.UnitPrice, l.LineNetValue, l.LineTaxValue, l.LineGrossValue, " +
                 "l.TaxRate, l.Department from PurchaseInvoiceCreditLine l join PurchaseInvoiceCredit h on h.PurchaseInvoiceCreditID = l.PurchaseInvoiceCreditID " +
                 "order by l.PurchaseInvoiceCreditLineID"));
+            Assert.Equal("Gadget \"XL\", boxed", Run.Scalar(catalog, "select ItemDescription from PurchaseInvoiceCreditLine where PurchaseInvoiceCreditID = " +
+                "(select PurchaseInvoiceCreditID from PurchaseInvoiceCredit where DocumentNumber = 'CR1')"));
             Assert.True(File.Exists(Path.Combine(folder, "archive", "inv.csv")));
             Assert.True(File.Exists(Path.Combine(csvFolder, "other.csv")));
         }
@@ -145,7 +147,8 @@ namespace VelriRia.Tests
                 new[] { "SHOP1_customers.psv", "REF|NAME|A1|A2|A3|A4|CONTACT|PHONE|STATION", "CUST1|Jane|||||||" },
                 new[] { "SHOP1_stockitems.psv", "SUPP1|ITM1|5012345678900,5012345678917|05012345678924|Widget 500g|10", "SUPP1||5099999999999|5012345678931|Gadget|10" },
                 new[] { "SHOP1_purchases.psv", "TH|PIN|SUPA|PO100|2024-03-15|SREF1|DN100", "TL|1|x|ITM1|5012345678900|Widget|2|5.00|0|x|23|10",
-                    "TL|2|x|ITM2|5012345678917|Gadget|1|10.00|1.00|x|23|10|3", "TH|PCR|SUPA|RET5|2024-03-16||DN101", "TL|1|x|ITM1|5012345678900|Widget|1|5.00|0|x|23|10" },
+                    "TL|2|x|ITM2|5012345678917|Gadget|1|10.00|1.00|x|23|10|3", "TH|PCR|SUPA|RET5|2024-03-16||DN101", "TL|1|x|ITM1|5012345678900|Widget|1|5.00|0|x|23|10",
+                    "TH|PIN|SUPB|PO200|2024-03-17|SREF2", "TL|1|x|ITM1|5012345678900|Widget|1|5.00|0|x|23|10" },
                 new[] { "SHOP1_sales_240315.psv", "SHOP1|1||1|240315|R001|Grocery|12.30|2.30|10|01||1||0", "SHOP1|1|CUST1|2|240315|R002|Account sale|50.00|0||||||1" },
                 new[] { "SHOP1_misc.psv", "1|2" },
             };
@@ -160,15 +163,15 @@ namespace VelriRia.Tests
             Assert.Equal("10 10 Grocery|6566 AB Alcohol|6567 30 Bakery|6568 40 Dairy", Run.Rows(catalog, "select DepartmentID, Code, Name from Department where ShopCode = 'SHOP1' order by DepartmentID"));
             Assert.Equal("30 1 Bread|30 2 Cakes|40 1 Milk", Run.Rows(catalog, "select d.Code, s.Code, s.Name from SubDepartment s " +
                 "join Department d on d.DepartmentID = s.DepartmentID where d.ShopCode = 'SHOP1' order by d.Code, s.Code"));
-            Assert.Equal("0 CUST1 Jane |1 SUP1 Acme Foods A#A12|1 SUP2 NO NAME FROM EPoS ", Run.Rows(catalog, "select AccountLedgerID, AccountReference, AccountName, " +
+            Assert.Equal("0 CUST1 Jane |1 SUP1 Acme Foods A#12|1 SUP2 NO NAME FROM EPoS ", Run.Rows(catalog, "select AccountLedgerID, AccountReference, AccountName, " +
                 "isnull(VALVIDORAccountNumber, '') from TraderAccount where ShopCode = 'SHOP1' order by AccountLedgerID, AccountReference"));
             Assert.Equal("ITM1 5012345678900 1 10 Widget 500g|ITM1 5012345678917 1 10 Widget 500g|ITM1 05012345678924 2 10 Widget 500g|678931 5012345678931 2 10 Gadget",
                 Run.Rows(catalog, "select ItemCode, ItemBarCode, BarCodeType, DepartmentCode, ItemDescription from StockItem where ShopCode = 'SHOP1' and SupplierCode = 'SUPP1' " +
                 "order by StockItemID"));
-            Assert.Equal("2 SREF1 PO100 2024-03-15 DN100 20 4.37 1 23.37|3 SUPA RET5 2024-03-16 DN101 5 1.15 0 6.15", Run.Rows(catalog, "select DocumentTypeID, " +
+            Assert.Equal("2 SREF1 PO100 2024-03-15 DN100 20 4.37 1 23.37|3 SUPA RET5 2024-03-16 DN101 5 1.15 0 6.15|2 SREF2 PO200 2024-03-17 PO200 5 1.15 0 6.15", Run.Rows(catalog, "select DocumentTypeID, " +
                 "SupplierReference, OrderReturnNumber, OrderReturnDate, DeliveryDocumentNumber, TotalNetValue, TotalTaxValue, TotalAllowance, TotalGrossValue " +
                 "from PurchaseOrderReturn where ShopCode = 'SHOP1' order by PurchaseOrderReturnID"));
-            Assert.Equal("PO100 1 10 2.3 12.3 0|PO100 2 10 2.07 11.07 3|RET5 1 5 1.15 6.15 0", Run.Rows(catalog, "select h.OrderReturnNumber, l.LineNumber, " +
+            Assert.Equal("PO100 1 10 2.3 12.3 0|PO100 2 10 2.07 11.07 3|RET5 1 5 1.15 6.15 0|PO200 1 5 1.15 6.15 0", Run.Rows(catalog, "select h.OrderReturnNumber, l.LineNumber, " +
                 "l.LineNetValue, l.LineTaxValue, l.LineGrossValue, l.CaseQuantity from PurchaseOrderReturnLine l join PurchaseOrderReturn h " +
                 "on h.PurchaseOrderReturnID = l.PurchaseOrderReturnID order by l.PurchaseOrderReturnLineID"));
             Assert.Equal("1  1 2024-03-15 R001 Grocery 10 01 12.3 2.3 1 False|1 CUST1 2 2024-03-15 R002 Account sale   50 0 0 True", Run.Rows(catalog,

@@ -193,6 +193,7 @@ namespace VelriRia.CSVImport
             catch (Exception)
             {
                 Component.AppServer.Rollback();
+                _departments = null; _subDepartments = null; _taxRates = null; _tranTypes = null;
                 throw;
             }
         }

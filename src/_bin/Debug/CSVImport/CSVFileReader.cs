@@ -191,7 +191,12 @@ namespace VelriRia.CSVImport
 
                 if (line[i] == '\"')
                 {
-                    if (isInQuotes)
+                    if (isInQuotes && i < line.Length - 1 && line[i + 1] == '\"')
+                    {
+                        //a doubled quote in quotes is one quote of the value
+                        line = line.Remove(i, 2).Insert(i, "#quote#");
+                    }
+                    else if (isInQuotes)
                     {
                         if (i < line.Length - 1)
                         {
@@ -241,7 +246,7 @@ namespace VelriRia.CSVImport
 
             for (var i = 0; i < lineVals.Length; i++)
             {
-                lineVals[i] = lineVals[i].Replace('\"', ' ').Replace("#comma#", _delimiter.ToString()).Trim();
+                lineVals[i] = lineVals[i].Replace('\"', ' ').Replace("#comma#", _delimiter.ToString()).Trim().Replace("#quote#", "\"");
             }
             return lineVals;
         }

@@ -52,16 +52,17 @@ namespace VelriRia.CSVImport
                                     {
                                         JALRINEXFileImportXML.MoveFile(fileName, Program.gDBContext.Settings.ArchivePath);
                                     }
-                                    catch (System.Exception)
+                                    catch (System.Exception ex)
                                     {
+                                        LogService.WriteErrorEntry(ex);
                                     }
                                 }
                             }
                             catch (System.Exception ex1)
                             {
                                 importFailed = true;
-                                JALRINEXFileImportXML.MoveFile(fileName, Program.gDBContext.Settings.ErrorPath);
                                 LogService.WriteErrorEntry(ex1);
+                                JALRINEXFileImportXML.MoveFile(fileName, Program.gDBContext.Settings.ErrorPath);
                             }
                         }
                     }
@@ -214,7 +215,7 @@ namespace VelriRia.CSVImport
                 if (drs != 0)
                 {
                     var line = document.Lines.AddNew();
-                    line.LineNumber = document.Lines.Count + 1;
+                    line.LineNumber = document.Lines.Count;
                     line.ItemCode = "DRS";
                     line.ItemDescription = "Deposit Return Schema";
                     line.ItemBarcode = "6886886886886";
@@ -315,7 +316,7 @@ namespace VelriRia.CSVImport
                 {
                     return new System.DateTime();
                 }
-                var t = v.ToString();
+                var t = v.ToString().Split(' ')[0];
                 if (t.Length > 10)
                 {
                     t = t.Substring(0, 10);

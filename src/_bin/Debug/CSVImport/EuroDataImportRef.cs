@@ -111,7 +111,7 @@ namespace VelriRia.CSVImport
             _refValues = rawValue.Split('-');
             _sign = sign;
             _jType = jType;
-            _description = descr.Substring(descr.IndexOf(" ")).Trim();
+            _description = descr.Substring(descr.IndexOf(" ") + 1).Trim();
         }
     }
 }
