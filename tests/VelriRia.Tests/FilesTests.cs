@@ -191,12 +191,17 @@ namespace VelriRia.Tests
                 "SHOP1|1||1|240315|R001|Grocery|12.30|2.30|10|01||1||0",
                 "SHOP1|1||1|240316|R002|Grocery|1.00|0|10|01||1||0",
             });
+            Run.Execute(catalog, "update DALLARAShop set EPoSCode = 'HT'");
+            File.WriteAllLines(Path.Combine(psvFolder, "SHOP1_purchases.psv"), new[] { "TH|PIN|SUPC|X|2024-03-18|S3|PO300", "TL|1|x|ITM1|5012345678900|Widget|2|5.00|0|x|23|10",
+                "TH|XXX|SUPC|X|2024-03-18|S3|PO301", "TL|1|x|ITM2|5012345678917|Gadget|1|10.00|0|x|23|10" });
 
             var result = Run.Program(Run.Install(catalog), "/s");
 
             Assert.Equal(1, result.ExitCode);
             Assert.Equal(0, Run.Scalar(catalog, "select count(*) from [Transaction]"));
             Assert.True(File.Exists(Path.Combine(folder, "error", "SHOP1_sales_240315.psv")));
+            Assert.Equal("PO300 1 2", Run.Rows(catalog, "select h.OrderReturnNumber, l.LineNumber, l.LineQuantity from PurchaseOrderReturn h " +
+                "join PurchaseOrderReturnLine l on l.PurchaseOrderReturnID = h.PurchaseOrderReturnID"));
             Assert.Contains("does not match with Transaction Date", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "log"), "*_VelriRia.xml").Single()));
         }
     }

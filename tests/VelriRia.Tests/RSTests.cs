@@ -95,6 +95,11 @@ namespace VelriRia.Tests
 
             Assert.True(result.ExitCode == 0, result.EventLog + result.Output);
             AssertDaysMoved(catalog, shop);
+
+            Run.Execute(catalog, string.Format("delete from [RS].[dbo].[account] where shop_code = '{0}'", shop));
+            Run.Connect(catalog);
+            Dialogs.ClickUtils("rsInitButton");
+            Assert.Equal(0, Run.Scalar(catalog, string.Format("select count(*) from TraderAccount where ShopCode = '{0}'", shop)));
         }
 
         [Fact]
