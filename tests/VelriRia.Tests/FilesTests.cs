@@ -38,7 +38,7 @@ namespace VelriRia.Tests
                 "Shop,DocNo,DocType,Supplier,DocDate,DelNo,Gross,Net,Tax,LineNo,ItemCode,Description,Barcode,Qty,Price,LineNet,LineTax,VatRate,Dept,DRS",
                 "S01,INV1,Invoice,SUPA,15/03/2024,DN1,24.60,20.00,4.60,1,ITM1,Widget,5012345678900,2,5.00,10.00,2.30,0.23,10,0.40",
                 "S01,INV1,Invoice,SUPA,15/03/2024,DN1,24.60,20.00,4.60,0,ITM2,Gadget,5012345678917,1,10.00,10.00,2.30,23,10,0.40",
-                "S01,CR1,Credit Note,SUPA,16/3/2024 10:00:00,DN2,-12.30,-10.00,-2.30,1,ITM2,\"Gadget \"\"XL\"\", boxed\",5012345678917,-1,10.00,-10.00,-2.30,23,10,0",
+                "S01,CR1,Credit Note,SUPA,6/3/2024 10:00:00,DN2,-12.30,-10.00,-2.30,1,ITM2,\"Gadget \"\"XL\"\", boxed\",5012345678917,-1,10.00,-10.00,-2.30,23,10,0",
                 "S02,X9,Invoice,SUPB,15/03/2024,DN9,1,1,0,1,ITMX,Other,1,1,1,1,0,0,10,5",
             });
             File.WriteAllText(Path.Combine(csvFolder, "other.csv"), "Shop,DocNo\nS02,X1\n");
@@ -46,7 +46,7 @@ namespace VelriRia.Tests
             var run = Run.Program(Run.Install(catalog), "/s");
 
             Assert.True(run.ExitCode == 0, run.EventLog + run.Output);
-            Assert.Equal("SHOP1 INV1 0 SUPA 2024-03-15 DN1 2024-03-15 24.6 20 4.6 1|SHOP1 CR1 1 SUPA 2024-03-16 DN2 2024-03-16 12.3 10 2.3 1", Run.Rows(catalog,
+            Assert.Equal("SHOP1 INV1 0 SUPA 2024-03-15 DN1 2024-03-15 24.6 20 4.6 1|SHOP1 CR1 1 SUPA 2024-03-06 DN2 2024-03-06 12.3 10 2.3 1", Run.Rows(catalog,
                 "select ShopCode, DocumentNumber, DocumentTypeID, SupplierReference, DocumentDate, DeliveryDocumentNumber, DeliveryDocumentDate, " +
                 "TotalGrossValue, TotalNetValue, TotalTaxValue, DirectionID from PurchaseInvoiceCredit order by PurchaseInvoiceCreditID"));
             Assert.Equal("INV1 1 ITM1 2 5 10 2.3 12.3 23 10|INV1 2 ITM2 1 10 10 2.3 12.3 23 10|INV1 3 DRS 1 0.4 0.4 0 0.4 0 DRS|CR1 1 ITM2 1 10 10 2.3 12.3 23 10",
@@ -193,7 +193,7 @@ namespace VelriRia.Tests
             });
             Run.Execute(catalog, "update DALLARAShop set EPoSCode = 'HT'");
             File.WriteAllLines(Path.Combine(psvFolder, "SHOP1_purchases.psv"), new[] { "TH|PIN|SUPC|X|2024-03-18|S3|PO300", "TL|1|x|ITM1|5012345678900|Widget|2|5.00|0|x|23|10",
-                "TH|XXX|SUPC|X|2024-03-18|S3|PO301", "TL|1|x|ITM2|5012345678917|Gadget|1|10.00|0|x|23|10" });
+                "TH|XXX|SUPC|X|2024-03-18|S3|PO301", "TL|1|x|ITM2|5012345678917|Gadget|1|10.00|0|x|23|10", "TH|PIN|SUPC|X|2024-03-18|S3|PO302" });
 
             var result = Run.Program(Run.Install(catalog), "/s");
 
@@ -202,7 +202,9 @@ namespace VelriRia.Tests
             Assert.True(File.Exists(Path.Combine(folder, "error", "SHOP1_sales_240315.psv")));
             Assert.Equal("PO300 1 2", Run.Rows(catalog, "select h.OrderReturnNumber, l.LineNumber, l.LineQuantity from PurchaseOrderReturn h " +
                 "join PurchaseOrderReturnLine l on l.PurchaseOrderReturnID = h.PurchaseOrderReturnID"));
-            Assert.Contains("does not match with Transaction Date", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "log"), "*_VelriRia.xml").Single()));
+            var log = File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "log"), "*_VelriRia.xml").Single());
+            Assert.Contains("does not match with Transaction Date", log);
+            Assert.DoesNotContain("Unexpected error while adding PO Line", log);
         }
     }
 }
