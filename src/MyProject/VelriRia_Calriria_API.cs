@@ -87,7 +87,8 @@ namespace VelriRia.Calriria
         {
             try
             {
-                return GetClient().DownloadString(url);
+                using (WebClient client = GetClient())
+                    return client.DownloadString(url);
             }
             catch (Exception)
             {

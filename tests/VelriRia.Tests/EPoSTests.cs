@@ -97,7 +97,7 @@ namespace VelriRia.Tests
                 "where ShopCode = '{0}' group by TransactionDate", site)));
             Assert.Contains("No New Data to get!", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "log"), "*_VelriRia.xml").Single()));
 
-            Run.Program(installation, "/s", string.Format("get={0:yyyyMMdd};mod=rc;shop={1}", Day.AddDays(-2), site));
+            Assert.Equal(1, Run.Program(installation, "/s", string.Format("get={0:yyyyMMdd};mod=rc;shop={1}", Day.AddDays(-2), site)).ExitCode);
             Assert.Equal(string.Format("Retail {0:yyyy-MM-dd}  False", Day.AddDays(-2)), Log(catalog, site).Split('|').Last());
             Assert.Equal("No data to transfer for this day!", Run.Scalar(catalog, string.Format("select GetResponse from CBEGetLog where GetSiteID = '{0}' " +
                 "and GetDate = '{1:yyyy-MM-dd}'", site, Day.AddDays(-2))));

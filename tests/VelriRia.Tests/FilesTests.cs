@@ -92,6 +92,7 @@ namespace VelriRia.Tests
                 "2024-03-15,S01,,5,60 - Sales & Collections,,,ACC-1,T On account,c,12.00",
                 "2024-03-15,S01,,6,65 - Consignment,,,20-02-0,S Lottery,c,10.00",
                 "2024-03-15,S01,,7,20 - Sales,,,CUST9,S Account sale,d,50.00",
+                "2024-03-15,S01,,9,20 - Sales,,,CUST8,Refund,d,5.00",
                 "2024-03-15,S02,,8,60 - Sales & Collections,,,10-01-1,S Other shop,c,999.00",
             };
             var installation = Run.Install(catalog);
@@ -104,7 +105,7 @@ namespace VelriRia.Tests
                 Assert.True(result.ExitCode == 0, result.EventLog + result.Output);
                 Assert.Equal("2024-03-14 1 OLD    0 1 0|2024-03-15 1 10-01-1 Grocery 23% 10 01 1 123 23|2024-03-15 1 10-02-0 Fresh 0% 10 02 0 40 0|" +
                     "2024-03-15 5 5 Cash   0 163 0|2024-03-15 7 ACC-1 On account   0 -12 0|2024-03-15 1 20-02-0 [B] Lottery 20 02 0 10 0|" +
-                    "2024-03-15 2 CUST9 Account sale   0 50 0", Run.Rows(catalog, "select TransactionDate, TransactionCode, TransactionReference, " +
+                    "2024-03-15 2 CUST9 Account sale   0 50 0|2024-03-15 2 CUST8 Refund   0 5 0", Run.Rows(catalog, "select TransactionDate, TransactionCode, TransactionReference, " +
                     "isnull(TransactionSecondReference, ''), isnull(Department, ''), isnull(SubDepartment, ''), TaxCode, GoodsValue, TaxValue from [Transaction] " +
                     "where ShopCode = 'SHOP1' order by TransactionID"));
                 Assert.True(File.Exists(Path.Combine(folder, "archive", "euro.csv")));

@@ -78,11 +78,13 @@ namespace VelriRia.Tests
         {
             string shop, folder;
             var catalog = RsShop(false, out shop, out folder);
+            var installation = Run.Install(catalog);
 
-            var result = Run.Program(Run.Install(catalog), "/s");
+            var result = Run.Program(installation, "/s");
 
             Assert.True(result.ExitCode == 0, result.EventLog + result.Output);
             AssertDaysMoved(catalog, shop);
+            Assert.Equal(1, Run.Program(installation, "/s", "get=20200101;mod=rc;shop=" + shop).ExitCode);
         }
 
         [Fact]

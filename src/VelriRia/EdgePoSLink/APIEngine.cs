@@ -86,6 +86,7 @@ namespace VelriRia.EdgePoSLink
                 {   
                     response = webClient.UploadString(uriString,uri.ToJson());
                 }
+                webClient.Dispose();
 
 
 
