@@ -117,6 +117,24 @@ namespace VelriRia.Tests
             Assert.Equal("1 Sales|2 Accont Sales|5 Cash|7 On account", Run.Rows(catalog, "select Code, Name from TransactionType where ShopCode = 'SHOP1' order by Code"));
         }
 
+        [Fact]
+        public void EuroDataImportAfterAFailedOneSavesTheDepartmentsAgain()
+        {
+            string folder, csvFolder;
+            var catalog = CsvShop("ACC=7", 10, out folder, out csvFolder);
+            var journal = "2024-03-15,S01,,1,60 - Sales & Collections,,,30-01-1,S Bakery 23%,c,{0}";
+            File.WriteAllText(Path.Combine(csvFolder, "bad.csv"), string.Format(journal, "x"));
+            File.WriteAllText(Path.Combine(csvFolder, "good.csv"), string.Format(journal, "10.00"));
+            Run.Connect(catalog);
+            LogService.InitializeLogFile();
+            var shopConfigs = new VelriRia.ObjectStore.CSVShopConfigs();
+            shopConfigs.Load();
+
+            Assert.ThrowsAny<System.Exception>(() => CSVImport.EuroDataImportEngine.ImportFile(shopConfigs.First, Path.Combine(csvFolder, "bad.csv")));
+            Assert.True(CSVImport.EuroDataImportEngine.ImportFile(shopConfigs.First, Path.Combine(csvFolder, "good.csv")));
+            Assert.Equal("30 01 Bakery 23%", Run.Rows(catalog, "select d.Code, s.Code, s.Name from SubDepartment s join Department d on d.DepartmentID = s.DepartmentID"));
+        }
+
         /// <summary>
         /// A shop whose EPoS leaves PSV files in a folder of its own.
         /// </summary>
