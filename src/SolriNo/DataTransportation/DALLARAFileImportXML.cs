@@ -224,14 +224,14 @@ namespace VelriRia
 			cmd.AppendFormat("Convert(bigint,'{0}')", masterID.ToString());			
 			for (int i = 2; i < _childTableFieldDataTypes.Count; i++)
 			{
-				if (xmlChild.Element("C" + i.ToString()) == null)
+				if (xmlChild.Element("C" + i.ToString()) != null)
 				{
-					cmd.Append(",NULL");
-					continue;
+					string fieldValue = xmlChild.Element("C" + i.ToString()).Value.Replace("'" , "''");
+					fieldValue = GetSQLConvertString(i, fieldValue, true);
+					cmd.AppendFormat(",{0}" , fieldValue);
 				}
-				string fieldValue = xmlChild.Element("C" + i.ToString()).Value.Replace("'" , "''");
-				fieldValue = GetSQLConvertString(i, fieldValue, true);
-				cmd.AppendFormat(",{0}" , fieldValue);
+				else
+					cmd.Append(",NULL");
 			}
 			cmd.Append(")");
 			return cmd.ToString();			
