@@ -61,11 +61,7 @@ namespace VelriRia.Tests
             Run.AddShop(source, sourceFolder, "M1", "S1,S3", "Transaction");
             Run.Execute(source, string.Format(Sale, "S1", "T1", "5"));
             Run.Execute(source, string.Format(Sale, "S3", "T2", "6"));
-            Run.Connect(source);
-            LogService.InitializeLogFile();
-            var sourceShop = Program.gDBContext.FirstShop;
-            var export = new DALLARAFileExportXML(sourceShop, sourceShop.DALLARAShopTables.Single(t => t.IsActive).DALLARATable);
-            Assert.True(export.ExportFile());
+            var export = Export(source);
 
             var office = Run.NewCatalog();
             var officeFolder = Run.TempFolder();
@@ -115,11 +111,7 @@ namespace VelriRia.Tests
                 "DirectionID, MessageID, ProcessErrorID, SendingDateTime) values ('S001', 1, 'SUP', '3/4', 'DN1', 10, 1, 0, 0, '2024-03-01')");
             Run.Execute(office, "insert into PurchaseInvoiceCreditLine (PurchaseInvoiceCreditID, LineNumber, ItemCode, LineGrossValue, LineEditTypeID, UnitIdentifier) " +
                 "select PurchaseInvoiceCreditID, 1, 'A1', 10, 0, 0 from PurchaseInvoiceCredit");
-            Run.Connect(office);
-            LogService.InitializeLogFile();
-            var officeShop = Program.gDBContext.FirstShop;
-            var export = new DALLARAFileExportXML(officeShop, officeShop.DALLARAShopTables.Single(t => t.IsActive).DALLARATable);
-            Assert.True(export.ExportFile());
+            var export = Export(office);
 
             var shop = Run.NewCatalog();
             var folder = Run.TempFolder();
@@ -138,6 +130,19 @@ namespace VelriRia.Tests
             Assert.True(new JALRINEXFileImportXML(target.DALLARAShopTables.Single(t => t.IsActive).DALLARATable, target).ImportFile(file));
             Assert.Equal("3/4 none 10", Run.Rows(shop, "select DocumentNumber, isnull(DeliveryDocumentNumber, 'none'), TotalGrossValue from PurchaseInvoiceCredit"));
             Assert.Equal("1 none 10", Run.Rows(shop, "select LineNumber, isnull(ItemCode, 'none'), LineGrossValue from PurchaseInvoiceCreditLine"));
+        }
+
+        /// <summary>
+        /// Exports the active table of the catalog's first shop as the silent run does.
+        /// </summary>
+        private static DALLARAFileExportXML Export(string connectionString)
+        {
+            Run.Connect(connectionString);
+            LogService.InitializeLogFile();
+            var shop = Program.gDBContext.FirstShop;
+            var export = new DALLARAFileExportXML(shop, shop.DALLARAShopTables.Single(t => t.IsActive).DALLARATable);
+            Assert.True(export.ExportFile());
+            return export;
         }
 
         private static void RemoveColumn(XElement columnDefs, XElement row, string column)
