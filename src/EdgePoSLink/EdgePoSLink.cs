@@ -38,7 +38,7 @@ namespace VelriRia.EdgePoSLink {
                     } else {
                         ImportTraders(config, module);
                     }
-                    if (module == "Franchise" || module == "Both") { ImportProdcuts(config); }
+                    if (module == "Franchise" || module == "Both") { ImportProducts(config); }
                     EdgePoSGetLogs.SetDateGot(startDate.Date, config.ShopCode, module, "Static Data", string.Empty);
                     Component.AppServer.Commit();
                 }
@@ -104,7 +104,7 @@ namespace VelriRia.EdgePoSLink {
 
         static void ExecuteShopCommand(string sql, string shopCode) {
             SqlCommand command = Component.PrepareTextCommand(sql);
-            command.Parameters.AddWithValue("@ShopCode", (object)shopCode ?? string.Empty);
+            command.Parameters.AddWithValue("@ShopCode", shopCode ?? string.Empty);
             command.ExecuteNonQuery();
         }
 
@@ -137,7 +137,7 @@ namespace VelriRia.EdgePoSLink {
                 Component.AppServer.BeginTransaction();
                 if (module == "Retail") {
                     SqlCommand command = Component.PrepareTextCommand(string.Format("delete from {0} where {1}=@ShopCode and {2}=@TransactionDate", "[Transaction]", "ShopCode", "TransactionDate"));
-                    command.Parameters.AddWithValue("@ShopCode", (object)config.ShopCode ?? string.Empty);
+                    command.Parameters.AddWithValue("@ShopCode", config.ShopCode ?? string.Empty);
                     command.Parameters.AddWithValue("@TransactionDate", date.ToString("yyyy-MM-dd"));
                     command.ExecuteNonQuery();
                 }
@@ -149,7 +149,7 @@ namespace VelriRia.EdgePoSLink {
 
         }
 
-        public static void ImportProdcuts(EdgePoSGetConfig config) {
+        public static void ImportProducts(EdgePoSGetConfig config) {
             bool joined = Component.AppServer.ActiveTransaction != null;
             foreach (APIObject dept in APIEngine.Get(config, new APIUri("deptDetail", "deleted = false")).Data) {
                 APIResponse responseProds = APIEngine.Get(config, new APIUri("articleDetail", "deleted = false and statAllowSale = true and deptCode = '" + dept.Get("deptCode") + "'"));
@@ -165,11 +165,11 @@ namespace VelriRia.EdgePoSLink {
                             item.ItemBarCode = article.Get("eanCode");
                             if (string.IsNullOrEmpty(item.ItemBarCode)) { item.ItemBarCode = item.ItemCode; }
                             item.ItemDescription = article.Get("SELName");
-                            item.BarCodeType = 0;
+                            item.BarCodeType = (int)StockItemBarCodeTypeEnum.Unknown;
                             item.DepartmentCode = article.Get("deptCode");
                             item.SubDepartmentCode = article.Get("cgCode");
                             item.Update();
-                        } catch (Exception ex) { LogService.WriteErrorEntry("EdgePoSLink.ImportProdcuts", ex); }
+                        } catch (Exception ex) { LogService.WriteErrorEntry("EdgePoSLink.ImportProducts", ex); }
                     }
                     if (!joined) { Component.AppServer.Commit(); }
                 } catch (Exception) {
@@ -258,7 +258,7 @@ namespace VelriRia.EdgePoSLink {
                     try {
                         TraderAccount row = table.AddNew();
                         row.ShopCode = config.ShopCode;
-                        row.AccountLedgerID = module == "Retail" ? 0 : 1;
+                        row.AccountLedgerID = (int)(module == "Retail" ? TraderAccountLedgerEnum.Sales : TraderAccountLedgerEnum.Purchase);
                         row.AccountReference = trader.Get( module == "Retail" ? "custNo" : "suppNo");
                         row.AccountName = trader.Get("name");
                         row.VALVIDORAccountNumber = trader.Get("accsReference");
@@ -396,7 +396,7 @@ namespace VelriRia.EdgePoSLink {
         static void ImportInvoiceTransaction(EdgePoSGetConfig config, APIResponse vatDetails, APIObject transaction) {
             string recNo = transaction.Get("grseq");
             PurchaseInvoiceCredit cr = new PurchaseInvoiceCredits().AddNew();
-            cr.DirectionID = 1;
+            cr.DirectionID = (int)PurchaseInvoiceCredit.DirectionEnum.Receiving;
             cr.ShopCode = config.ShopCode;
             cr.DocumentTypeID = 0;
             cr.DocumentStatusID = 0;
@@ -451,7 +451,7 @@ namespace VelriRia.EdgePoSLink {
                 ln.LineNetValue = Math.Round(ln.LineNetValue, 7);
                 ln.TaxRate = Math.Round(ln.TaxRate, 7);
 
-                ln.UnitIdentifier = 0;
+                ln.UnitIdentifier = (int)PurchaseInvoiceCredit.UnitIdentifierENum.Unknown;
                 ln.LineDiscountValue = 0;
                 cr.TotalNetValue += ln.LineNetValue;
                 cr.TotalTaxValue += ln.LineTaxValue;
@@ -548,7 +548,7 @@ namespace VelriRia.EdgePoSLink {
                     }
                 }
                 EdgePoSGetLogs.SetDateGot(dt.Date, config.ShopCode, module, string.Format("{0} records exported", table.Count), string.Empty);
-                Component.AppServer.Commit();;
+                Component.AppServer.Commit();
             } catch (Exception ex) {
                 Component.AppServer.Rollback();
                 EdgePoSGetLogs.SetDateGot(dt.Date, config.ShopCode, module, string.Empty, ex.Message);
