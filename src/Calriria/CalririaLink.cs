@@ -21,7 +21,7 @@ namespace VelriRia.Calriria
         }
 
 
-        public DateTime GetLastSuccesfulLogDate(string shopCode)
+        public DateTime GetLastSuccessfulLogDate(string shopCode)
         {
             var sql = string.Format("select MAX({0}) from {1} where {2}={3} and {4}=1 and {5}='{6}'", "GetDate",
                 "[CALRIRIAGetLog]", "DALLARAShopID",
@@ -70,7 +70,7 @@ namespace VelriRia.Calriria
                     invoice.DocumentDate = apiInvoice.ShipToDeliverAt;
                     invoice.DeliveryDocumentNumber = apiInvoice.OrderId;
                     invoice.DeliveryDocumentDate = apiInvoice.OrderRaisedDate;
-                    invoice.DirectionID = 1;
+                    invoice.DirectionID = (int)PurchaseInvoiceCredit.DirectionEnum.Receiving;
                     invoice.MessageID = 0;
                     invoice.ProcessErrorID = 0;
                     invoice.SendingDateTime = DateTime.Now;
@@ -107,7 +107,7 @@ namespace VelriRia.Calriria
                         }
 
                         invoiceline.RecordTimeStamp = DateTime.Now;
-                        invoiceline.UnitIdentifier = 0;
+                        invoiceline.UnitIdentifier = (int)PurchaseInvoiceCredit.UnitIdentifierENum.Unknown;
                         // prefer EAN then MIN then PIN then legacy SKU
                         invoiceline.ItemBarcode = apiInvoiceLine.BarcodeEan;
                         if (string.IsNullOrEmpty(invoiceline.ItemBarcode))

@@ -208,7 +208,7 @@ namespace VelriRia.CaptivaLink
 
     class APIResponse
     {
-        private XmlDocument _xmlRespose;
+        private XmlDocument _xmlResponse;
 
         private APIObject _data;
         public APIObject Data { get { return _data; } }
@@ -250,15 +250,15 @@ namespace VelriRia.CaptivaLink
             try
             {
                 _xmlString = xml;
-                _xmlRespose = new XmlDocument();
-                _xmlRespose.XmlResolver = null;
-                _xmlRespose.LoadXml(xml);
+                _xmlResponse = new XmlDocument();
+                _xmlResponse.XmlResolver = null;
+                _xmlResponse.LoadXml(xml);
 
                 // get <requested_data> 
-                XmlNodeList reqData = _xmlRespose.DocumentElement.GetElementsByTagName("requested_data");
+                XmlNodeList reqData = _xmlResponse.DocumentElement.GetElementsByTagName("requested_data");
                 if (reqData.Count == 0)
                 {
-                    var response = _xmlRespose.DocumentElement.GetElementsByTagName("response");
+                    var response = _xmlResponse.DocumentElement.GetElementsByTagName("response");
                     if (response.Count == 0) throw new Exception("Unrecognized XML Response Format!!!");
 
                     var result = ((XmlElement)(response[0])).GetAttribute("result");
@@ -282,12 +282,12 @@ namespace VelriRia.CaptivaLink
     {
         public static double GetTaxRate(string shopCode, string taxCode)
         {
-            int tranCode = -1;
-            if (!int.TryParse(taxCode, out tranCode))
+            int code = -1;
+            if (!int.TryParse(taxCode, out code))
             {
                 throw new Exception(string.Format("Invalid Tax Code: {0}", taxCode));
             }
-            TaxRate tR = TaxRates.FetchByCode(shopCode, tranCode);
+            TaxRate tR = TaxRates.FetchByCode(shopCode, code);
             if (tR == null)
             {
                 throw new Exception(string.Format("Invalid Tax Code: {0}", taxCode));

@@ -19,7 +19,7 @@ namespace VelriRia.CaptivaLink
         /// all transactions imported here will have their own id
         /// they are all imported for this shopCode, so it will not be unique on its own unless zeroed for uniqueness
         /// </summary>
-        private int _shopCode = 0;
+        private int _siteID = 0;
 
         private string _api_urlBase = Advent.CodeBase.MyConfigFile.AppSettings.GetValue("CaptivaAPIUrlBase");
         private string _api_user_id = string.Empty;
@@ -56,8 +56,8 @@ namespace VelriRia.CaptivaLink
         /// clean up the database for specified transaction on department, stock items and transactions tables
         /// </summary>
         /// <param name="date"></param>
-        /// <param name="shopCode"></param>
-        public void ClearTables(DateTime date, int shopCode)
+        /// <param name="siteID"></param>
+        public void ClearTables(DateTime date, int siteID)
         {
             try
             {
@@ -67,11 +67,11 @@ namespace VelriRia.CaptivaLink
 
                 // reimports stocks from an explicit supplier code
                 Component.PrepareTextCommand(string.Format("delete from {0} where {1}='{2}' and {3}='{4}'", "[StockItem]",
-                    "ShopCode", SqlEscape(this._clientCode), "SupplierCode", _shopCode)).ExecuteNonQuery();
+                    "ShopCode", SqlEscape(this._clientCode), "SupplierCode", _siteID)).ExecuteNonQuery();
 
                 // remove any previous imports for selected till and shop code, maintenance, saftey first
                 Component.PrepareTextCommand(string.Format("delete from {0} where {1}='{2}' and {3}='{4}' and {5}='{6}' and {7}={8}", "[Transaction]",
-                    "ShopCode", SqlEscape(this._clientCode), "ShopTillNo", this._shopCode, "TransactionDate", date.ToString("yyyy-MM-dd"), "ShopTillNo", shopCode)).ExecuteNonQuery();
+                    "ShopCode", SqlEscape(this._clientCode), "ShopTillNo", this._siteID, "TransactionDate", date.ToString("yyyy-MM-dd"), "ShopTillNo", siteID)).ExecuteNonQuery();
 
                 Component.AppServer.Commit();
             }
@@ -125,7 +125,7 @@ namespace VelriRia.CaptivaLink
         /// converts products to local cool and ready for import
         /// </summary>
         /// <param name="products"></param>
-        public void ImportProdcuts(APIObjects products)
+        public void ImportProducts(APIObjects products)
         {
             try
             {
@@ -139,7 +139,7 @@ namespace VelriRia.CaptivaLink
                     {
                         StockItem dallaraStockItem = dallaraStockItems.AddNew();
                         dallaraStockItem.ShopCode = _clientCode;
-                        dallaraStockItem.SupplierCode = _shopCode.ToString();
+                        dallaraStockItem.SupplierCode = _siteID.ToString();
                         dallaraStockItem.ItemCode = product.Numbering.Get("systemproductnumber");
                         dallaraStockItem.ItemBarCode = product.Numbering.Get("productbarcodenumber");
                         if (string.IsNullOrEmpty(dallaraStockItem.ItemBarCode))
@@ -155,7 +155,7 @@ namespace VelriRia.CaptivaLink
                     }
                     catch (Exception ex)
                     {
-                        LogService.WriteErrorEntry("CaptivaLink.ImportProdcuts", ex);
+                        LogService.WriteErrorEntry("CaptivaLink.ImportProducts", ex);
                     }
                 }
 
@@ -210,7 +210,7 @@ namespace VelriRia.CaptivaLink
                             continue;
                         }
 
-                        splitProvider = CaptivaSplitProvider.Get(this._shopCode, payment.Get("provider"));
+                        splitProvider = CaptivaSplitProvider.Get(this._siteID, payment.Get("provider"));
                         if (splitProvider != null)
                         {
                             break;
@@ -222,7 +222,7 @@ namespace VelriRia.CaptivaLink
                     foreach (APIObject line in order.Lines)
                     {
                    
-                        Dictionary<string, object> defaults = APIUtils.GetProductInfo(this._clientCode, this._shopCode.ToString(), line.Get("prodid"));
+                        Dictionary<string, object> defaults = APIUtils.GetProductInfo(this._clientCode, this._siteID.ToString(), line.Get("prodid"));
 
                         double rate = Convert.ToDouble(defaults["TaxRate"]);
 
@@ -230,7 +230,7 @@ namespace VelriRia.CaptivaLink
 
                         Transaction dallaraTran = dallaraTrans.AddNew();
                         dallaraTran.ShopCode = this._clientCode;
-                        dallaraTran.ShopTillNo = this._shopCode;
+                        dallaraTran.ShopTillNo = this._siteID;
                         dallaraTran.TransactionCode = transactionCode;
                         dallaraTran.TransactionDate = date.Date;
                         dallaraTran.TransactionReference = string.Format("{0}-{1}", order.Header.Get("ordnum"), order.Header.Get("event"));
@@ -281,7 +281,7 @@ namespace VelriRia.CaptivaLink
                         {
                             Transaction dallaraTranDisc = dallaraTrans.AddNew();
                             dallaraTranDisc.ShopCode = this._clientCode;
-                            dallaraTranDisc.ShopTillNo = this._shopCode;
+                            dallaraTranDisc.ShopTillNo = this._siteID;
                             dallaraTranDisc.TransactionCode = dallaraTran.TransactionCode;
                             dallaraTranDisc.TransactionDate = date.Date;
                             dallaraTranDisc.TransactionReference = string.Format("{0}-{1}", order.Header.Get("ordnum"), order.Header.Get("event"));
@@ -295,7 +295,7 @@ namespace VelriRia.CaptivaLink
                             dallaraTranDisc.Department = dallaraTran.Department;
                             dallaraTranDisc.SubDepartment = dallaraTran.SubDepartment;
                             dallaraTranDisc.TaxCode = dallaraTran.TaxCode;
-                            dallaraTranDisc.AccountPaymentType = (int)dallaraTran.AccountPaymentType;
+                            dallaraTranDisc.AccountPaymentType = dallaraTran.AccountPaymentType;
                             dallaraTranDisc.IsAccountSaleChargedToTill = false;
                             dallaraTranDisc.CustomerAccountNumber = customerAccountNumber;
                             dallaraTranDisc.Update();
@@ -331,7 +331,7 @@ namespace VelriRia.CaptivaLink
 
                         Transaction dallaraTranPay = dallaraTrans.AddNew();
                         dallaraTranPay.ShopCode = this._clientCode;
-                        dallaraTranPay.ShopTillNo = this._shopCode;
+                        dallaraTranPay.ShopTillNo = this._siteID;
 
                         if (splitProvider != null && splitProvider.PaymentTypeMultiplier > 0)
                         {
@@ -378,7 +378,7 @@ namespace VelriRia.CaptivaLink
             {
                 Transaction dallaraTran = dallaraTrans.AddNew();
                 dallaraTran.ShopCode = this._clientCode;
-                dallaraTran.ShopTillNo = this._shopCode;
+                dallaraTran.ShopTillNo = this._siteID;
                 dallaraTran.TransactionCode = string.IsNullOrEmpty(customerAccountNumber) ?
                         (int)ObjectStore.TransactionCodeEnum.Miscellaneous : (int)ObjectStore.TransactionCodeEnum.MiscellaneousAccount;
                 dallaraTran.TransactionDate = date.Date;
@@ -399,7 +399,7 @@ namespace VelriRia.CaptivaLink
         /// <param name="date"></param>
         public void ImportDate(CaptivaGetConfig config, DateTime date)
         {
-            _shopCode = config.SiteID;
+            _siteID = config.SiteID;
             
             string api_urlBase = string.Format("{0}&vpos_siteid={1}", this._api_urlBase, config.SiteID.ToString("00000"));
 
@@ -413,15 +413,15 @@ namespace VelriRia.CaptivaLink
 
             // get orders
             string api_url_get_date = string.Format("{0}&api_request=getjournal&request_key1={1}&request_key2=&request_key3=", api_urlBase, date.ToString("ddMMMyyyy"));
-            APIResponse respose = APIEngine.Get(api_url_get_date,
+            APIResponse response = APIEngine.Get(api_url_get_date,
                 config.LogPayload,
                 string.Format("{0}_{1}_sales.xml", config.SiteID, date.ToString("yyyy-MM-dd")));
 
-            this.ClearTables(date, _shopCode);
+            this.ClearTables(date, _siteID);
             this.ImportDepartments(productsResponse.GetDepartments());
             APIObjects products = productsResponse.GetProducts();
-            this.ImportProdcuts(products);
-            this.ImportOrders(date, respose.GetOrders(), products);
+            this.ImportProducts(products);
+            this.ImportOrders(date, response.GetOrders(), products);
 
         }
 

@@ -32,7 +32,6 @@ namespace VelriRia.RSLink
         }
 
 
-        #region fgsdf
         #region public method
         public static void LinkRSDatabase()
         {
@@ -522,7 +521,6 @@ namespace VelriRia.RSLink
                 if (odbc != null && odbcNeedToClose) odbc.Close();
             }
         }
-        #endregion
         #endregion
         #endregion
     }

@@ -200,7 +200,7 @@ namespace VelriRia
                     }
                     else
                     {
-                        from = gvl.GetLastSuccesfulLogDate(getconfig.ShopCode);
+                        from = gvl.GetLastSuccessfulLogDate(getconfig.ShopCode);
                         to = DateTime.Today.AddDays(-1);
                     }
 
