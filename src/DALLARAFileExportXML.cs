@@ -108,7 +108,7 @@ namespace VelriRia
 				_streamWriter.WriteStartElement("VelriRia");
 				_streamWriter.WriteAttributeString("fileVersion", "1.0.0.0");
 				_streamWriter.WriteAttributeString("dtVersion", "1.0.0.0");
-				_streamWriter.WriteAttributeString("appVersion", Application.ProductVersion.ToString());
+				_streamWriter.WriteAttributeString("appVersion", Application.ProductVersion);
 				_streamWriter.WriteAttributeString("producerRef", _shop.ShopCode);
 				return true;				
 			}
@@ -332,7 +332,7 @@ namespace VelriRia
 			
 			if (decimal.TryParse(value , out decTest))
 			{
-				return value.ToString().Trim();	
+				return value.Trim();	
 			}
 			else if (cell is DateTime)
 			{	

@@ -10,7 +10,7 @@ using DBCommand = System.Data.SqlClient.SqlCommand;
 
 namespace VelriRia
 {
-	class JALRINEXFileImportXML
+	class DALLARAFileImportXML
 	{
 		#region Private properties
 		
@@ -28,7 +28,7 @@ namespace VelriRia
 		#endregion		
 		#region Public methods
 		
-		public JALRINEXFileImportXML(DALLARATable table , DALLARAShop shop)
+		public DALLARAFileImportXML(DALLARATable table , DALLARAShop shop)
 		{
 			_table = table;	
 			_shop = shop;
@@ -56,7 +56,7 @@ namespace VelriRia
 				{
 					MoveFile(filePath , Program.gDBContext.Settings.ErrorPath);
 				}
-				LogService.WriteErrorEntry("JALRINEXFileImport.ImportFile" , ex);	
+				LogService.WriteErrorEntry("DALLARAFileImport.ImportFile" , ex);	
 				return false;
 			}
 		}		
@@ -122,7 +122,7 @@ namespace VelriRia
 			{
 				LogService.WriteInfoEntry("Rolling Back Database Transaction...");
 				Component.AppServer.Rollback();
-				LogService.WriteErrorEntry("JALRINEXFileImport.ReadFile" , ex.Message);	
+				LogService.WriteErrorEntry("DALLARAFileImport.ReadFile" , ex.Message);	
 				return false;
 			}			
 		}

@@ -18,7 +18,7 @@ namespace VelriRia.Data
 
 		private int _DALLARASettingID;
 
-		private ApplicationEnvironmentEnum _AppEnviornment;
+		private ApplicationEnvironmentEnum _AppEnvironment;
 
 		private string _HeadOfficeName;
 
@@ -63,20 +63,20 @@ namespace VelriRia.Data
 			}
 		}
 		
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_AppEnviornment", DbType="Int NOT NULL", UpdateCheck=UpdateCheck.Never)]
-		public ApplicationEnvironmentEnum AppEnviornment
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_AppEnvironment", Name="AppEnviornment", DbType="Int NOT NULL", UpdateCheck=UpdateCheck.Never)]
+		public ApplicationEnvironmentEnum AppEnvironment
 		{
 			get
 			{
-				return this._AppEnviornment;
+				return this._AppEnvironment;
 			}
 			set
 			{
-				if ((this._AppEnviornment != value))
+				if ((this._AppEnvironment != value))
 				{
 					this.SendPropertyChanging();
-					this._AppEnviornment = value;
-					this.SendPropertyChanged("AppEnviornment");
+					this._AppEnvironment = value;
+					this.SendPropertyChanged("AppEnvironment");
 				}
 			}
 		}
@@ -334,7 +334,7 @@ namespace VelriRia.Data
 
 		internal void ValidateSettings(ValidationErrorCollection errors)
 		{
-			if (this.AppEnviornment == ApplicationEnvironmentEnum.None)
+			if (this.AppEnvironment == ApplicationEnvironmentEnum.None)
 				errors.Add(new ValidationError(SECTION_GENERAL, "Application Environment", VelriRia.Properties.Resources.ErrorMessage_EmptyValue));
 
 			this.ValidateSettingFolder(errors, "Log Path", this.LogPath);

@@ -41,7 +41,7 @@ namespace VelriRia.Data
 		private string _EPoSCode;
 
 		private EntitySet<DALLARAShopTable> _DALLARAShopTables;
-		public const string FIELD_DTFSSHOPID = "DALLARAShopID";
+		public const string FIELD_DALLARASHOPID = "DALLARAShopID";
 		public const string FIELD_SHOPCODE = "ShopCode";
 		public const string FIELD_SHOPNAME = "ShopName";
 		public const string FIELD_EPOSCODE = "EPoSCode";

@@ -124,10 +124,10 @@ namespace VelriRia.Data
 		/// <summary>
 		/// True once the general settings that every run needs have been saved.
 		/// </summary>
-		public bool IsParamatersSet()
+		public bool IsParametersSet()
 		{
 			DALLARASetting saved = this.DALLARASettings.OrderBy(s => s.DALLARASettingID).First();
-			return saved.AppEnviornment != ApplicationEnvironmentEnum.None
+			return saved.AppEnvironment != ApplicationEnvironmentEnum.None
 				&& !String.IsNullOrEmpty(saved.LogPath)
 				&& !String.IsNullOrEmpty(saved.ArchivePath)
 				&& !String.IsNullOrEmpty(saved.ErrorPath);

@@ -72,7 +72,7 @@ namespace VelriRia
                     ValidateCommandLineArgument(args);
                     ConnectToServer(true);
 
-                    if (!gDBContext.IsParamatersSet())
+                    if (!gDBContext.IsParametersSet())
                         throw new Exception(Properties.Resources.ErrorMessage_ParameterNotInitialzied);
 
                     string arguments = string.Empty;

@@ -65,7 +65,7 @@ namespace VelriRia
             {
                 try
                 {
-                    return Program.gDBContext.Settings.AppEnviornment;
+                    return Program.gDBContext.Settings.AppEnvironment;
                 }
                 catch (Exception)
                 {

@@ -74,12 +74,12 @@ namespace VelriRia.Tests
             var file = Path.Combine(officeFolder, "in", Path.GetFileName(export.ExportFilePath));
             File.Copy(export.ExportFilePath, file);
 
-            Assert.True(new JALRINEXFileImportXML(table, shop).ImportFile(file));
+            Assert.True(new DALLARAFileImportXML(table, shop).ImportFile(file));
             Assert.Equal("S1", Run.Scalar(office, "select ShopCode from [Transaction]"));
             Assert.True(File.Exists(Path.Combine(officeFolder, "archive", Path.GetFileName(file))));
 
             File.Copy(export.ExportFilePath, file);
-            Assert.False(new JALRINEXFileImportXML(table, shop).ImportFile(file));
+            Assert.False(new DALLARAFileImportXML(table, shop).ImportFile(file));
             Assert.Equal(1, Run.Scalar(office, "select count(*) from [Transaction]"));
             Assert.True(File.Exists(Path.Combine(officeFolder, "error", Path.GetFileName(file))));
         }
@@ -127,7 +127,7 @@ namespace VelriRia.Tests
             LogService.InitializeLogFile();
             var target = Program.gDBContext.FirstShop;
 
-            Assert.True(new JALRINEXFileImportXML(target.DALLARAShopTables.Single(t => t.IsActive).DALLARATable, target).ImportFile(file));
+            Assert.True(new DALLARAFileImportXML(target.DALLARAShopTables.Single(t => t.IsActive).DALLARATable, target).ImportFile(file));
             Assert.Equal("3/4 none 10", Run.Rows(shop, "select DocumentNumber, isnull(DeliveryDocumentNumber, 'none'), TotalGrossValue from PurchaseInvoiceCredit"));
             Assert.Equal("1 none 10", Run.Rows(shop, "select LineNumber, isnull(ItemCode, 'none'), LineGrossValue from PurchaseInvoiceCreditLine"));
         }

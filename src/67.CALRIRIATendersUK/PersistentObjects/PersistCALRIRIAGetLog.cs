@@ -52,7 +52,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
             set
             {
                 if (Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
-                    DataStateChanged(DataRowState.Modified, FIELD_DTFSSHOPID);
+                    DataStateChanged(DataRowState.Modified, FIELD_DALLARASHOPID);
                 _dallaRaShopID.CurrentValue = Convert.ToInt32(value);
                 _dallaRaShopID.IsDirty = true;
             }
@@ -164,10 +164,10 @@ namespace VelriRia.ObjectStore.PersistentObjects
                 _calriRiaGetLogID.CurrentValue = reader[FIELD_CALRIRIAGETLOGID];
                 _calriRiaGetLogID.OriginalValue = reader[FIELD_CALRIRIAGETLOGID];
             }
-            if (reader[FIELD_DTFSSHOPID] != DBNull.Value)
+            if (reader[FIELD_DALLARASHOPID] != DBNull.Value)
             {
-                _dallaRaShopID.CurrentValue = reader[FIELD_DTFSSHOPID];
-                _dallaRaShopID.OriginalValue = reader[FIELD_DTFSSHOPID];
+                _dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+                _dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
             }
             if (reader[FIELD_GETDATE] != DBNull.Value)
             {
@@ -357,8 +357,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		#region InitParameters
 		private void InitAddParameters(SqlCommand cmd)
 		{
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, SqlDbType.Int);
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int);
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 
 			cmd.Parameters.Add(FIELD_GETDATE, SqlDbType.DateTime);
 			cmd.Parameters[FIELD_GETDATE].Value = _getDate.CurrentValue;
@@ -386,8 +386,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			cmd.Parameters.Add(FIELD_CALRIRIAGETLOGID, SqlDbType.BigInt);
 			cmd.Parameters[FIELD_CALRIRIAGETLOGID].Value = _calriRiaGetLogID.CurrentValue;
 
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, SqlDbType.Int);
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int);
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 
 			cmd.Parameters.Add(FIELD_GETDATE, SqlDbType.DateTime);
 			cmd.Parameters[FIELD_GETDATE].Value = _getDate.CurrentValue;
@@ -416,7 +416,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         #region - Fields -
         public const String TABLE_NAME = "[CALRIRIAGetLog]";
         public const String FIELD_CALRIRIAGETLOGID = "CALRIRIAGetLogID";
-        public const String FIELD_DTFSSHOPID = "DALLARAShopID";
+        public const String FIELD_DALLARASHOPID = "DALLARAShopID";
         public const String FIELD_GETDATE = "GetDate";
         public const String FIELD_GETREFERENCE = "GetReference";
         public const String FIELD_GETRESPONSE = "GetResponse";

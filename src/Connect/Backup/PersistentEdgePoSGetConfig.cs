@@ -17,7 +17,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 
         public const String TABLE_NAME = "[EdgePoSGetConfig]";
 
-        public const String FIELD_DTFSSHOPID = "DALLARAShopID";
+        public const String FIELD_DALLARASHOPID = "DALLARAShopID";
         public const String FIELD_SHOPCODE = "ShopCode";
         public const String FIELD_APIKEY = "APIKey";
         public const String FIELD_REMOTEIP = "RemoteIP";
@@ -45,7 +45,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
             set 
             { 
                 if(Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
-                    DataStateChanged(System.Data.DataRowState.Modified, FIELD_DTFSSHOPID);
+                    DataStateChanged(System.Data.DataRowState.Modified, FIELD_DALLARASHOPID);
                 _dallaRaShopID.CurrentValue = Convert.ToInt32(value); 
                 _dallaRaShopID.IsDirty = true; 
             }
@@ -150,10 +150,10 @@ namespace VelriRia.ObjectStore.PersistentObjects
 
         protected override void Populate(SqlDataReader reader)
         {
-			if (reader[FIELD_DTFSSHOPID] != DBNull.Value)
+			if (reader[FIELD_DALLARASHOPID] != DBNull.Value)
 			{
-				_dallaRaShopID.CurrentValue = reader[FIELD_DTFSSHOPID];
-				_dallaRaShopID.OriginalValue = reader[FIELD_DTFSSHOPID];
+				_dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+				_dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
 			}
 			
 			if (reader[FIELD_SHOPCODE] != DBNull.Value)
@@ -347,8 +347,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
         private void InitAddParameters(SqlCommand cmd)
         {
             #region Set Parameters
-            cmd.Parameters.Add(FIELD_DTFSSHOPID, SqlDbType.Int); 
-            cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+            cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int); 
+            cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
             cmd.Parameters.Add(FIELD_SHOPCODE, SqlDbType.VarChar, 6); 
             cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
             cmd.Parameters.Add(FIELD_APIKEY, SqlDbType.VarChar, 255); 
@@ -374,8 +374,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
         private void InitUpdateParameters(SqlCommand cmd)
         {
             #region Set Parameters
-            cmd.Parameters.Add(FIELD_DTFSSHOPID, SqlDbType.Int); 
-            cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+            cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int); 
+            cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
             cmd.Parameters.Add(FIELD_SHOPCODE, SqlDbType.VarChar, 6); 
             cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
             cmd.Parameters.Add(FIELD_APIKEY, SqlDbType.VarChar, 255); 
@@ -398,8 +398,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
         private void InitDeleteParameters(SqlCommand cmd)
         {
 			#region Set Parameters
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, SqlDbType.Int); 
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int); 
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 			cmd.Parameters.Add(FIELD_SHOPCODE, SqlDbType.VarChar, 6); 
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
 			#endregion

@@ -15,7 +15,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		#region Table and Field Name Constants
 		public const string TABLE_NAME = @"[CALRIRIAGetConfig]";
 		
-		public const string FIELD_DTFSSHOPID = "DALLARAShopID";
+		public const string FIELD_DALLARASHOPID = "DALLARAShopID";
 		public const string FIELD_APICUSTOMERID = "APICustomerID";
 		public const string FIELD_APIKEY = "APIKey";
 		public const string FIELD_APISECRET = "APISecret";
@@ -58,7 +58,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			set
 			{
 				if (Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
-					DataStateChanged(System.Data.DataRowState.Modified, FIELD_DTFSSHOPID);
+					DataStateChanged(System.Data.DataRowState.Modified, FIELD_DALLARASHOPID);
 			
                 _dallaRaShopID.CurrentValue = (System.Int32)  Convert.ToInt32(value);
                 _dallaRaShopID.IsDirty=true;
@@ -193,10 +193,10 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// <param name="reader"></param>
 		protected override void Populate(SqlDataReader reader)
 		{
-			if (reader[FIELD_DTFSSHOPID] != System.DBNull.Value)
+			if (reader[FIELD_DALLARASHOPID] != System.DBNull.Value)
 			{
-                this._dallaRaShopID.CurrentValue = reader[FIELD_DTFSSHOPID];
-				this._dallaRaShopID.OriginalValue = reader[FIELD_DTFSSHOPID];
+                this._dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+				this._dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
 			}
 			if (reader[FIELD_APICUSTOMERID] != System.DBNull.Value)
 			{
@@ -396,8 +396,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		private void InitAddParameters(SqlCommand cmd)
 		{
 		
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 			
 			cmd.Parameters.Add(FIELD_APICUSTOMERID, System.Data.SqlDbType.VarChar, 50);
 			cmd.Parameters[FIELD_APICUSTOMERID].Value = _aPICustomerID.CurrentValue;
@@ -426,8 +426,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		private void InitUpdateParameters(SqlCommand cmd)
 		{
 		
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 			
 			cmd.Parameters.Add(FIELD_APICUSTOMERID, System.Data.SqlDbType.VarChar, 50);
 			cmd.Parameters[FIELD_APICUSTOMERID].Value = _aPICustomerID.CurrentValue;
@@ -454,8 +454,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		private void InitDeleteParameters(SqlCommand cmd)
 		{
 		
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 			
 			cmd.Parameters.Add(FIELD_SHOPCODE, System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;

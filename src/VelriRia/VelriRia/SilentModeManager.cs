@@ -1008,7 +1008,7 @@ namespace VelriRia
             if (string.IsNullOrEmpty(file))
                 return;
 
-            JALRINEXFileImportXML import = new JALRINEXFileImportXML(tbl, shop);            
+            DALLARAFileImportXML import = new DALLARAFileImportXML(tbl, shop);            
             
             if (import.ImportFile(file))
                 importedFiles += 1;
@@ -1069,7 +1069,7 @@ namespace VelriRia
             {
                 LogService.WriteErrorEntry("SilentModeManager.OpenFile", ex);
                 LogService.WriteErrorEntry("SilentModeManager.OpenFile", String.Format("File: {0} is corrupted and has been moved to the error folder", Path.GetFileName(file)));
-                JALRINEXFileImportXML.MoveFile(file, Program.gDBContext.Settings.ErrorPath);
+                DALLARAFileImportXML.MoveFile(file, Program.gDBContext.Settings.ErrorPath);
                 return null;
             }
         }
@@ -1083,7 +1083,7 @@ namespace VelriRia
                 if (Program.gDBContext.Settings.EnableErrorReporting)
                 {
                     string bodytext = string.Format("Account ID: {0}", FTPService.FTPAccount.AccountID);
-                    switch (Program.gDBContext.Settings.AppEnviornment)
+                    switch (Program.gDBContext.Settings.AppEnvironment)
                     {
                         case ApplicationEnvironmentEnum.HeadOffice:
                             bodytext = string.Format("{0} - Head Office: {1}", bodytext, Program.gDBContext.Settings.HeadOfficeName);

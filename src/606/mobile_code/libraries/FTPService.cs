@@ -98,7 +98,7 @@ namespace VelriRia {
                     foreach (string file in files) {
                         LogService.WriteInfoEntry(string.Format("Uploading file [{0}] to [{1}]", Path.GetFileName(file), remoteFolder));
                         FTPTransferService.UploadFile(file, remoteFolder);
-                        JALRINEXFileImportXML.MoveFile(file, Program.gDBContext.Settings.ArchivePath);
+                        DALLARAFileImportXML.MoveFile(file, Program.gDBContext.Settings.ArchivePath);
                     }
                 } catch (Exception ex) {
                     LogService.WriteErrorEntry("FTPService.UploadFiles", ex);

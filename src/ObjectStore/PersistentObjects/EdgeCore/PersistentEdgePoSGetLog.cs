@@ -28,7 +28,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         /// <summary>
         /// Constant for accessing the associate table's DALLARAShopID field.
         /// </summary>
-        public const string FIELD_DTFSSHOPID = "DALLARAShopID";
+        public const string FIELD_DALLARASHOPID = "DALLARAShopID";
 
         /// <summary>
         /// Constant for accessing the associate table's ShopCode field.
@@ -66,7 +66,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         public const string FIELD_RECORDTIMESTAMP = "RecordTimeStamp";
 
         protected DataField _edgePoSGetLogID = new DataField(FIELD_EDGEPOSGETLOGID, typeof(System.Int64), true);
-        protected DataField _dallaRaShopID = new DataField(FIELD_DTFSSHOPID, typeof(System.Int32), false);
+        protected DataField _dallaRaShopID = new DataField(FIELD_DALLARASHOPID, typeof(System.Int32), false);
         protected DataField _shopCode = new DataField(FIELD_SHOPCODE, typeof(string), false);
         protected DataField _getDate = new DataField(FIELD_GETDATE, typeof(System.DateTime), false);
         protected DataField _getModule = new DataField(FIELD_GETMODULE, typeof(string), false);
@@ -116,7 +116,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
             {
                 if (Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
                 {
-                    DataStateChanged(DataRowState.Modified, FIELD_DTFSSHOPID);
+                    DataStateChanged(DataRowState.Modified, FIELD_DALLARASHOPID);
                 }
                 _dallaRaShopID.CurrentValue = Convert.ToInt32(value);
                 _dallaRaShopID.IsDirty = true;
@@ -245,10 +245,10 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				_edgePoSGetLogID.CurrentValue = reader[FIELD_EDGEPOSGETLOGID];
 				_edgePoSGetLogID.OriginalValue = reader[FIELD_EDGEPOSGETLOGID];
 			}
-			if(reader[FIELD_DTFSSHOPID] != System.DBNull.Value)
+			if(reader[FIELD_DALLARASHOPID] != System.DBNull.Value)
 			{
-				_dallaRaShopID.CurrentValue = reader[FIELD_DTFSSHOPID];
-				_dallaRaShopID.OriginalValue = reader[FIELD_DTFSSHOPID];
+				_dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+				_dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
 			}
 			if(reader[FIELD_SHOPCODE] != System.DBNull.Value)
 			{
@@ -441,8 +441,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
         /// <param name="cmd">The SqlCommand instance to which the parameters will be added.</param>
         private void InitAddParameters(SqlCommand cmd)
         {
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 			cmd.Parameters.Add(FIELD_SHOPCODE, System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
 			cmd.Parameters.Add(FIELD_GETDATE, System.Data.SqlDbType.DateTime);
@@ -471,8 +471,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
 			cmd.Parameters.Add(FIELD_EDGEPOSGETLOGID, System.Data.SqlDbType.BigInt);
 			cmd.Parameters[FIELD_EDGEPOSGETLOGID].Value = _edgePoSGetLogID.CurrentValue;
-			cmd.Parameters.Add(FIELD_DTFSSHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DTFSSHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
 			cmd.Parameters.Add(FIELD_SHOPCODE, System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
 			cmd.Parameters.Add(FIELD_GETDATE, System.Data.SqlDbType.DateTime);

@@ -48,7 +48,7 @@ namespace VelriRia
         {
             try
             {
-                Program.gDBContext.Settings.AppEnviornment = appEnvironmentComboBox.SelectedEnvironment;
+                Program.gDBContext.Settings.AppEnvironment = appEnvironmentComboBox.SelectedEnvironment;
             }
             catch (Exception ex)
             {
@@ -58,7 +58,7 @@ namespace VelriRia
 
         private void ShowEnvironment()
         {
-            var environment = Program.gDBContext.Settings.AppEnviornment;
+            var environment = Program.gDBContext.Settings.AppEnvironment;
             appEnvironmentComboBox.SelectedIndex = environment == ApplicationEnvironmentEnum.None ? -1 : (int)environment;
         }
 

@@ -102,7 +102,7 @@ namespace VelriRia.PSV
                     Component.AppServer.Commit();
 
                 // Move file to undelying shopm DALLARA Archive Folders
-                JALRINEXFileImportXML.MoveFile(FileName, Program.gDBContext.Settings.ArchivePath);
+                DALLARAFileImportXML.MoveFile(FileName, Program.gDBContext.Settings.ArchivePath);
             }
             catch (Exception ex)
             {
@@ -111,7 +111,7 @@ namespace VelriRia.PSV
                     Component.AppServer.Rollback();
 
                 // Mode file to DALLARA Error Folder
-                JALRINEXFileImportXML.MoveFile(FileName, Program.gDBContext.Settings.ErrorPath);
+                DALLARAFileImportXML.MoveFile(FileName, Program.gDBContext.Settings.ErrorPath);
                 if (lineNo > 0)
                     throw new Exception(string.Format("Error at line: {0} - {1}", lineNo, ex.Message), ex);
                 else

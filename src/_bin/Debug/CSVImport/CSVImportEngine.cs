@@ -50,7 +50,7 @@ namespace VelriRia.CSVImport
                                 {
                                     try
                                     {
-                                        JALRINEXFileImportXML.MoveFile(fileName, Program.gDBContext.Settings.ArchivePath);
+                                        DALLARAFileImportXML.MoveFile(fileName, Program.gDBContext.Settings.ArchivePath);
                                     }
                                     catch (System.Exception ex)
                                     {
@@ -62,7 +62,7 @@ namespace VelriRia.CSVImport
                             {
                                 importFailed = true;
                                 LogService.WriteErrorEntry(ex1);
-                                JALRINEXFileImportXML.MoveFile(fileName, Program.gDBContext.Settings.ErrorPath);
+                                DALLARAFileImportXML.MoveFile(fileName, Program.gDBContext.Settings.ErrorPath);
                             }
                         }
                     }

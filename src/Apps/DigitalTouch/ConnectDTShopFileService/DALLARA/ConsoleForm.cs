@@ -237,7 +237,7 @@ namespace VelriRia
         private void RefreshOptions()
         {
             generalSettingNavBarItem.Enabled = true;
-            shopSettingsNavBarItem.Enabled = Program.gDBContext.IsParamatersSet();
+            shopSettingsNavBarItem.Enabled = Program.gDBContext.IsParametersSet();
             errorReportingNavBarItem.Enabled = shopSettingsNavBarItem.Enabled;
             utilsNavBarItem.Enabled = shopSettingsNavBarItem.Enabled;
         }
@@ -510,7 +510,7 @@ namespace VelriRia
             LogFile.Initialize(System.Reflection.Assembly.GetExecutingAssembly());
 
             string strInfoEntry = "VelriRia: From {0} to {1}";
-            if (Program.gDBContext.Settings.AppEnviornment == ApplicationEnvironmentEnum.HeadOffice)
+            if (Program.gDBContext.Settings.AppEnvironment == ApplicationEnvironmentEnum.HeadOffice)
             {
                 strInfoEntry = string.Format(strInfoEntry, "Head Office", "Shops");
             }
