@@ -8,7 +8,7 @@ namespace VelriRia.CSVImport
         private char _delimiter = ',';
         private bool _continueOnError;
         private bool _doNotSkipEmptyLines;
-        private int _fieldNumbertStartsAt;
+        private int _fieldNumberStartsAt;
 
         public string FilePath
         {
@@ -57,10 +57,10 @@ namespace VelriRia.CSVImport
             set { _doNotSkipEmptyLines = value; }
         }
 
-        public int FieldNumbertStartsAt
+        public int FieldNumberStartsAt
         {
-            get { return _fieldNumbertStartsAt; }
-            set { _fieldNumbertStartsAt = value; }
+            get { return _fieldNumberStartsAt; }
+            set { _fieldNumberStartsAt = value; }
         }
 
         public CSVFileReader()
@@ -152,12 +152,12 @@ namespace VelriRia.CSVImport
 
         private System.Data.DataTable CreateDataTable(string[] firstRow, bool firstRowAsNames)
         {
-            var rowCount = System.Linq.Enumerable.Count(firstRow);
+            var columnCount = System.Linq.Enumerable.Count(firstRow);
             var result = new System.Data.DataTable();
 
-            for (var i = 0; i <= rowCount - 1; i++)
+            for (var i = 0; i <= columnCount - 1; i++)
             {
-                var colName = string.Format("F{0}", i + _fieldNumbertStartsAt);
+                var colName = string.Format("F{0}", i + _fieldNumberStartsAt);
                 if (firstRowAsNames)
                 {
                     colName = firstRow[i];
@@ -172,7 +172,7 @@ namespace VelriRia.CSVImport
         {
             var rowCount = System.Linq.Enumerable.Count(row);
 
-            if (expectedColCount > 0 && System.Linq.Enumerable.Count(row) != expectedColCount)
+            if (expectedColCount > 0 && rowCount != expectedColCount)
             {
                 throw new System.Exception(string.Format(
                               "Invalid number of columns at line {1}!{0}Expected column count is: {2}{0}Coulmns found in row: {3}",
@@ -187,8 +187,6 @@ namespace VelriRia.CSVImport
 
             for (var i = 0; i <= line.Length - 1; i++)
             {
-                line[i].ToString();
-
                 if (line[i] == '\"')
                 {
                     if (isInQuotes && i < line.Length - 1 && line[i + 1] == '\"')

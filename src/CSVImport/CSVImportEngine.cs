@@ -159,7 +159,7 @@ namespace VelriRia.CSVImport
             invoice.TotalTaxValue = System.Math.Abs(GetValueOrDef_Double(csvMap, csvLine, "TotalTaxValue"));
             invoice.TotalAllowance = System.Math.Abs(GetValueOrDef_Double(csvMap, csvLine, "TotalAllowance"));
 
-            invoice.DirectionID = 1;
+            invoice.DirectionID = (int)VelriRia.ObjectStore.PurchaseInvoiceCredit.DirectionEnum.Receiving;
             invoice.MessageID = 0;
             invoice.SendingDateTime = System.DateTime.Now;
             invoice.ConnectionID = 0;

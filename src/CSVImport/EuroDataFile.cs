@@ -25,7 +25,7 @@ namespace VelriRia.CSVImport
         private void ReadFile()
         {
             CSVFileReader csvFileReader = new CSVFileReader();
-            csvFileReader.FieldNumbertStartsAt = 1;
+            csvFileReader.FieldNumberStartsAt = 1;
             csvFileReader.ReadFile(_fileName, false);
             if (csvFileReader.FileContent.Rows.Count == 0) { throw new System.Exception("File is empty"); }
             _fileContent = csvFileReader.FileContent;
@@ -33,15 +33,15 @@ namespace VelriRia.CSVImport
 
         private void ReadFile_Excel()
         {
-            string SQLCommand = "A$";
+            string sheetName = "A$";
             string conStr = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + _fileName + ";Extended Properties=\"Excel 12.0;HDR=No;IMEX=1\"";
             System.Data.OleDb.OleDbConnection conn = new System.Data.OleDb.OleDbConnection(conStr);
             conn.Open();
-            _fileContent = new System.Data.DataTable(SQLCommand);
-            if (!string.IsNullOrEmpty(SQLCommand))
+            _fileContent = new System.Data.DataTable(sheetName);
+            if (!string.IsNullOrEmpty(sheetName))
             {
                 System.Data.OleDb.OleDbCommand cmd = conn.CreateCommand();
-                cmd.CommandText = "Select * From [" + SQLCommand + "]";
+                cmd.CommandText = "Select * From [" + sheetName + "]";
                 cmd.CommandType = System.Data.CommandType.Text;
                 System.Data.OleDb.OleDbDataAdapter tempadp = new System.Data.OleDb.OleDbDataAdapter(cmd);
                 tempadp.Fill(_fileContent);

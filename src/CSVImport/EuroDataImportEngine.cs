@@ -183,9 +183,9 @@ namespace VelriRia.CSVImport
                                             + (shopConfig.ShopCode ?? string.Empty).Replace("'", "''") + "' and TransactionDate = '" + item.Value.ToString("yyyy-MM-dd") + "'")
                         .ExecuteNonQuery();
                 }
-                ImportTransactions(shopConfig, file, "60 - Sales & Collections");
-                ImportTransactions(shopConfig, file, "65 - Consignment");
-                ImportTransactions(shopConfig, file, "20 - Sales");
+                ImportTransactions(shopConfig, file, EuroDataFile.JTYPE_SALES);
+                ImportTransactions(shopConfig, file, EuroDataFile.JTYPE_BUNKER_SALES);
+                ImportTransactions(shopConfig, file, EuroDataFile.JTYPE_ACC_SALES);
 
                 Component.AppServer.Commit();
                 return true;
@@ -222,7 +222,7 @@ namespace VelriRia.CSVImport
 
                     tr1.TransactionDate = Convert.ToDateTime(sale["F1"]);
                     tr1.TransactionReference = tr.RawValue.Trim();
-                    if (jType == "65 - Consignment")
+                    if (jType == EuroDataFile.JTYPE_BUNKER_SALES)
                         tr1.TransactionReference += " [B]";
                     tr1.TransactionSecondReference = tr.Description.Trim();
                     tr1.CustomerAccountNumber = "";

@@ -12,7 +12,7 @@ namespace VelriRia.PSV
     /// </summary>
     abstract class PsvFileBase
     {
-        public abstract bool RunAsBacth { get; }
+        public abstract bool RunAsBatch { get; }
         public abstract void ImportStart();
         public abstract bool ImportLine(int lineNo, string[] lineValues);
         public abstract void ImportEnd();
@@ -38,7 +38,7 @@ namespace VelriRia.PSV
             get { return _shop; }
         }
 
-        public string ShopEPooSCode
+        public string ShopEPoSCode
         {
             get { return _shop != null ? _shop.EPoSCode : string.Empty; }
         }
@@ -67,7 +67,7 @@ namespace VelriRia.PSV
             {
                 // enforce single file atomic transaction of for supported PSV file type
 
-                if (RunAsBacth)
+                if (RunAsBatch)
                     Component.AppServer.BeginTransaction();
 
                 // read all file lines
@@ -98,7 +98,7 @@ namespace VelriRia.PSV
                 ImportEnd();
 
                 // Commit current transaction
-                if (RunAsBacth)
+                if (RunAsBatch)
                     Component.AppServer.Commit();
 
                 // Move file to undelying shopm DALLARA Archive Folders
@@ -107,7 +107,7 @@ namespace VelriRia.PSV
             catch (Exception ex)
             {
                 // Rollback current transaction
-                if (RunAsBacth)
+                if (RunAsBatch)
                     Component.AppServer.Rollback();
 
                 // Mode file to DALLARA Error Folder
@@ -123,10 +123,10 @@ namespace VelriRia.PSV
         protected int EPoSSpecific_HT_FormatTranType(string tranType) {
             int retVal = 0;
             int letterCnt = 0;
-            string _tranType = tranType.ToUpper();
-            for (int x = 0; x < _tranType.Length; x++)
+            string upperTranType = tranType.ToUpper();
+            for (int x = 0; x < upperTranType.Length; x++)
             {
-                char c = _tranType[x];
+                char c = upperTranType[x];
                 retVal += Char.ConvertToUtf32(c.ToString(), 0);
                 if (c != ' ')
                     letterCnt += 1;

@@ -15,7 +15,7 @@ namespace VelriRia.PSV
             : base(fileName)
         { }
 
-        public override bool RunAsBacth
+        public override bool RunAsBatch
         {
             get { return false; }
         }

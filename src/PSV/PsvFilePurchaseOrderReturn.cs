@@ -14,7 +14,7 @@ namespace VelriRia.PSV
             : base(fileName)
         { }
 
-        public override bool RunAsBacth
+        public override bool RunAsBatch
         {
             get { return false; }
         }
@@ -115,61 +115,61 @@ namespace VelriRia.PSV
 
         private PurchaseOrderReturn AddPOHeader(string[] fileValues)
         {
-            PurchaseOrderReturn poHedaer = _poHeaders.AddNew();
-            poHedaer.ShopCode = ShopCode;
+            PurchaseOrderReturn poHeader = _poHeaders.AddNew();
+            poHeader.ShopCode = ShopCode;
             switch (fileValues[1].ToUpper().Trim())
             {
                 case "PIN":
-                    poHedaer.DocumentTypeID = 2;
+                    poHeader.DocumentTypeID = 2;
                     break;
                 case "PCR":
-                    poHedaer.DocumentTypeID = 3;
+                    poHeader.DocumentTypeID = 3;
                     break;
                 default:
                     throw new Exception(string.Format("Invalid header type: '{0}' [expected 'PIN' or 'PCR']", fileValues[1]));
             }
             if (!string.IsNullOrEmpty(fileValues[5].Trim()))
             {
-                poHedaer.SupplierReference = fileValues[5].Trim();
+                poHeader.SupplierReference = fileValues[5].Trim();
             }
             else
             {
-                poHedaer.SupplierReference = fileValues[2].Trim();
+                poHeader.SupplierReference = fileValues[2].Trim();
             }
 
-            if (ShopEPooSCode == "HT")
+            if (ShopEPoSCode == "HT")
             {
-                poHedaer.OrderReturnNumber = fileValues[6].Trim();
-                poHedaer.OrderReturnDate = Convert.ToDateTime(fileValues[4]);
+                poHeader.OrderReturnNumber = fileValues[6].Trim();
+                poHeader.OrderReturnDate = Convert.ToDateTime(fileValues[4]);
             }
             else
             {
-                poHedaer.OrderReturnNumber = fileValues[3].Trim();
-                poHedaer.OrderReturnDate = Convert.ToDateTime(fileValues[4]);
+                poHeader.OrderReturnNumber = fileValues[3].Trim();
+                poHeader.OrderReturnDate = Convert.ToDateTime(fileValues[4]);
             }
-            poHedaer.DeliveryDocumentNumber = fileValues.Length > 6 ? fileValues[6].Trim() : poHedaer.OrderReturnNumber;
-            poHedaer.DeliveryDocumentDate = poHedaer.OrderReturnDate;
-            poHedaer.TotalGrossValue = 0.0;
-            poHedaer.TotalNetValue = 0.0;
-            poHedaer.TotalTaxValue = 0.0;
-            poHedaer.TotalAllowance = 0.0;
-            poHedaer.DirectionID = 1;
-            poHedaer.MessageID = 0;
-            poHedaer.SendingDateTime = DateTime.Now;
-            poHedaer.ConnectionID = 0;
-            return poHedaer;
+            poHeader.DeliveryDocumentNumber = fileValues.Length > 6 ? fileValues[6].Trim() : poHeader.OrderReturnNumber;
+            poHeader.DeliveryDocumentDate = poHeader.OrderReturnDate;
+            poHeader.TotalGrossValue = 0.0;
+            poHeader.TotalNetValue = 0.0;
+            poHeader.TotalTaxValue = 0.0;
+            poHeader.TotalAllowance = 0.0;
+            poHeader.DirectionID = 1;
+            poHeader.MessageID = 0;
+            poHeader.SendingDateTime = DateTime.Now;
+            poHeader.ConnectionID = 0;
+            return poHeader;
         }
 
-        private PurchaseOrderReturnLine AddPOLine(PurchaseOrderReturn poHedaer, string[] fileValues)
+        private PurchaseOrderReturnLine AddPOLine(PurchaseOrderReturn poHeader, string[] fileValues)
         {
-            PurchaseOrderReturnLine poLine = poHedaer.Lines.AddNew();
-            poLine.PurchaseOrderReturn = poHedaer;
+            PurchaseOrderReturnLine poLine = poHeader.Lines.AddNew();
+            poLine.PurchaseOrderReturn = poHeader;
             poLine.ItemCode = fileValues[3].Trim();
             poLine.ItemBarcode = fileValues[4].Trim();
             poLine.ItemDescription = fileValues[5].Trim();
             poLine.LineNumber = Convert.ToInt32(fileValues[1]);
             poLine.LineQuantity = Convert.ToDouble(fileValues[6]);
-            if (ShopEPooSCode == "HT")
+            if (ShopEPoSCode == "HT")
             {
                 if (poLine.LineQuantity == 0.0)
                 {
@@ -182,7 +182,7 @@ namespace VelriRia.PSV
             }
             poLine.UnitPrice = Convert.ToDouble(fileValues[7]);
             poLine.LineNetValue = poLine.UnitPrice * poLine.LineQuantity;
-            if (ShopEPooSCode == "HT")
+            if (ShopEPoSCode == "HT")
             {
                 if (!string.IsNullOrEmpty(fileValues[10])) 
                 {
@@ -207,7 +207,7 @@ namespace VelriRia.PSV
             poLine.Department = fileValues[11].Trim();
             poLine.SubDepartment = string.Empty;
             poLine.CaseQuantity = 0.0;
-            if (ShopEPooSCode == "HT" && fileValues.Length > 12)
+            if (ShopEPoSCode == "HT" && fileValues.Length > 12)
             {
                 poLine.SubDepartment = fileValues[12].Trim();
             }
@@ -218,10 +218,10 @@ namespace VelriRia.PSV
             }
             poLine.ConnectionID = 0;
 
-            poHedaer.TotalGrossValue += poLine.LineGrossValue;
-            poHedaer.TotalNetValue += poLine.LineNetValue;
-            poHedaer.TotalTaxValue += poLine.LineTaxValue;
-            poHedaer.TotalAllowance += poLine.LineDiscountValue;
+            poHeader.TotalGrossValue += poLine.LineGrossValue;
+            poHeader.TotalNetValue += poLine.LineNetValue;
+            poHeader.TotalTaxValue += poLine.LineTaxValue;
+            poHeader.TotalAllowance += poLine.LineDiscountValue;
 
             return poLine;
         }

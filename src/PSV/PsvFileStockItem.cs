@@ -13,7 +13,7 @@ namespace VelriRia.PSV
         public PsvFileStockItem(string fileName)
             : base(fileName)
         { }
-        public override bool RunAsBacth
+        public override bool RunAsBatch
         {
             get { return false; }
         }

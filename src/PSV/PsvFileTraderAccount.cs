@@ -15,7 +15,7 @@ namespace VelriRia.PSV
             _ledger = ledger;
         }
 
-        public override bool RunAsBacth
+        public override bool RunAsBatch
         {
             get { return false; }
         }

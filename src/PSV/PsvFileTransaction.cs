@@ -14,7 +14,7 @@ namespace VelriRia.PSV
             : base(fileName)
         { }
 
-        public override bool RunAsBacth
+        public override bool RunAsBatch
         {
             get { return true; }
         }
@@ -38,7 +38,7 @@ namespace VelriRia.PSV
                     throw new Exception("Invalid number of columns");
                 }
 
-                if (ShopEPooSCode == "HT")
+                if (ShopEPoSCode == "HT")
                 {
                     if (string.IsNullOrEmpty(lineValues[3].Trim()))
                     {
@@ -63,7 +63,7 @@ namespace VelriRia.PSV
                 transaction.CustomerAccountNumber = lineValues[2].Trim();
                 transaction.TransactionReference = lineValues[5].Trim();
                 
-                if (ShopEPooSCode == "HT")
+                if (ShopEPoSCode == "HT")
                 {
                     if (transaction.CustomerAccountNumber == "0")
                     {
@@ -164,7 +164,7 @@ namespace VelriRia.PSV
 
         private int ParseTranCode(string code)
         {
-            return ShopEPooSCode == "HT" ? EPoSSpecific_HT_FormatTranType(code) : Convert.ToInt32(code);
+            return ShopEPoSCode == "HT" ? EPoSSpecific_HT_FormatTranType(code) : Convert.ToInt32(code);
         }
     }
 }

@@ -6,13 +6,13 @@ namespace VelriRia.PSV
 {
     class PsvFileTransactionType : PsvFileBase
     {
-        private TransactionTypes _transactions = new TransactionTypes();
+        private TransactionTypes _transactionTypes = new TransactionTypes();
 
         public PsvFileTransactionType(string fileName)
             : base(fileName)
         { }
 
-        public override bool RunAsBacth
+        public override bool RunAsBatch
         {
             get { return false; }
         }
@@ -21,9 +21,9 @@ namespace VelriRia.PSV
         {
             try
             {
-                _transactions = new TransactionTypes();
+                _transactionTypes = new TransactionTypes();
                 LogService.WriteInfoEntry(string.Format("deleting TransactionTypes for shop: {0}", ShopCode));
-                _transactions.DeleteByShop(ShopCode);
+                _transactionTypes.DeleteByShop(ShopCode);
             }
             catch (Exception ex)
             {
@@ -45,13 +45,13 @@ namespace VelriRia.PSV
                     throw new Exception("Invalid number of columns");
                 }
 
-                TransactionType t = _transactions.AddNew();
+                TransactionType t = _transactionTypes.AddNew();
 
                 t.ShopCode = ShopCode;
                 t.Code = Convert.ToInt32(lineValues[0]);
                 t.Name = lineValues[1];
 
-                if (ShopEPooSCode == "HT")
+                if (ShopEPoSCode == "HT")
                 {
                     t.Code = EPoSSpecific_HT_FormatTranType(t.Name);
                 }
@@ -76,7 +76,7 @@ namespace VelriRia.PSV
         {
             try
             {
-                LogService.WriteInfoEntry(string.Format("{0} Transaction Type records imported", _transactions.Count));
+                LogService.WriteInfoEntry(string.Format("{0} Transaction Type records imported", _transactionTypes.Count));
             }
             catch (Exception)
             {
