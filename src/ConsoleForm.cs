@@ -30,7 +30,7 @@ namespace VelriRia
             Icon = Resources.CxDALLARAIcon;
 
             versionStatusLabel.Text = string.Format("Product Version : {0} - DB Version: {1}",
-                                        Application.ProductVersion.ToString(),
+                                        Application.ProductVersion,
                                         Component.ExecuteScalarToInteger("select BuildVersion from SysInfo"));
             serverStatusLabel.Text = string.Format("{0}\\{1}", Component.AppServer.ActiveConnection.DataSource,
                                                                 Component.AppServer.ActiveConnection.Database);
@@ -220,9 +220,9 @@ namespace VelriRia
         private void ShowSaveErrors()
         {
             DataViewerForm errorForm = new DataViewerForm();
-            object errorOject = Program.gDBContext.ValidationErrors;
+            object errorObject = Program.gDBContext.ValidationErrors;
             
-            errorForm.InitializeForm(ref errorOject);
+            errorForm.InitializeForm(ref errorObject);
             
             errorForm.XGridControl.Columns[0].Title = "Setting Section";
             errorForm.XGridControl.Columns[0].Visible = false;

@@ -14,14 +14,14 @@ namespace VelriRia
     using Advent.CodeBase;
 
     #region DTControls
-    public class BrowsabeleButtonEdit : ButtonEdit
+    public class BrowsableButtonEdit : ButtonEdit
     {
-        public BrowsabeleButtonEdit()
+        public BrowsableButtonEdit()
         {
-            this.ButtonClick += new ButtonPressedEventHandler(BrowsabeleButtonEdit_ButtonClick);
+            this.ButtonClick += new ButtonPressedEventHandler(BrowsableButtonEdit_ButtonClick);
         }
 
-        private void BrowsabeleButtonEdit_ButtonClick(Object sender, ButtonPressedEventArgs e)
+        private void BrowsableButtonEdit_ButtonClick(Object sender, ButtonPressedEventArgs e)
         {
             try
             {
@@ -71,9 +71,9 @@ namespace VelriRia
         {
         }
 
-        protected Binding GetBinding(string proprtyName, string dataMember)
+        protected Binding GetBinding(string propertyName, string dataMember)
         {
-            return new Binding(proprtyName, _settingBindingSource, dataMember, true, DataSourceUpdateMode.OnPropertyChanged);
+            return new Binding(propertyName, _settingBindingSource, dataMember, true, DataSourceUpdateMode.OnPropertyChanged);
         }
 
         protected Binding GetBinding(string dataMember)

@@ -191,16 +191,16 @@ namespace VelriRia
         {
             try
             {
-                var dataForm = new PickDateRangeForm();
+                var dateForm = new PickDateRangeForm();
 
-                if (dataForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (dateForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 CursorBusy();
 
-                EPoSLink.EPoSLink.Get("Retail", dataForm.DateFrom, dataForm.DateTo);
+                EPoSLink.EPoSLink.Get("Retail", dateForm.DateFrom, dateForm.DateTo);
                 MyMessageBox.Show("Retail Data Transferred");
             }
             catch (Exception ex)
@@ -217,16 +217,16 @@ namespace VelriRia
         {
             try
             {
-                var dataForm = new PickDateRangeForm();
+                var dateForm = new PickDateRangeForm();
 
-                if (dataForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (dateForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 CursorBusy();
 
-                EPoSLink.EPoSLink.Get("Franchise", dataForm.DateFrom, dataForm.DateTo);
+                EPoSLink.EPoSLink.Get("Franchise", dateForm.DateFrom, dateForm.DateTo);
                 MyMessageBox.Show("Franchise Data Transferred");
             }
             catch (Exception ex)
@@ -267,16 +267,16 @@ namespace VelriRia
         {
             try
             {
-                var dataForm = new PickDateRangeForm();
+                var dateForm = new PickDateRangeForm();
 
-                if (dataForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (dateForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 CursorBusy();
 
-                EdgePoSLink.EdgePoSLink.Get("Retail", dataForm.DateFrom, dataForm.DateTo);
+                EdgePoSLink.EdgePoSLink.Get("Retail", dateForm.DateFrom, dateForm.DateTo);
                 MyMessageBox.Show("Retail Data Transferred");
             }
             catch (Exception ex)
@@ -293,16 +293,16 @@ namespace VelriRia
         {
             try
             {
-                var dataForm = new PickDateRangeForm();
+                var dateForm = new PickDateRangeForm();
 
-                if (dataForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (dateForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 CursorBusy();
 
-                EdgePoSLink.EdgePoSLink.Get("Franchise", dataForm.DateFrom, dataForm.DateTo);
+                EdgePoSLink.EdgePoSLink.Get("Franchise", dateForm.DateFrom, dateForm.DateTo);
                 MyMessageBox.Show("Franchise Data Transferred");
             }
             catch (Exception ex)
@@ -343,16 +343,16 @@ namespace VelriRia
         {
             try
             {
-                var dataForm = new PickDateRangeForm();
+                var dateForm = new PickDateRangeForm();
 
-                if (dataForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (dateForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 CursorBusy();
 
-                RSLink.RSLink.Get("Retail", dataForm.DateFrom, dataForm.DateTo);
+                RSLink.RSLink.Get("Retail", dateForm.DateFrom, dateForm.DateTo);
                 MyMessageBox.Show("Retail Data Transferred");
             }
             catch (Exception ex)
@@ -369,16 +369,16 @@ namespace VelriRia
         {
             try
             {
-                var dataForm = new PickDateRangeForm();
+                var dateForm = new PickDateRangeForm();
 
-                if (dataForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (dateForm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 CursorBusy();
 
-                RSLink.RSLink.Get("Franchise", dataForm.DateFrom, dataForm.DateTo);
+                RSLink.RSLink.Get("Franchise", dateForm.DateFrom, dateForm.DateTo);
                 MyMessageBox.Show("Franchise Data Transferred");
             }
             catch (Exception ex)
