@@ -107,7 +107,7 @@ namespace VelriRia.Calriria
                         }
 
                         invoiceline.RecordTimeStamp = DateTime.Now;
-                        invoiceline.UnitIdentifier = (int)PurchaseInvoiceCredit.UnitIdentifierENum.Unknown;
+                        invoiceline.UnitIdentifier = (int)PurchaseInvoiceCredit.UnitIdentifierEnum.Unknown;
                         // prefer EAN then MIN then PIN then legacy SKU
                         invoiceline.ItemBarcode = apiInvoiceLine.BarcodeEan;
                         if (string.IsNullOrEmpty(invoiceline.ItemBarcode))

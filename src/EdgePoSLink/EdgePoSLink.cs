@@ -451,7 +451,7 @@ namespace VelriRia.EdgePoSLink {
                 ln.LineNetValue = Math.Round(ln.LineNetValue, 7);
                 ln.TaxRate = Math.Round(ln.TaxRate, 7);
 
-                ln.UnitIdentifier = (int)PurchaseInvoiceCredit.UnitIdentifierENum.Unknown;
+                ln.UnitIdentifier = (int)PurchaseInvoiceCredit.UnitIdentifierEnum.Unknown;
                 ln.LineDiscountValue = 0;
                 cr.TotalNetValue += ln.LineNetValue;
                 cr.TotalTaxValue += ln.LineTaxValue;

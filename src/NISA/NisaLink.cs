@@ -353,7 +353,7 @@ namespace VelriRia.NISA
                         docLine.LineGrossValue = docLine.LineNetValue + docLine.LineTaxValue;
                         docLine.TaxRate = line.vatRate;
                         docLine.RecordTimeStamp = DateTime.Now;
-                        docLine.UnitIdentifier = (int)ObjectStore.PurchaseInvoiceCredit.UnitIdentifierENum.Unknown;
+                        docLine.UnitIdentifier = (int)ObjectStore.PurchaseInvoiceCredit.UnitIdentifierEnum.Unknown;
 
                         // use inner EAN
                         var product = products.Find(line.itemCode);

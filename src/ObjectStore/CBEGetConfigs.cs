@@ -10,10 +10,10 @@ namespace VelriRia.ObjectStore
 
         protected override object AddNewCore()
         {
-            var newRSGetConfig = (CBEGetConfig)base.AddNewCore();
-            newRSGetConfig.RowState = DataRowState.Added;
+            var newCBEGetConfig = (CBEGetConfig)base.AddNewCore();
+            newCBEGetConfig.RowState = DataRowState.Added;
 
-            return newRSGetConfig;
+            return newCBEGetConfig;
         }
 
         public static CBEGetConfigs SelectAll()

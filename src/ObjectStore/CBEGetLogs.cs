@@ -17,7 +17,7 @@ namespace VelriRia.ObjectStore
             return newCBEGetLog;
         }
 
-        public static bool IsDateToGet(DateTime dt, string shopCode, string module, string referencee)
+        public static bool IsDateToGet(DateTime dt, string shopCode, string module, string reference)
         {
             var sql = "select * from {0} where {1}='{2}' and {3}=@shopCode and {4}=@module and {5} like @reference";
             sql = string.Format(sql, "[CBEGetLog]", "GetDate", dt.ToString("yyyy-MM-dd"), "GetSiteID", "GetModule", "GetReference");
@@ -25,7 +25,7 @@ namespace VelriRia.ObjectStore
             var cmd = Component.PrepareTextCommand(sql);
             cmd.Parameters.AddWithValue("@shopCode", shopCode ?? string.Empty);
             cmd.Parameters.AddWithValue("@module", module ?? string.Empty);
-            cmd.Parameters.AddWithValue("@reference", referencee ?? string.Empty);
+            cmd.Parameters.AddWithValue("@reference", reference ?? string.Empty);
             logs.Load(cmd);
 
             foreach (var log in logs)

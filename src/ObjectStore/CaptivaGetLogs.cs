@@ -17,14 +17,14 @@ namespace VelriRia.ObjectStore
             return newCaptivaGetLog;
         }
 
-        public static bool IsDateToGet(DateTime dt, int siteId, string module, string referencee)
+        public static bool IsDateToGet(DateTime dt, int siteId, string module, string reference)
         {
             var sql = "select * from {0} where {1}='{2}' and {3}='{4}' and {5}=@module and {6} like @reference";
             sql = string.Format(sql, "[CaptivaGetLog]", "GetDate", dt.ToString("yyyy-MM-dd"), "GetSiteID", siteId, "GetModule", "GetReference");
             var logs = new CaptivaGetLogs();
             var cmd = Component.PrepareTextCommand(sql);
             cmd.Parameters.AddWithValue("@module", module ?? string.Empty);
-            cmd.Parameters.AddWithValue("@reference", referencee ?? string.Empty);
+            cmd.Parameters.AddWithValue("@reference", reference ?? string.Empty);
             logs.Load(cmd);
 
             foreach (var log in logs)

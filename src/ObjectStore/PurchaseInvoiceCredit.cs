@@ -9,7 +9,7 @@ namespace VelriRia.ObjectStore
             Receiving = 1
         }
 
-        public enum UnitIdentifierENum
+        public enum UnitIdentifierEnum
         {
             Unknown = 0
         }

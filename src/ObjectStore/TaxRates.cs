@@ -24,7 +24,7 @@ namespace VelriRia.ObjectStore
 		public void DeleteByShop( string shopCode )
 		{
 			SqlCommand cmd = (SqlCommand)PrepareTextCommand( string.Format( "delete from {0} where {1}=@shopCode", _tableName, PersistentTaxRate.FIELD_SHOPCODE ) );
-			cmd.Parameters.AddWithValue( "@shopCode", (object)shopCode ?? string.Empty );
+			cmd.Parameters.AddWithValue( "@shopCode", shopCode ?? string.Empty );
 			cmd.CommandTimeout = 600;
 			cmd.ExecuteNonQuery();
 		}
@@ -35,7 +35,7 @@ namespace VelriRia.ObjectStore
             sql = String.Format(sql, "[TaxRate]", PersistentTaxRate.FIELD_SHOPCODE, PersistentTaxRate.FIELD_CODE, taxCode);
 
             SqlCommand cmd = (SqlCommand)this.PrepareTextCommand(sql);
-            cmd.Parameters.AddWithValue("@shopCode", (object)shopCode ?? String.Empty);
+            cmd.Parameters.AddWithValue("@shopCode", shopCode ?? String.Empty);
             return this.Load(cmd);
         }
         public static TaxRate FetchByCode(String shopCode, Int32 taxCode)

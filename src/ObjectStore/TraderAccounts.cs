@@ -31,7 +31,7 @@ namespace VelriRia.ObjectStore
         public void DeleteByShop(string shopCode, TraderAccountLedgerEnum ledger)
         {
             SqlCommand cmd = (SqlCommand)this.PrepareTextCommand(string.Format("delete from {0} where {1}=@shopCode and {2}={3}", _tableName, PersistentTraderAccount.FIELD_SHOPCODE, TraderAccount.FIELD_ACCOUNTLEDGERID, Convert.ToInt32(ledger)));
-            cmd.Parameters.AddWithValue("@shopCode", (object)shopCode ?? string.Empty);
+            cmd.Parameters.AddWithValue("@shopCode", shopCode ?? string.Empty);
             cmd.CommandTimeout = 600;
             cmd.ExecuteNonQuery();
         }
@@ -42,8 +42,8 @@ namespace VelriRia.ObjectStore
             sql = string.Format(sql, "[TraderAccount]", PersistentTraderAccount.FIELD_SHOPCODE, PersistentTraderAccount.FIELD_ACCOUNTREFERENCE);
 
             SqlCommand cmd = (SqlCommand)this.PrepareTextCommand(sql);
-            cmd.Parameters.AddWithValue("@shopCode", (object)shopCode ?? string.Empty);
-            cmd.Parameters.AddWithValue("@accountReference", (object)supplierCode ?? string.Empty);
+            cmd.Parameters.AddWithValue("@shopCode", shopCode ?? string.Empty);
+            cmd.Parameters.AddWithValue("@accountReference", supplierCode ?? string.Empty);
             return this.Load(cmd);
         }
 
@@ -53,8 +53,8 @@ namespace VelriRia.ObjectStore
             sql = string.Format(sql, "[TraderAccount]", PersistentTraderAccount.FIELD_SHOPCODE, PersistentTraderAccount.FIELD_ACCOUNTLEDGERID, Convert.ToInt32(ledger), PersistentTraderAccount.FIELD_ACCOUNTREFERENCE);
 
             SqlCommand cmd = (SqlCommand)this.PrepareTextCommand(sql);
-            cmd.Parameters.AddWithValue("@shopCode", (object)shopCode ?? string.Empty);
-            cmd.Parameters.AddWithValue("@accountReference", (object)traderAccountCode ?? string.Empty);
+            cmd.Parameters.AddWithValue("@shopCode", shopCode ?? string.Empty);
+            cmd.Parameters.AddWithValue("@accountReference", traderAccountCode ?? string.Empty);
             return this.Load(cmd);
         }
 	}

@@ -69,7 +69,7 @@ namespace VelriRia.ObjectStore
         public void DeleteByShop(string shopCode)
         {
             SqlCommand cmd = (SqlCommand)PrepareTextCommand(string.Format("delete from {0} where {1}=@shopCode", _tableName, PersistentTransactionType.FIELD_SHOPCODE));
-            cmd.Parameters.AddWithValue("@shopCode", (object)shopCode ?? string.Empty);
+            cmd.Parameters.AddWithValue("@shopCode", shopCode ?? string.Empty);
             cmd.CommandTimeout = 600;
             cmd.ExecuteNonQuery();
         }
