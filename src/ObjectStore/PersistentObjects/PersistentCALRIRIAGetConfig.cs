@@ -26,7 +26,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		#endregion
 
 		#region Data Field declaration
-		protected DataField _dallaRaShopID = new DataField("DALLARAShopID",typeof(System.Int32), true);
+		protected DataField _dALLARAShopID = new DataField("DALLARAShopID",typeof(System.Int32), true);
 		protected DataField _aPICustomerID = new DataField("APICustomerID",typeof(System.String), false);
 		protected DataField _aPIKey = new DataField("APIKey",typeof(System.String), false);
 		protected DataField _aPISecret = new DataField("APISecret",typeof(System.String), false);
@@ -53,15 +53,15 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		{
 			get
 			{
-				return Convert.ToInt32(_dallaRaShopID.CurrentValue);
+				return Convert.ToInt32(_dALLARAShopID.CurrentValue);
 			}
 			set
 			{
-				if (Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
+				if (Convert.ToInt32(_dALLARAShopID.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_DALLARASHOPID);
 			
-                _dallaRaShopID.CurrentValue = (System.Int32)  Convert.ToInt32(value);
-                _dallaRaShopID.IsDirty=true;
+                _dALLARAShopID.CurrentValue = Convert.ToInt32(value);
+                _dALLARAShopID.IsDirty=true;
 				
 			}
 		}
@@ -77,7 +77,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				if (Convert.ToString(_aPICustomerID.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_APICUSTOMERID);
 			
-                _aPICustomerID.CurrentValue = (System.String)  Convert.ToString(value);
+                _aPICustomerID.CurrentValue = Convert.ToString(value);
                 _aPICustomerID.IsDirty=true;
 				
 			}
@@ -94,7 +94,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				if (Convert.ToString(_aPIKey.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_APIKEY);
 			
-                _aPIKey.CurrentValue = (System.String)  Convert.ToString(value);
+                _aPIKey.CurrentValue = Convert.ToString(value);
                 _aPIKey.IsDirty=true;
 				
 			}
@@ -111,7 +111,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				if (Convert.ToString(_aPISecret.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_APISECRET);
 			
-                _aPISecret.CurrentValue = (System.String)  Convert.ToString(value);
+                _aPISecret.CurrentValue = Convert.ToString(value);
                 _aPISecret.IsDirty=true;
 				
 			}
@@ -128,7 +128,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				if (Convert.ToDateTime(_startDate.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_STARTDATE);
 			
-                _startDate.CurrentValue = (System.DateTime)  Convert.ToDateTime(value);
+                _startDate.CurrentValue = Convert.ToDateTime(value);
                 _startDate.IsDirty=true;
 				
 			}
@@ -145,7 +145,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				if (Convert.ToString(_shipToLocationID.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_SHIPTOLOCATIONID);
 			
-                _shipToLocationID.CurrentValue = (System.String)  Convert.ToString(value);
+                _shipToLocationID.CurrentValue = Convert.ToString(value);
                 _shipToLocationID.IsDirty=true;
 				
 			}
@@ -162,7 +162,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				if (Convert.ToString(_shopCode.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_SHOPCODE);
 			
-                _shopCode.CurrentValue = (System.String)  Convert.ToString(value);
+                _shopCode.CurrentValue = Convert.ToString(value);
                 _shopCode.IsDirty=true;
 				
 			}
@@ -179,7 +179,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				if (Convert.ToInt32(_goBackDays.CurrentValue) != value)
 					DataStateChanged(System.Data.DataRowState.Modified, FIELD_GOBACKDAYS);
 			
-                _goBackDays.CurrentValue = (System.Int32)  Convert.ToInt32(value);
+                _goBackDays.CurrentValue = Convert.ToInt32(value);
                 _goBackDays.IsDirty=true;
 				
 			}
@@ -195,8 +195,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		{
 			if (reader[FIELD_DALLARASHOPID] != System.DBNull.Value)
 			{
-                this._dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
-				this._dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
+                this._dALLARAShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+				this._dALLARAShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
 			}
 			if (reader[FIELD_APICUSTOMERID] != System.DBNull.Value)
 			{
@@ -288,7 +288,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// </summary>
 		protected void InitializeDataFieldCollection()
 		{
-			this.OnAddingDataFieldToCollection(this._dallaRaShopID);
+			this.OnAddingDataFieldToCollection(this._dALLARAShopID);
 			this.OnAddingDataFieldToCollection(this._aPICustomerID);
 			this.OnAddingDataFieldToCollection(this._aPIKey);
 			this.OnAddingDataFieldToCollection(this._aPISecret);
@@ -353,9 +353,9 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// </summary>
 		private void SetDefaults()
 		{
-			this._dallaRaShopID.CurrentValue = Convert.ToInt32(0);
-			this._dallaRaShopID.OriginalValue = this._dallaRaShopID.CurrentValue;
-			this._dallaRaShopID.Nullable = false;
+			this._dALLARAShopID.CurrentValue = Convert.ToInt32(0);
+			this._dALLARAShopID.OriginalValue = this._dALLARAShopID.CurrentValue;
+			this._dALLARAShopID.Nullable = false;
 
 			this._aPICustomerID.CurrentValue = string.Empty;
 			this._aPICustomerID.OriginalValue = this._aPICustomerID.CurrentValue;
@@ -397,7 +397,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		{
 		
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 			
 			cmd.Parameters.Add(FIELD_APICUSTOMERID, System.Data.SqlDbType.VarChar, 50);
 			cmd.Parameters[FIELD_APICUSTOMERID].Value = _aPICustomerID.CurrentValue;
@@ -427,7 +427,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		{
 		
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 			
 			cmd.Parameters.Add(FIELD_APICUSTOMERID, System.Data.SqlDbType.VarChar, 50);
 			cmd.Parameters[FIELD_APICUSTOMERID].Value = _aPICustomerID.CurrentValue;
@@ -455,7 +455,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		{
 		
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 			
 			cmd.Parameters.Add(FIELD_SHOPCODE, System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;

@@ -78,13 +78,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// <param name="ShopCode"> Primary Key  Field of type (string)
 		/// </param>
         /// <returns>Load a collection of PersistentCALRIRIAGetConfig Objects from the database table.</returns>
-		public bool Load(int dallaRaShopID,string shopCode)
+		public bool Load(int dALLARAShopID,string shopCode)
 		{
 		
 			SqlCommand cmd = (SqlCommand)this.PrepareSpCommand(@"calririagetconfig_SelectByDbKey");
 		
 			cmd.Parameters.Add("DALLARAShopID", System.Data.SqlDbType.Int);
-			cmd.Parameters["DALLARAShopID"].Value = dallaRaShopID;
+			cmd.Parameters["DALLARAShopID"].Value = dALLARAShopID;
 			
 			cmd.Parameters.Add("ShopCode", System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters["ShopCode"].Value = shopCode;
@@ -95,13 +95,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// <summary> 
 		/// Delete Record(s) from the Database by this primary key 
 		/// </summary>
-		public void Delete(int dallaRaShopID,string shopCode)
+		public void Delete(int dALLARAShopID,string shopCode)
 		{
 		
 			SqlCommand cmd = (SqlCommand)this.PrepareSpCommand(@"calririagetconfig_DeleteByDbKey");
 		
 			cmd.Parameters.Add("DALLARAShopID", System.Data.SqlDbType.Int);
-			cmd.Parameters["DALLARAShopID"].Value = dallaRaShopID;
+			cmd.Parameters["DALLARAShopID"].Value = dALLARAShopID;
 			
 			cmd.Parameters.Add("ShopCode", System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters["ShopCode"].Value = shopCode;

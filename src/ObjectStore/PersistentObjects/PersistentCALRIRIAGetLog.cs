@@ -33,13 +33,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
         /// </summary>
         public Int64 CALRIRIAGetLogID
         {
-            get { return Convert.ToInt64(_calriRiaGetLogID.CurrentValue); }
+            get { return Convert.ToInt64(_cALRIRIAGetLogID.CurrentValue); }
             set
             {
-                if (Convert.ToInt64(_calriRiaGetLogID.CurrentValue) != value)
+                if (Convert.ToInt64(_cALRIRIAGetLogID.CurrentValue) != value)
                     DataStateChanged(DataRowState.Modified, FIELD_CALRIRIAGETLOGID);
-                _calriRiaGetLogID.CurrentValue = Convert.ToInt64(value);
-                _calriRiaGetLogID.IsDirty = true;
+                _cALRIRIAGetLogID.CurrentValue = Convert.ToInt64(value);
+                _cALRIRIAGetLogID.IsDirty = true;
             }
         }
 
@@ -48,13 +48,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
         /// </summary>
         public Int32 DALLARAShopID
         {
-            get { return Convert.ToInt32(_dallaRaShopID.CurrentValue); }
+            get { return Convert.ToInt32(_dALLARAShopID.CurrentValue); }
             set
             {
-                if (Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
+                if (Convert.ToInt32(_dALLARAShopID.CurrentValue) != value)
                     DataStateChanged(DataRowState.Modified, FIELD_DALLARASHOPID);
-                _dallaRaShopID.CurrentValue = Convert.ToInt32(value);
-                _dallaRaShopID.IsDirty = true;
+                _dALLARAShopID.CurrentValue = Convert.ToInt32(value);
+                _dALLARAShopID.IsDirty = true;
             }
         }
 
@@ -161,13 +161,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
             if (reader[FIELD_CALRIRIAGETLOGID] != DBNull.Value)
             {
-                _calriRiaGetLogID.CurrentValue = reader[FIELD_CALRIRIAGETLOGID];
-                _calriRiaGetLogID.OriginalValue = reader[FIELD_CALRIRIAGETLOGID];
+                _cALRIRIAGetLogID.CurrentValue = reader[FIELD_CALRIRIAGETLOGID];
+                _cALRIRIAGetLogID.OriginalValue = reader[FIELD_CALRIRIAGETLOGID];
             }
             if (reader[FIELD_DALLARASHOPID] != DBNull.Value)
             {
-                _dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
-                _dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
+                _dALLARAShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+                _dALLARAShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
             }
             if (reader[FIELD_GETDATE] != DBNull.Value)
             {
@@ -237,8 +237,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 
 			if(_dataRowState == DataRowState.Added)
 			{
-				_calriRiaGetLogID.CurrentValue = Convert.ToInt64(cmd.Parameters["ReturnValue"].Value);
-				_calriRiaGetLogID.OriginalValue = _calriRiaGetLogID.CurrentValue;
+				_cALRIRIAGetLogID.CurrentValue = Convert.ToInt64(cmd.Parameters["ReturnValue"].Value);
+				_cALRIRIAGetLogID.OriginalValue = _cALRIRIAGetLogID.CurrentValue;
 			}
 
             _dataRowState = DataRowState.Unchanged;
@@ -263,8 +263,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// </summary>
 		protected void InitializeDataFieldCollection()
 		{
-			OnAddingDataFieldToCollection(_calriRiaGetLogID);
-			OnAddingDataFieldToCollection(_dallaRaShopID);
+			OnAddingDataFieldToCollection(_cALRIRIAGetLogID);
+			OnAddingDataFieldToCollection(_dALLARAShopID);
 			OnAddingDataFieldToCollection(_getDate);
 			OnAddingDataFieldToCollection(_getReference);
 			OnAddingDataFieldToCollection(_getResponse);
@@ -323,13 +323,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		#region Default values
 		private void SetDefaults()
 		{
-			_calriRiaGetLogID.CurrentValue 	= Convert.ToInt64("0");
-			_calriRiaGetLogID.OriginalValue	= _calriRiaGetLogID.CurrentValue;
-			_calriRiaGetLogID.Nullable 		= false;
-			_calriRiaGetLogID.IsIdentity 		= true;
-			_dallaRaShopID.CurrentValue 	= Convert.ToInt32("0");
-			_dallaRaShopID.OriginalValue	= _dallaRaShopID.CurrentValue;
-			_dallaRaShopID.Nullable 		= false;
+			_cALRIRIAGetLogID.CurrentValue 	= Convert.ToInt64("0");
+			_cALRIRIAGetLogID.OriginalValue	= _cALRIRIAGetLogID.CurrentValue;
+			_cALRIRIAGetLogID.Nullable 		= false;
+			_cALRIRIAGetLogID.IsIdentity 		= true;
+			_dALLARAShopID.CurrentValue 	= Convert.ToInt32("0");
+			_dALLARAShopID.OriginalValue	= _dALLARAShopID.CurrentValue;
+			_dALLARAShopID.Nullable 		= false;
 			_getDate.CurrentValue 	= MyDateTime.MinValue;
 			_getDate.OriginalValue	= _getDate.CurrentValue;
 			_getDate.Nullable 		= false;
@@ -358,7 +358,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		private void InitAddParameters(SqlCommand cmd)
 		{
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int);
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 
 			cmd.Parameters.Add(FIELD_GETDATE, SqlDbType.DateTime);
 			cmd.Parameters[FIELD_GETDATE].Value = _getDate.CurrentValue;
@@ -384,10 +384,10 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		private void InitUpdateParameters(SqlCommand cmd)
 		{
 			cmd.Parameters.Add(FIELD_CALRIRIAGETLOGID, SqlDbType.BigInt);
-			cmd.Parameters[FIELD_CALRIRIAGETLOGID].Value = _calriRiaGetLogID.CurrentValue;
+			cmd.Parameters[FIELD_CALRIRIAGETLOGID].Value = _cALRIRIAGetLogID.CurrentValue;
 
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int);
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 
 			cmd.Parameters.Add(FIELD_GETDATE, SqlDbType.DateTime);
 			cmd.Parameters[FIELD_GETDATE].Value = _getDate.CurrentValue;
@@ -408,7 +408,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		private void InitDeleteParameters(SqlCommand cmd)
 		{
 			cmd.Parameters.Add(FIELD_CALRIRIAGETLOGID, SqlDbType.BigInt);
-			cmd.Parameters[FIELD_CALRIRIAGETLOGID].Value = _calriRiaGetLogID.CurrentValue;
+			cmd.Parameters[FIELD_CALRIRIAGETLOGID].Value = _cALRIRIAGetLogID.CurrentValue;
 		}
 		#endregion InitParameters
         #endregion
@@ -423,8 +423,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
         public const String FIELD_GETSUCCESS = "GetSuccess";
         public const String FIELD_RECORDTIMESTAMP = "RecordTimeStamp";
         public const String FIELD_SHOPCODE = "ShopCode";
-        protected DataField _calriRiaGetLogID = new DataField("CALRIRIAGetLogID", typeof(Int64), true);
-        protected DataField _dallaRaShopID = new DataField("DALLARAShopID", typeof(Int32), false);
+        protected DataField _cALRIRIAGetLogID = new DataField("CALRIRIAGetLogID", typeof(Int64), true);
+        protected DataField _dALLARAShopID = new DataField("DALLARAShopID", typeof(Int32), false);
         protected DataField _getDate = new DataField("GetDate", typeof(DateTime), false);
         protected DataField _getReference = new DataField("GetReference", typeof(String), false);
         protected DataField _getResponse = new DataField("GetResponse", typeof(String), false);

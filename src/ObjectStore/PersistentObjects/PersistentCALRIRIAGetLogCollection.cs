@@ -82,13 +82,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// <summary>
 		/// Load the collection via a sp
 		/// </summary>
-		/// <param name="calriRiaGetLogID">CALRIRIAGetLogID</param>
+		/// <param name="cALRIRIAGetLogID">CALRIRIAGetLogID</param>
 		/// <returns>True if collection is not empty</returns>
-		public bool Load(Int64 calriRiaGetLogID)
+		public bool Load(Int64 cALRIRIAGetLogID)
 		{
 			SqlCommand cmd = (SqlCommand) base.PrepareSpCommand("calririagetlog_SelectByDbKey");
 			cmd.Parameters.Add("CALRIRIAGetLogID", SqlDbType.BigInt);
-			cmd.Parameters["CALRIRIAGetLogID"].Value = calriRiaGetLogID;
+			cmd.Parameters["CALRIRIAGetLogID"].Value = cALRIRIAGetLogID;
 			SqlDataReader reader = cmd.ExecuteReader();
             return ProcessDataReader(reader);
 		}
@@ -96,11 +96,11 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		/// <summary>
 		/// Delete data row(s) in the collection via a delete stored procedure.
 		/// </summary>
-		public void Delete(Int64 calriRiaGetLogID)
+		public void Delete(Int64 cALRIRIAGetLogID)
 		{
 			SqlCommand cmd = (SqlCommand) base.PrepareSpCommand("calririagetlog_DeleteByDbKey");
 			cmd.Parameters.Add("CALRIRIAGetLogID", SqlDbType.BigInt);
-			cmd.Parameters["CALRIRIAGetLogID"].Value = calriRiaGetLogID;
+			cmd.Parameters["CALRIRIAGetLogID"].Value = cALRIRIAGetLogID;
 			cmd.ExecuteNonQuery();
 		}
 		#endregion Data Load Method

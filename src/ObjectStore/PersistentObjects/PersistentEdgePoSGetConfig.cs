@@ -27,7 +27,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         public const String FIELD_ISLOCAL = "IsLocal";
         public const String FIELD_LOGPAYLOAD = "LogPayload";
 
-        protected DataField _dallaRaShopID = new DataField("DALLARAShopID", typeof(int), true);
+        protected DataField _dALLARAShopID = new DataField("DALLARAShopID", typeof(int), true);
         protected DataField _shopCode = new DataField("ShopCode", typeof(String), true);
         protected DataField _aPIKey = new DataField("APIKey", typeof(String), false);
         protected DataField _remoteIP = new DataField("RemoteIP", typeof(String), false);
@@ -41,13 +41,13 @@ namespace VelriRia.ObjectStore.PersistentObjects
         
 		public int DALLARAShopID
         {
-            get { return Convert.ToInt32(_dallaRaShopID.CurrentValue); }
+            get { return Convert.ToInt32(_dALLARAShopID.CurrentValue); }
             set 
             { 
-                if(Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
+                if(Convert.ToInt32(_dALLARAShopID.CurrentValue) != value)
                     DataStateChanged(System.Data.DataRowState.Modified, FIELD_DALLARASHOPID);
-                _dallaRaShopID.CurrentValue = Convert.ToInt32(value); 
-                _dallaRaShopID.IsDirty = true; 
+                _dALLARAShopID.CurrentValue = Convert.ToInt32(value); 
+                _dALLARAShopID.IsDirty = true; 
             }
         }
 		
@@ -152,8 +152,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
 			if (reader[FIELD_DALLARASHOPID] != DBNull.Value)
 			{
-				_dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
-				_dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
+				_dALLARAShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+				_dALLARAShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
 			}
 			
 			if (reader[FIELD_SHOPCODE] != DBNull.Value)
@@ -250,7 +250,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 
         protected void InitializeDataFieldCollection()
         {
-            OnAddingDataFieldToCollection(_dallaRaShopID);
+            OnAddingDataFieldToCollection(_dALLARAShopID);
             OnAddingDataFieldToCollection(_shopCode);
             OnAddingDataFieldToCollection(_aPIKey);
             OnAddingDataFieldToCollection(_remoteIP);
@@ -303,9 +303,9 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
             #region Set Property Default Values
 
-            _dallaRaShopID.CurrentValue = Convert.ToInt32(0);
-            _dallaRaShopID.OriginalValue = _dallaRaShopID.CurrentValue;
-            _dallaRaShopID.Nullable = false;
+            _dALLARAShopID.CurrentValue = Convert.ToInt32(0);
+            _dALLARAShopID.OriginalValue = _dALLARAShopID.CurrentValue;
+            _dALLARAShopID.Nullable = false;
 
             _shopCode.CurrentValue = string.Empty;
             _shopCode.OriginalValue = _shopCode.CurrentValue;
@@ -348,7 +348,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
             #region Set Parameters
             cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int); 
-            cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+            cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
             cmd.Parameters.Add(FIELD_SHOPCODE, SqlDbType.VarChar, 6); 
             cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
             cmd.Parameters.Add(FIELD_APIKEY, SqlDbType.VarChar, 255); 
@@ -375,7 +375,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
             #region Set Parameters
             cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int); 
-            cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+            cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
             cmd.Parameters.Add(FIELD_SHOPCODE, SqlDbType.VarChar, 6); 
             cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
             cmd.Parameters.Add(FIELD_APIKEY, SqlDbType.VarChar, 255); 
@@ -399,7 +399,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
 			#region Set Parameters
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, SqlDbType.Int); 
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 			cmd.Parameters.Add(FIELD_SHOPCODE, SqlDbType.VarChar, 6); 
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
 			#endregion
@@ -448,22 +448,22 @@ namespace VelriRia.ObjectStore.PersistentObjects
             return true;
         }
 
-        public Boolean Load(int dallaRaShopID, string shopCode)
+        public Boolean Load(int dALLARAShopID, string shopCode)
         {
 	        SqlCommand cmd = (SqlCommand) PrepareSpCommand("edgeposgetconfig_SelectByDbKey");
 	        cmd.Parameters.Add("DALLARAShopID", SqlDbType.Int); 
-	        cmd.Parameters["DALLARAShopID"].Value = dallaRaShopID;
+	        cmd.Parameters["DALLARAShopID"].Value = dALLARAShopID;
 	        cmd.Parameters.Add("ShopCode", SqlDbType.VarChar, 6); 
 	        cmd.Parameters["ShopCode"].Value = shopCode;
 
             return ProcessDataReader(cmd.ExecuteReader());
         }
 
-        public void Delete(int dallaRaShopID, string shopCode)
+        public void Delete(int dALLARAShopID, string shopCode)
         {
 	        SqlCommand cmd = (SqlCommand) PrepareSpCommand("edgeposgetconfig_DeleteByDbKey");
 	        cmd.Parameters.Add("DALLARAShopID", SqlDbType.Int); 
-	        cmd.Parameters["DALLARAShopID"].Value = dallaRaShopID;
+	        cmd.Parameters["DALLARAShopID"].Value = dALLARAShopID;
 	        cmd.Parameters.Add("ShopCode", SqlDbType.VarChar, 6); 
 	        cmd.Parameters["ShopCode"].Value = shopCode;
 

@@ -66,7 +66,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         public const string FIELD_RECORDTIMESTAMP = "RecordTimeStamp";
 
         protected DataField _edgePoSGetLogID = new DataField(FIELD_EDGEPOSGETLOGID, typeof(System.Int64), true);
-        protected DataField _dallaRaShopID = new DataField(FIELD_DALLARASHOPID, typeof(System.Int32), false);
+        protected DataField _dALLARAShopID = new DataField(FIELD_DALLARASHOPID, typeof(System.Int32), false);
         protected DataField _shopCode = new DataField(FIELD_SHOPCODE, typeof(string), false);
         protected DataField _getDate = new DataField(FIELD_GETDATE, typeof(System.DateTime), false);
         protected DataField _getModule = new DataField(FIELD_GETMODULE, typeof(string), false);
@@ -110,16 +110,16 @@ namespace VelriRia.ObjectStore.PersistentObjects
         {
             get 
             {
-                return Convert.ToInt32(_dallaRaShopID.CurrentValue);
+                return Convert.ToInt32(_dALLARAShopID.CurrentValue);
             }
             set
             {
-                if (Convert.ToInt32(_dallaRaShopID.CurrentValue) != value)
+                if (Convert.ToInt32(_dALLARAShopID.CurrentValue) != value)
                 {
                     DataStateChanged(DataRowState.Modified, FIELD_DALLARASHOPID);
                 }
-                _dallaRaShopID.CurrentValue = Convert.ToInt32(value);
-                _dallaRaShopID.IsDirty = true;
+                _dALLARAShopID.CurrentValue = Convert.ToInt32(value);
+                _dALLARAShopID.IsDirty = true;
             }
         }
         public string ShopCode
@@ -247,8 +247,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			}
 			if(reader[FIELD_DALLARASHOPID] != System.DBNull.Value)
 			{
-				_dallaRaShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
-				_dallaRaShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
+				_dALLARAShopID.CurrentValue = reader[FIELD_DALLARASHOPID];
+				_dALLARAShopID.OriginalValue = reader[FIELD_DALLARASHOPID];
 			}
 			if(reader[FIELD_SHOPCODE] != System.DBNull.Value)
 			{
@@ -342,7 +342,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         protected void InitializeDataFieldCollection()
         {
             OnAddingDataFieldToCollection(_edgePoSGetLogID);
-            OnAddingDataFieldToCollection(_dallaRaShopID);
+            OnAddingDataFieldToCollection(_dALLARAShopID);
             OnAddingDataFieldToCollection(_shopCode);
             OnAddingDataFieldToCollection(_getDate);
             OnAddingDataFieldToCollection(_getModule);
@@ -407,9 +407,9 @@ namespace VelriRia.ObjectStore.PersistentObjects
             _edgePoSGetLogID.OriginalValue = _edgePoSGetLogID.CurrentValue;
             _edgePoSGetLogID.Nullable = false;
             _edgePoSGetLogID.IsIdentity = true;
-            _dallaRaShopID.CurrentValue = Convert.ToInt32(0);
-            _dallaRaShopID.OriginalValue = _dallaRaShopID.CurrentValue;
-            _dallaRaShopID.Nullable = false;
+            _dALLARAShopID.CurrentValue = Convert.ToInt32(0);
+            _dALLARAShopID.OriginalValue = _dALLARAShopID.CurrentValue;
+            _dALLARAShopID.Nullable = false;
             _shopCode.CurrentValue = String.Empty;
             _shopCode.OriginalValue = _shopCode.CurrentValue;
             _shopCode.MaxLength = 6;
@@ -442,7 +442,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
         private void InitAddParameters(SqlCommand cmd)
         {
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 			cmd.Parameters.Add(FIELD_SHOPCODE, System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
 			cmd.Parameters.Add(FIELD_GETDATE, System.Data.SqlDbType.DateTime);
@@ -472,7 +472,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			cmd.Parameters.Add(FIELD_EDGEPOSGETLOGID, System.Data.SqlDbType.BigInt);
 			cmd.Parameters[FIELD_EDGEPOSGETLOGID].Value = _edgePoSGetLogID.CurrentValue;
 			cmd.Parameters.Add(FIELD_DALLARASHOPID, System.Data.SqlDbType.Int);
-			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dallaRaShopID.CurrentValue;
+			cmd.Parameters[FIELD_DALLARASHOPID].Value = _dALLARAShopID.CurrentValue;
 			cmd.Parameters.Add(FIELD_SHOPCODE, System.Data.SqlDbType.VarChar, 6);
 			cmd.Parameters[FIELD_SHOPCODE].Value = _shopCode.CurrentValue;
 			cmd.Parameters.Add(FIELD_GETDATE, System.Data.SqlDbType.DateTime);

@@ -15,7 +15,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		public const string FIELD_SHOPCODE = "ShopCode";
 		public const string FIELD_ACCOUNTLEDGERID = "AccountLedgerID";
 		public const string FIELD_ACCOUNTREFERENCE = "AccountReference";
-		public const string FIELD_BWGACCOUNTNUMBER = "VALVIDORAccountNumber";
+		public const string FIELD_VALVIDORACCOUNTNUMBER = "VALVIDORAccountNumber";
 		public const string FIELD_ACCOUNTNAME = "AccountName";
 		public const string FIELD_ADDRESSLINE1 = "AddressLine1";
 		public const string FIELD_ADDRESSLINE2 = "AddressLine2";
@@ -31,7 +31,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		protected Advent.Data.Core.DataField _shopCode = new Advent.Data.Core.DataField(FIELD_SHOPCODE, typeof (System.String));
 		protected Advent.Data.Core.DataField _accountLedgerID = new Advent.Data.Core.DataField(FIELD_ACCOUNTLEDGERID, typeof (System.Int32));
 		protected Advent.Data.Core.DataField _accountReference = new Advent.Data.Core.DataField(FIELD_ACCOUNTREFERENCE, typeof (System.String));
-		protected Advent.Data.Core.DataField _valviDorAccountNumber = new Advent.Data.Core.DataField(FIELD_BWGACCOUNTNUMBER, typeof (System.String));
+		protected Advent.Data.Core.DataField _vALVIDORAccountNumber = new Advent.Data.Core.DataField(FIELD_VALVIDORACCOUNTNUMBER, typeof (System.String));
 		protected Advent.Data.Core.DataField _accountName = new Advent.Data.Core.DataField(FIELD_ACCOUNTNAME, typeof (System.String));
 		protected Advent.Data.Core.DataField _addressLine1 = new Advent.Data.Core.DataField(FIELD_ADDRESSLINE1, typeof (System.String));
 		protected Advent.Data.Core.DataField _addressLine2 = new Advent.Data.Core.DataField(FIELD_ADDRESSLINE2, typeof (System.String));
@@ -128,16 +128,16 @@ namespace VelriRia.ObjectStore.PersistentObjects
 		{
 			get
 			{
-				return Convert.ToString(_valviDorAccountNumber.CurrentValue);
+				return Convert.ToString(_vALVIDORAccountNumber.CurrentValue);
 			}
 			set
 			{
-				if (Convert.ToString(_valviDorAccountNumber.CurrentValue) != value)
+				if (Convert.ToString(_vALVIDORAccountNumber.CurrentValue) != value)
 				{
-					DataStateChanged(System.Data.DataRowState.Modified,FIELD_BWGACCOUNTNUMBER);
+					DataStateChanged(System.Data.DataRowState.Modified,FIELD_VALVIDORACCOUNTNUMBER);
 				}
-				_valviDorAccountNumber.CurrentValue = Convert.ToString(value);
-				_valviDorAccountNumber.IsDirty = true;
+				_vALVIDORAccountNumber.CurrentValue = Convert.ToString(value);
+				_vALVIDORAccountNumber.IsDirty = true;
 			}
 		}
 
@@ -353,10 +353,10 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				_accountReference.CurrentValue = reader[FIELD_ACCOUNTREFERENCE];
 				_accountReference.OriginalValue = reader[FIELD_ACCOUNTREFERENCE];
 			}
-			if (reader[FIELD_BWGACCOUNTNUMBER] != DBNull.Value)
+			if (reader[FIELD_VALVIDORACCOUNTNUMBER] != DBNull.Value)
 			{
-				_valviDorAccountNumber.CurrentValue = reader[FIELD_BWGACCOUNTNUMBER];
-				_valviDorAccountNumber.OriginalValue = reader[FIELD_BWGACCOUNTNUMBER];
+				_vALVIDORAccountNumber.CurrentValue = reader[FIELD_VALVIDORACCOUNTNUMBER];
+				_vALVIDORAccountNumber.OriginalValue = reader[FIELD_VALVIDORACCOUNTNUMBER];
 			}
 			if (reader[FIELD_ACCOUNTNAME] != DBNull.Value)
 			{
@@ -463,7 +463,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			OnAddingDataFieldToCollection(_shopCode) ;
 			OnAddingDataFieldToCollection(_accountLedgerID) ;
 			OnAddingDataFieldToCollection(_accountReference) ;
-			OnAddingDataFieldToCollection(_valviDorAccountNumber) ;
+			OnAddingDataFieldToCollection(_vALVIDORAccountNumber) ;
 			OnAddingDataFieldToCollection(_accountName) ;
 			OnAddingDataFieldToCollection(_addressLine1) ;
 			OnAddingDataFieldToCollection(_addressLine2) ;
@@ -535,9 +535,9 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			_accountReference.OriginalValue = _accountReference.CurrentValue;
 			_accountReference.Nullable = false;
 			_accountReference.MaxLength = 20;
-			_valviDorAccountNumber.CurrentValue = string.Empty;
-			_valviDorAccountNumber.OriginalValue = _valviDorAccountNumber.CurrentValue;
-			_valviDorAccountNumber.MaxLength = 20;
+			_vALVIDORAccountNumber.CurrentValue = string.Empty;
+			_vALVIDORAccountNumber.OriginalValue = _vALVIDORAccountNumber.CurrentValue;
+			_vALVIDORAccountNumber.MaxLength = 20;
 			_accountName.CurrentValue = string.Empty;
 			_accountName.OriginalValue = _accountName.CurrentValue;
 			_accountName.MaxLength = 60;
@@ -580,8 +580,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			cmd.Parameters[FIELD_ACCOUNTLEDGERID].Value = _accountLedgerID.CurrentValue;
 			cmd.Parameters.Add(FIELD_ACCOUNTREFERENCE, SqlDbType.VarChar, 20);
 			cmd.Parameters[FIELD_ACCOUNTREFERENCE].Value = _accountReference.CurrentValue;
-			cmd.Parameters.Add(FIELD_BWGACCOUNTNUMBER, SqlDbType.VarChar, 20);
-			cmd.Parameters[FIELD_BWGACCOUNTNUMBER].Value = _valviDorAccountNumber.CurrentValue;
+			cmd.Parameters.Add(FIELD_VALVIDORACCOUNTNUMBER, SqlDbType.VarChar, 20);
+			cmd.Parameters[FIELD_VALVIDORACCOUNTNUMBER].Value = _vALVIDORAccountNumber.CurrentValue;
 			cmd.Parameters.Add(FIELD_ACCOUNTNAME, SqlDbType.VarChar, 60);
 			cmd.Parameters[FIELD_ACCOUNTNAME].Value = _accountName.CurrentValue;
 			cmd.Parameters.Add(FIELD_ADDRESSLINE1, SqlDbType.VarChar, 60);
@@ -618,8 +618,8 @@ namespace VelriRia.ObjectStore.PersistentObjects
 			cmd.Parameters[FIELD_ACCOUNTLEDGERID].Value = _accountLedgerID.CurrentValue;
 			cmd.Parameters.Add(FIELD_ACCOUNTREFERENCE, SqlDbType.VarChar, 20);
 			cmd.Parameters[FIELD_ACCOUNTREFERENCE].Value = _accountReference.CurrentValue;
-			cmd.Parameters.Add(FIELD_BWGACCOUNTNUMBER, SqlDbType.VarChar, 20);
-			cmd.Parameters[FIELD_BWGACCOUNTNUMBER].Value = _valviDorAccountNumber.CurrentValue;
+			cmd.Parameters.Add(FIELD_VALVIDORACCOUNTNUMBER, SqlDbType.VarChar, 20);
+			cmd.Parameters[FIELD_VALVIDORACCOUNTNUMBER].Value = _vALVIDORAccountNumber.CurrentValue;
 			cmd.Parameters.Add(FIELD_ACCOUNTNAME, SqlDbType.VarChar, 60);
 			cmd.Parameters[FIELD_ACCOUNTNAME].Value = _accountName.CurrentValue;
 			cmd.Parameters.Add(FIELD_ADDRESSLINE1, SqlDbType.VarChar, 60);
