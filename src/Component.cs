@@ -27,7 +27,7 @@ namespace VelriRia
             set
             {
                 System.Configuration.Configuration config = System.Configuration.ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                config.AppSettings.Settings["ApplicationServer"].Value = value.ToString();
+                config.AppSettings.Settings["ApplicationServer"].Value = value;
                 config.Save(ConfigurationSaveMode.Modified, true);
             }
         }
@@ -79,12 +79,12 @@ namespace VelriRia
             try
             {
                 _EPoSDBConnectionString = null;
-                ServerConnection _newAppServer = new ServerConnection() { ConnectionString = VelriRia.Component.AppServer.ConnectionString };
-                _newAppServer.Open();
+                ServerConnection newAppServer = new ServerConnection() { ConnectionString = VelriRia.Component.AppServer.ConnectionString };
+                newAppServer.Open();
 
                 if (Program.gDBContext != null)
                     Program.gDBContext.Connection.Close();
-                Program.gDBContext = new DTDataContext(_newAppServer.ActiveConnection);
+                Program.gDBContext = new DTDataContext(newAppServer.ActiveConnection);
             }
             catch (Exception ex)
             {
@@ -145,7 +145,7 @@ namespace VelriRia
             return 0;
         }
 
-        public static decimal ExecuteScalarToDecimanl(SqlCommand cmd)
+        public static decimal ExecuteScalarToDecimal(SqlCommand cmd)
         {
             object retVal = cmd.ExecuteScalar();
             if (retVal == null)
@@ -314,13 +314,12 @@ namespace VelriRia
 
         private static string GetUniqueFileName(string baseFileName)
         {
-            string _baseFileName = baseFileName;
-            string newFileName = Path.Combine(AppFolderErrors, _baseFileName + ".log");
+            string newFileName = Path.Combine(AppFolderErrors, baseFileName + ".log");
             if (File.Exists(newFileName))
             {
                 for (int i = 2; i < 9999; i++)
                 {
-                    newFileName = Path.Combine(AppFolderErrors, string.Format("{0} ({1}).log", _baseFileName, i.ToString()));
+                    newFileName = Path.Combine(AppFolderErrors, string.Format("{0} ({1}).log", baseFileName, i.ToString()));
                     if (!File.Exists(newFileName))
                         break;
                 }

@@ -168,7 +168,7 @@ namespace VelriRia
 		{
 			try
 			{
-				return Convert.ToInt64(Component.ExecuteScalarToDecimanl(Component.PrepareTextCommand(WriteMasterInsertStatement(xmlRecord))));
+				return Convert.ToInt64(Component.ExecuteScalarToDecimal(Component.PrepareTextCommand(WriteMasterInsertStatement(xmlRecord))));
 			}
 			catch (Exception ex)
 			{

@@ -109,8 +109,8 @@ namespace VelriRia {
 
                 _currentRequest.UseBinary = true;
 
-                string LocalPath = localPath;
-                fileStream = new FileStream(LocalPath, FileMode.Create);
+                string downloadPath = localPath;
+                fileStream = new FileStream(downloadPath, FileMode.Create);
 
                 binaryWriter = new BinaryWriter(fileStream);
 
@@ -131,20 +131,20 @@ namespace VelriRia {
                 binaryWriter.Close();
                 binaryWriter = null;
 
-                if (!LocalPath.Contains("dallara_upgrade")) {
-                    if (LocalPath.EndsWith(".zip")) {
-                        GZipHelper.UnZip(LocalPath);
+                if (!downloadPath.Contains("dallara_upgrade")) {
+                    if (downloadPath.EndsWith(".zip")) {
+                        GZipHelper.UnZip(downloadPath);
 
                         // Unzip wrote the content over the zip file itself: localPath needs to hold the full path
                         // with .xml extension, so the content is moved there
-                        localPath = LocalPath.Replace(".zip", ".xml");
-                        File.Move(LocalPath, localPath);
-                    } else if (LocalPath.EndsWith(".gz")) {
+                        localPath = downloadPath.Replace(".zip", ".xml");
+                        File.Move(downloadPath, localPath);
+                    } else if (downloadPath.EndsWith(".gz")) {
                         // unzipped file will be locaPath minus .gz extension
-                        localPath = GZipHelper.UnZip(LocalPath);
+                        localPath = GZipHelper.UnZip(downloadPath);
 
                         // delete the .gz file, keep the unzipped copy
-                        File.Delete(LocalPath);
+                        File.Delete(downloadPath);
                     }
                 }
 
@@ -369,7 +369,7 @@ namespace VelriRia {
                 if (reader != null)
                     reader.Close();
 
-                throw; ;
+                throw;
             }
 
             return list;
@@ -419,7 +419,7 @@ namespace VelriRia {
                 // on the remote site is larger than an integer size, so
                 // there is a max file size of 2 GB.
 
-                if (response.ContentLength > 2147483647) {
+                if (response.ContentLength > int.MaxValue) {
 
                     string message = "Cannot handle files larger than {0} bytes";
                     int maxFileSize = int.MaxValue;

@@ -73,7 +73,7 @@ namespace VelriRia
                     ConnectToServer(true);
 
                     if (!gDBContext.IsParametersSet())
-                        throw new Exception(Properties.Resources.ErrorMessage_ParameterNotInitialzied);
+                        throw new Exception(Properties.Resources.ErrorMessage_ParameterNotInitialized);
 
                     string arguments = string.Empty;
 

@@ -55,41 +55,41 @@ namespace VelriRia
 
         private Boolean RunProcess()
         {
-            Boolean status = false;
+            Boolean hasError = false;
             try
             {
                 // get my data from site EPoS endpoints
                 if (!this.GetDataFromEPoS())
-                    status = true;
+                    hasError = true;
 
                 // get my data from site EdgePoS endpoints
                 if (!this.GetDataFromEdgePoS())
-                    status = true;
+                    hasError = true;
 
                 // get my data from site RS endpoints
                 if (!this.GetDataFromRS())
-                    status = true;
+                    hasError = true;
 
                 // get data from captiva
                 if (!this.GetDataFromCaptiva())
-                    status = true;
+                    hasError = true;
 
                 if (!this.GetNisaInvoices())
-                    status = true;
+                    hasError = true;
 
                 VelriRia.NISA.NisaLink.UpdateNisaDispatchNoteOnOrders();
 
                 if (!this.GetCalririaInvoices())
-                    status = true;
+                    hasError = true;
 
                 if (!this.GetCSVInvoices())
-                    status = true;
+                    hasError = true;
 
                 if (!this.RunExport())
-                    status = true;
+                    hasError = true;
 
                 if (!this.RunImport())
-                    status = true;
+                    hasError = true;
 
                 VelriRia.NISA.NisaLink.UpdateNisaDispatchNoteOnOrders();
                 
@@ -103,9 +103,9 @@ namespace VelriRia
                     LogService.WriteErrorEntry("SilentModeManager.RunProcess.Inner", ex.InnerException);
                     
 
-                status = true;
+                hasError = true;
             }
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetCSVInvoices()
@@ -189,7 +189,7 @@ namespace VelriRia
             {
                 try
                 {
-                    var gvl = new VelriRia.Calriria.CalririaLink(getconfig);
+                    var link = new VelriRia.Calriria.CalririaLink(getconfig);
                     if (!string.IsNullOrEmpty(shopCode) && shopCode.ToLower().Trim() != getconfig.ShopCode.ToLower().Trim())
                         continue;
 
@@ -200,7 +200,7 @@ namespace VelriRia
                     }
                     else
                     {
-                        from = gvl.GetLastSuccessfulLogDate(getconfig.ShopCode);
+                        from = link.GetLastSuccessfulLogDate(getconfig.ShopCode);
                         to = DateTime.Today.AddDays(-1);
                     }
 
@@ -209,7 +209,7 @@ namespace VelriRia
                     {
                         try
                         {
-                            gvl.Get(dayValue, getByDateOnly);
+                            link.Get(dayValue, getByDateOnly);
                         }
                         catch (Exception ex)
                         {
@@ -290,19 +290,19 @@ namespace VelriRia
 
         private Boolean GetDataFromEPoS()
         {
-            Boolean status = false;
+            Boolean hasError = false;
 
             // get data from yesterday only
             if (string.IsNullOrEmpty(this._arguments))
             {
                 if (!this.GetDataFromEPoS_init(false))
-                    status = true;
+                    hasError = true;
 
                 if (!this.GetDataFromEPoS("Retail"))
-                    status = true;
+                    hasError = true;
 
                 if (!this.GetDataFromEPoS("Franchise"))
-                    status = true;
+                    hasError = true;
             }
             else
             {
@@ -335,11 +335,11 @@ namespace VelriRia
                 {
                     if (string.IsNullOrEmpty(shopCode) || config.SiteID == shopCode)
                         if (!GetDataFromEPoS_Again(from.Value.Date, to.Value.Date, mod, config.SiteID))
-                            status = true;
+                            hasError = true;
                 }
 
             }
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetDataFromEPoS_init(bool force)
@@ -359,7 +359,7 @@ namespace VelriRia
         private bool GetDataFromEPoS(string module)
         {
             LogService.WriteInfoEntry(string.Format("Getting DAILY Data from EPoS database: DATE: {0} - MOD: {1}", DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), module));
-            bool status = false;
+            bool hasError = false;
             try
             {
                 VelriRia.EPoSLink.EPoSLink.Get(module, false);
@@ -369,16 +369,16 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS", ex);
-                status = true;
+                hasError = true;
             }
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetDataFromEPoS(DateTime from, DateTime to, string module)
         {
             LogService.WriteInfoEntry(string.Format("Getting Data from EPoS database: DATES: {0}-{1} - MOD: {2}", from.ToString("dd/MM/yyyy"), to.ToString("dd/MM/yyyy"), module));
-            bool status = false;
+            bool hasError = false;
             try
             {
                 if (module.ToUpper() == "BOTH" || module.ToUpper() == "RC")
@@ -391,7 +391,7 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS_getRetail", ex);
-                status = true;
+                hasError = true;
             }
 
             try
@@ -406,17 +406,17 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS_getFranchise", ex);
-                status = true;
+                hasError = true;
             }
 
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetDataFromEPoS_Again(DateTime from, DateTime to, string module, string shopCode)
         {
             LogService.WriteInfoEntry(string.Format("Getting Data from EPoS database: SHOP: {3} - DATES: {0}-{1} - MOD: {2}", from.ToString("dd/MM/yyyy"), to.ToString("dd/MM/yyyy"), module, shopCode));
-            bool status = false;
+            bool hasError = false;
             if (module.ToUpper() == "BOTH" || module.ToUpper() == "RC")
             {
                 for (DateTime day = from; day <= to; day = day.AddDays(1))
@@ -429,7 +429,7 @@ namespace VelriRia
                     catch (Exception ex)
                     {
                         LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS_getRetail", ex);
-                        status = true;
+                        hasError = true;
                     }
                 }
             }
@@ -446,13 +446,13 @@ namespace VelriRia
                     catch (Exception ex)
                     {
                         LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS_getFranchise", ex);
-                        status = true;
+                        hasError = true;
                     }
                 }
             }
 
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         #endregion
@@ -461,19 +461,19 @@ namespace VelriRia
 
         private Boolean GetDataFromEdgePoS()
         {
-            Boolean status = false;
+            Boolean hasError = false;
 
             // get data from yesterday only
             if (string.IsNullOrEmpty(this._arguments))
             {
                 if (!this.GetDataFromEdgePoS_init(false))
-                    status = true;
+                    hasError = true;
 
                 if (!this.GetDataFromEdgePoS("Retail"))
-                    status = true;
+                    hasError = true;
 
                 if (!this.GetDataFromEdgePoS("Franchise"))
-                    status = true;
+                    hasError = true;
             }
             else
             {
@@ -503,11 +503,11 @@ namespace VelriRia
                 {
                     if (string.IsNullOrEmpty(shopCode) || config.ShopCode == shopCode)
                         if (!GetDataFromEdgePoS(from.Value.Date, to.Value.Date, mod, config.ShopCode))
-                            status = true;
+                            hasError = true;
                 }
 
             }
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetDataFromEdgePoS_init(bool force)
@@ -527,7 +527,7 @@ namespace VelriRia
         private bool GetDataFromEdgePoS(string module)
         {
             LogService.WriteInfoEntry(string.Format("Getting DAILY Data from EPoS database: DATE: {0} - MOD: {1}", DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), module));
-            bool status = false;
+            bool hasError = false;
             try
             {
                 VelriRia.EdgePoSLink.EdgePoSLink.Get(module, false);
@@ -537,17 +537,17 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS", ex);
-                status = true;
+                hasError = true;
             }
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetDataFromEdgePoS(DateTime from, DateTime to, string module, string shopCode)
         {
             LogService.WriteInfoEntry(string.Format("Getting Data from EPoS database: SHOP: {3} - DATES: {0}-{1} - MOD: {2}", from.ToString("dd/MM/yyyy"), to.ToString("dd/MM/yyyy"), module, shopCode));
             VelriRia.ObjectStore.EdgePoSGetConfig config = EdgePoSGetConfigs.Fetch(shopCode);
-            bool status = false;
+            bool hasError = false;
             if (module.ToUpper() == "BOTH" || module.ToUpper() == "RC")
             {
                 for (DateTime day = from; day <= to; day = day.AddDays(1))
@@ -560,7 +560,7 @@ namespace VelriRia
                     catch (Exception ex)
                     {
                         LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS_getRetail", ex);
-                        status = true;
+                        hasError = true;
                     }
                 }
             }
@@ -577,13 +577,13 @@ namespace VelriRia
                     catch (Exception ex)
                     {
                         LogService.WriteErrorEntry("SilentModeManager.GetDataFromEPoS_getFranchise", ex);
-                        status = true;
+                        hasError = true;
                     }
                 }
             }
 
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         #endregion
@@ -595,19 +595,19 @@ namespace VelriRia
             try
             {
                 VelriRia.RSLink.RSLink.LinkRSDatabase();
-                Boolean status = false;
+                Boolean hasError = false;
 
                 // get data from yesterday only
                 if (string.IsNullOrEmpty(this._arguments))
                 {
                     if (!this.GetDataFromRS_init(false))
-                        status = true;
+                        hasError = true;
 
                     if (!this.GetDataFromRS("Retail"))
-                        status = true;
+                        hasError = true;
 
                     if (!this.GetDataFromRS("Franchise"))
-                        status = true;
+                        hasError = true;
                 }
                 else
                 {
@@ -640,11 +640,11 @@ namespace VelriRia
                     {
                         if (string.IsNullOrEmpty(shopCode) || config.SiteID == shopCode)
                             if (!GetDataFromRS_Again(from.Value.Date, to.Value.Date, mod, config.SiteID))
-                                status = true;
+                                hasError = true;
                     }
 
                 }
-                return !(status);
+                return !(hasError);
             }
             catch (Exception)
             {
@@ -674,7 +674,7 @@ namespace VelriRia
         private bool GetDataFromRS(string module)
         {
             LogService.WriteInfoEntry(string.Format("Getting DAILY Data from RS database: DATE: {0} - MOD: {1}", DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), module));
-            bool status = false;
+            bool hasError = false;
             try
             {
                 VelriRia.RSLink.RSLink.Get(module, false);
@@ -684,16 +684,16 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.GetDataFromRS", ex);
-                status = true;
+                hasError = true;
             }
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetDataFromRS(DateTime from, DateTime to, string module)
         {
             LogService.WriteInfoEntry(string.Format("Getting Data from RS database: DATES: {0}-{1} - MOD: {2}", from.ToString("dd/MM/yyyy"), to.ToString("dd/MM/yyyy"), module));
-            bool status = false;
+            bool hasError = false;
             try
             {
                 if (module.ToUpper() == "BOTH" || module.ToUpper() == "RC")
@@ -706,7 +706,7 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.GetDataFromRS_getRetail", ex);
-                status = true;
+                hasError = true;
             }
 
             try
@@ -721,17 +721,17 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.GetDataFromRS_getFranchise", ex);
-                status = true;
+                hasError = true;
             }
 
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         private bool GetDataFromRS_Again(DateTime from, DateTime to, string module, string shopCode)
         {
             LogService.WriteInfoEntry(string.Format("Getting Data from RS database: SHOP: {3} - DATES: {0}-{1} - MOD: {2}", from.ToString("dd/MM/yyyy"), to.ToString("dd/MM/yyyy"), module, shopCode));
-            bool status = false;
+            bool hasError = false;
             if (module.ToUpper() == "BOTH" || module.ToUpper() == "RC")
             {
                 for (DateTime day = from; day <= to; day = day.AddDays(1))
@@ -744,7 +744,7 @@ namespace VelriRia
                     catch (Exception ex)
                     {
                         LogService.WriteErrorEntry("SilentModeManager.GetDataFromRS_getRetail", ex);
-                        status = true;
+                        hasError = true;
                     }
                 }
             }
@@ -761,13 +761,13 @@ namespace VelriRia
                     catch (Exception ex)
                     {
                         LogService.WriteErrorEntry("SilentModeManager.GetDataFromRS_getFranchise", ex);
-                        status = true;
+                        hasError = true;
                     }
                 }
             }
 
             LogService.WriteSeparator();
-            return !(status);
+            return !(hasError);
         }
 
         #endregion
@@ -787,7 +787,7 @@ namespace VelriRia
 
         private Boolean RunExport()
         {
-            Boolean status = false;
+            Boolean hasError = false;
             try
             {
                 LogService.WriteInfoEntry("Starting Export Process...");
@@ -799,7 +799,7 @@ namespace VelriRia
                     if (Program.gDBContext.FirstShop.HasPsvFile)
                     {
                         if (!VelriRia.PSV.PsvImportManager.ImportPsvFiles(Program.gDBContext.FirstShop))
-                            status = true;
+                            hasError = true;
                     }
 
                     if (IsLocalEPoSLink(Program.gDBContext.FirstShop))
@@ -809,7 +809,7 @@ namespace VelriRia
                     else
                     {
                         if (!this.RunExport(Program.gDBContext.FirstShop))
-                            status = true;
+                            hasError = true;
                     }
                 }
                 else
@@ -819,7 +819,7 @@ namespace VelriRia
                         if (shop.HasPsvFile)
                         {
                             if (!VelriRia.PSV.PsvImportManager.ExportPsvFiles(shop))
-                                status = true;
+                                hasError = true;
                         }
                         else
                         {
@@ -830,7 +830,7 @@ namespace VelriRia
                             else
                             {
                                 if (!this.RunExport(shop))
-                                    status = true;
+                                    hasError = true;
                             }
                         }
                     }
@@ -840,21 +840,21 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.RunExport", ex);
-                status = true;
+                hasError = true;
 
             }
             finally
             {
                 if (!FTPService.UploadFiles())
-                    status = true;
+                    hasError = true;
             }
 
-            return !(status);
+            return !(hasError);
         }
 
         private Boolean RunExport(DALLARAShop shop)
         {
-            Boolean status = false;
+            Boolean hasError = false;
             try
             {
                 LogService.WriteInfoEntry(string.Format("Exporting data for Shop: {0}", shop.ShopCode));
@@ -880,13 +880,13 @@ namespace VelriRia
                             catch (Exception ex)
                             {
                                 LogService.WriteErrorEntry("SilentModeManager.RunExport.DeleteExportedData", ex);
-                                status = true;
+                                hasError = true;
                             }
                         }
                         else
                         {
                             LogService.WriteErrorEntry("SilentModeManager.RunExport", "File did not export successfully, refer to error lines above");
-                            status = true;
+                            hasError = true;
                         }
 
                         LogService.WriteSeparator();
@@ -899,9 +899,9 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.RunExport(Data.DALLARAShop shop)", ex);
-                status = true;
+                hasError = true;
             }
-            return !(status);
+            return !(hasError);
         }
 
         #endregion
@@ -910,7 +910,7 @@ namespace VelriRia
 
         private Boolean RunImport()
         {
-            Boolean status = false;
+            Boolean hasError = false;
             try
             {
                 LogService.WriteInfoEntry("Starting Import Process...");
@@ -923,20 +923,20 @@ namespace VelriRia
                     throw new Exception(String.Format("Error Path: [{0}] does not exists or is unavailable!", Program.gDBContext.Settings.ErrorPath));
 
                 if (!FTPService.DownloadFiles())
-                    status = true;
+                    hasError = true;
 
                 if (Component.AppEnvironment == ApplicationEnvironmentEnum.Shop)
                 {
                     if (!this.RunImport(Program.gDBContext.FirstShop))
                     {
                         LogService.WriteErrorEntry("SilentModeManager.RunImport", "One ore more files did not import successfully, refer to error lines above");
-                        status = true;
+                        hasError = true;
                     }
 
                     if (Program.gDBContext.FirstShop.HasPsvFile)
                     {
                         if (!VelriRia.PSV.PsvImportManager.ExportPsvFiles(Program.gDBContext.FirstShop))
-                            status = true;
+                            hasError = true;
                     }
                 }
                 else
@@ -946,14 +946,14 @@ namespace VelriRia
                         if (shop.HasPsvFile)
                         {
                             if (!VelriRia.PSV.PsvImportManager.ImportPsvFiles(shop))
-                                status = true;
+                                hasError = true;
                         }
                         else
                         {
                             if (!this.RunImport(shop))
                             {
                                 LogService.WriteErrorEntry("SilentModeManager.RunImport", "One ore more files did not import successfully, refer to error lines above");
-                                status = true;
+                                hasError = true;
                             }
                         }
                     }
@@ -962,14 +962,14 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.RunImport", ex);
-                status = true;
+                hasError = true;
             }
-            return !(status);
+            return !(hasError);
         }
 
         private Boolean RunImport(DALLARAShop shop)
         {
-            Boolean status = false;
+            Boolean hasError = false;
             try
             {
                 LogService.WriteInfoEntry(string.Format("Importing data for Shop: {0}", shop.ShopCode));
@@ -982,9 +982,9 @@ namespace VelriRia
                     int filesImported = 0;
                     if (shopTable.AllowImport && shopTable.IsActive)
                     {
-                        ImportFilesRecursive(shop, shopTable.DALLARATable, shop.InboxPath, ref filesImported, ref status);
+                        ImportFilesRecursive(shop, shopTable.DALLARATable, shop.InboxPath, ref filesImported, ref hasError);
 
-                        if (!status && (filesImported == 0))
+                        if (!hasError && (filesImported == 0))
                             LogService.WriteInfoEntry(string.Format("No files were found for [{0}] at: [{1}]", shopTable.DALLARATable.TableName, shop.InboxPath));
 
                         LogService.WriteInfoEntry(string.Format("{0} file(s) were imported", filesImported.ToString()));
@@ -997,9 +997,9 @@ namespace VelriRia
             catch (Exception ex)
             {
                 LogService.WriteErrorEntry("SilentModeManager.RunImport(string shopCode)", ex);
-                status = true;
+                hasError = true;
             }
-            return !(status);
+            return !(hasError);
         }
 
         private void ImportFilesRecursive(DALLARAShop shop, DALLARATable tbl, string importPath, ref int importedFiles, ref Boolean errors)

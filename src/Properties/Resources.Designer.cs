@@ -288,9 +288,9 @@ namespace VelriRia.Properties {
             }
         }
         
-        internal static string ErrorMessage_ParameterNotInitialzied {
+        internal static string ErrorMessage_ParameterNotInitialized {
             get {
-                return ResourceManager.GetString("ErrorMessage_ParameterNotInitialzied", resourceCulture);
+                return ResourceManager.GetString("ErrorMessage_ParameterNotInitialized", resourceCulture);
             }
         }
         

@@ -14,14 +14,14 @@ namespace VelriRia.Tests
             var first = Run.Program(installation, "/s");
 
             Assert.Equal(1, first.ExitCode);
-            Assert.Contains(Properties.Resources.ErrorMessage_ParameterNotInitialzied, first.EventLog);
+            Assert.Contains(Properties.Resources.ErrorMessage_ParameterNotInitialized, first.EventLog);
             Assert.Equal(96, Run.Scalar(connectionString, "select BuildVersion from SysInfo"));
             var schema = Schema(connectionString);
             Assert.Contains("cbegetlog_Insert", schema);
 
             var second = Run.Program(installation, "/s");
 
-            Assert.Contains(Properties.Resources.ErrorMessage_ParameterNotInitialzied, second.EventLog);
+            Assert.Contains(Properties.Resources.ErrorMessage_ParameterNotInitialized, second.EventLog);
             Assert.Equal(schema, Schema(connectionString));
             Assert.Equal(1, Run.Scalar(connectionString, "select count(*) from DALLARASetting"));
         }
