@@ -275,7 +275,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				{
 					if (field.DataType == typeof(string))
 					{
-						if (((object)field.CurrentValue).ToString().Trim() == string.Empty)
+						if (field.CurrentValue.ToString().Trim() == string.Empty)
 						{
 							hasValidationErrorOccurred = true;
 							exceptions.Add(new AvMissingDataException(field));
@@ -294,7 +294,7 @@ namespace VelriRia.ObjectStore.PersistentObjects
 				// if a field is string, AvDataOverflowException could be thrown
 				if (field.DataType == typeof(string))
 				{
-					if (field.MaxLength != -1 && ((object)field.CurrentValue).ToString().Length > field.MaxLength)
+					if (field.MaxLength != -1 && field.CurrentValue.ToString().Length > field.MaxLength)
 					{
 						hasValidationErrorOccurred = true;
 						exceptions.Add(new AvDataOverflowException(field));
